@@ -22,7 +22,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         protected const string _COMPONENT_RISKRATINGS = "Welririx.AssetManagement.Risk.Mgmt.RiskRatingCollection";
 
         #region "View Variables"
-        protected const string _PAGE = "/Configuration/RiskRating.aspx";
+        protected const string _PAGE = "/Configuration/RiskRatingConfig.aspx";
         #endregion "View Variables"
 
         #endregion
@@ -48,6 +48,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     theRiskRatings.AutoPage = false;
                     theRiskRatings.MaxRecords = ServerApplication.SysConfig.MaximumUnPagedLookups;
                     CompList.Add(theRiskRatings, _RISKRATINGS);
+                }
+
+                IRiskRating theRiskRating = (IRiskRating) NewComponent(_COMPONENT_RISKRATING);
+                if (null != theRiskRating)
+                {
+                    CompList.Add(theRiskRating, _RISKRATING);
                 }
             }
 

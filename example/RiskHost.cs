@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+
+namespace RiskHost
+{
+    /// <summary>
+    /// Plays the web client: loads the platform's records, then runs the scripts of user steps
+    /// in order, in one process, printing what the screen shows after each step.
+    /// </summary>
+    public static class Program
+    {
+        private static string _screen = string.Empty;
+
+        public static int Main(string[] scripts)
+        {
+            Assembly.Load("Welririx.AssetManagement.Risk.Mgmt");
+            LoadPlatformData(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "platform.txt"));
+            foreach (string script in scripts)
+            {
+                Console.WriteLine("=== " + script);
+                int number = 0;
+                foreach (string line in File.ReadAllLines(script))
+                {
+                    number++;
+                    if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                        continue;
+                    try
+                    {
+                        Step(line.Trim());
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("FAILED at {0}:{1}: {2}", script, number, e.Message);
+                        return 1;
+                    }
+                }
+            }
+            return 0;
+        }
+
+        private static void LoadPlatformData(string file)
+        {
+            foreach (string line in File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")))
+            {
+                string[] parts = line.Split(new[] { ' ' }, 2);
+                IComponent record = Components.Create(parts[0]);
+                foreach (string field in parts[1].Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] pair = field.Split(new[] { '=' }, 2);
+                    PropertyInfo property = record.GetType().GetProperty(pair[0]);
+                    property.SetValue(record, Convert.ChangeType(pair[1], property.PropertyType), null);
+                }
+                record.Add();
+            }
+        }
+
+        private static object[] Arguments(IEnumerable<string> words)
+        {
+            return words.Select(w => { int number; return int.TryParse(w, out number) ? (object)number : w; }).ToArray();
+        }
+
+        private static Func<Welririx.UI.Web.Controls.GridState.GridRow, bool> Match(string condition)
+        {
+            string[] pair = condition.Split(new[] { '=' }, 2);
+            return row => row.Cells[pair[0]] != null && Convert.ToString(row.Cells[pair[0]].Value) == pair[1];
+        }
+
+        private static void Step(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string rest = line.Length > words[0].Length ? line.Substring(words[0].Length).Trim() : string.Empty;
+            switch (words[0])
+            {
+                case "open":
+                    Host.Open(words[1], Arguments(words.Skip(2)));
+                    break;
+                case "set":
+                    Host.SetField(words[1], rest.Substring(words[1].Length).Trim());
+                    break;
+                case "type":
+                    Host.Type(words[1], rest.Substring(words[1].Length).Trim());
+                    break;
+                case "delete":
+                    Host.DeleteRows(words[1], Match(words[2]));
+                    break;
+                case "press":
+                    Host.Press(words[1], Arguments(words.Skip(2)));
+                    break;
+                case "show":
+                    break;
+                case "expect":
+                    if (_screen.IndexOf(rest, StringComparison.Ordinal) < 0)
+                        throw new InvalidOperationException("the screen does not show \"" + rest + "\"");
+                    Console.WriteLine("> " + line + ": ok");
+                    return;
+                default:
+                    throw new ArgumentException("unknown step " + words[0]);
+            }
+            Console.WriteLine("> " + line);
+            _screen = string.Join(Environment.NewLine, Host.Describe());
+            Console.WriteLine(_screen);
+        }
+    }
+}

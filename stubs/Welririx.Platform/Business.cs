@@ -1,0 +1,541 @@
+// Stand-in for the Welririx platform: components and the in-memory store that stands in for
+// the Welririx database. Keys start at 2 (1 means "none", 0 "unset"); values are copied in
+// and out, so two instances never share state.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Welririx.Core.Business
+{
+    public interface IReadOnlyComponent
+    {
+        Result Load();
+    }
+
+    public interface IComponent : IReadOnlyComponent
+    {
+        bool IsLoaded { get; }
+        bool ProcessCollectionsRecursively { get; set; }
+        Result LoadByKey();
+        Result LoadByID();
+        Result Add();
+        Result Update();
+        Result Delete();
+        Result ValidateData();
+        bool IsDirty();
+        Result CopyFrom(IComponent source);
+        Result Clear();
+    }
+
+    public interface IComponentCollection : IComponent, IEnumerable
+    {
+        int Count { get; }
+        bool AutoPage { get; set; }
+        int MaxRecords { get; set; }
+        IComponent NewChild();
+        Result Add(IComponent child);
+    }
+
+    public interface IComponentList
+    {
+        void Add(IComponent component, string id);
+        IComponent GetByID(string id);
+    }
+
+    public class ComponentList : IComponentList
+    {
+        private readonly Dictionary<string, IComponent> _components = new Dictionary<string, IComponent>();
+
+        public void Add(IComponent component, string id)
+        {
+            _components[id] = component;
+        }
+
+        public IComponent GetByID(string id)
+        {
+            IComponent component;
+            return _components.TryGetValue(id, out component) ? component : null;
+        }
+
+        internal IEnumerable<IComponent> All
+        {
+            get { return _components.Values; }
+        }
+    }
+
+    /// <summary>Creates components by moniker (the class's full name) or by interface.</summary>
+    public static class Components
+    {
+        private static readonly Dictionary<string, Type> _monikers = new Dictionary<string, Type>();
+
+        public static Type Find(string fullName)
+        {
+            Type type;
+            if (!_monikers.TryGetValue(fullName, out type))
+            {
+                type = AppDomain.CurrentDomain.GetAssemblies()
+                    .Select(a => a.GetType(fullName, false))
+                    .FirstOrDefault(t => t != null);
+                _monikers[fullName] = type;
+            }
+            return type;
+        }
+
+        public static IComponent Create(string moniker)
+        {
+            Type type = Find(moniker);
+            if (type == null)
+                throw new ArgumentException("No component is registered as " + moniker);
+            return (IComponent)Activator.CreateInstance(type);
+        }
+    }
+
+    /// <summary>A stored reference to a child component: its class and key.</summary>
+    internal sealed class ChildRef
+    {
+        public ChildRef(Type type, int key)
+        {
+            Type = type;
+            Key = key;
+        }
+
+        public Type Type { get; private set; }
+        public int Key { get; private set; }
+
+        public override bool Equals(object other)
+        {
+            ChildRef that = other as ChildRef;
+            return that != null && that.Type == Type && that.Key == Key;
+        }
+
+        public override int GetHashCode()
+        {
+            return Type.GetHashCode() ^ Key;
+        }
+    }
+
+    /// <summary>The stand-in for the Welririx database: one table of records a component class.</summary>
+    public static class Store
+    {
+        private static readonly Dictionary<Type, SortedDictionary<int, Dictionary<string, object>>> _tables =
+            new Dictionary<Type, SortedDictionary<int, Dictionary<string, object>>>();
+        private static readonly Dictionary<Type, int> _lastKeys = new Dictionary<Type, int>();
+
+        /// <summary>Empties every table.</summary>
+        public static void Clear()
+        {
+            _tables.Clear();
+            _lastKeys.Clear();
+        }
+
+        internal static SortedDictionary<int, Dictionary<string, object>> Table(Type type)
+        {
+            SortedDictionary<int, Dictionary<string, object>> table;
+            if (!_tables.TryGetValue(type, out table))
+                _tables[type] = table = new SortedDictionary<int, Dictionary<string, object>>();
+            return table;
+        }
+
+        internal static int NextKey(Type type)
+        {
+            int last;
+            _lastKeys.TryGetValue(type, out last);
+            _lastKeys[type] = last = Math.Max(last + 1, 2);
+            return last;
+        }
+
+        internal static void Put(Type type, int key, Dictionary<string, object> record)
+        {
+            Table(type)[key] = record;
+            int last;
+            _lastKeys.TryGetValue(type, out last);
+            _lastKeys[type] = Math.Max(last, key);
+        }
+
+        internal static Dictionary<string, object> Get(Type type, int key)
+        {
+            Dictionary<string, object> record;
+            return Table(type).TryGetValue(key, out record) ? new Dictionary<string, object>(record) : null;
+        }
+
+        internal static void Remove(Type type, int key)
+        {
+            Table(type).Remove(key);
+        }
+
+        /// <summary>Whether a stored record other than those of the ignored classes refers to this one.</summary>
+        internal static bool IsReferenced(Type type, int key, ICollection<Type> ignored)
+        {
+            ChildRef reference = new ChildRef(type, key);
+            return _tables.Where(t => !ignored.Contains(t.Key))
+                .Any(t => t.Value.Values.Any(r => r.Values.Contains(reference)));
+        }
+    }
+
+    /// <summary>
+    /// The platform's component: its public settable properties are its fields, a property of a
+    /// component type is a child stored by key, a property of a collection type is a child
+    /// collection that loads with it and is saved with it when ProcessCollectionsRecursively is set.
+    /// </summary>
+    public abstract class Component : IComponent
+    {
+        private const int MaxChildDepth = 2;
+        private Dictionary<string, object> _clean;
+
+        /// <summary>The name of the key property: the class name followed by "Key".</summary>
+        protected virtual string KeyName
+        {
+            get { return GetType().Name + "Key"; }
+        }
+
+        public int ComponentKey
+        {
+            get { return (int)GetType().GetProperty(KeyName).GetValue(this, null); }
+            set { GetType().GetProperty(KeyName).SetValue(this, value, null); }
+        }
+
+        public bool IsLoaded { get; private set; }
+
+        public bool ProcessCollectionsRecursively { get; set; }
+
+        private IEnumerable<PropertyInfo> Properties
+        {
+            get
+            {
+                return GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                    .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType != typeof(Component));
+            }
+        }
+
+        internal IEnumerable<ComponentCollectionBase> Collections
+        {
+            get
+            {
+                return Properties.Where(p => typeof(IComponentCollection).IsAssignableFrom(p.PropertyType))
+                    .Select(p => (ComponentCollectionBase)p.GetValue(this, null));
+            }
+        }
+
+        private IEnumerable<ComponentCollectionBase> OwnedCollections
+        {
+            get { return Collections.Where(c => c.Owned); }
+        }
+
+        private static bool IsValue(Type type)
+        {
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime) || type == typeof(decimal);
+        }
+
+        /// <summary>The record of this component: its values, and its children by key.</summary>
+        internal Dictionary<string, object> Write()
+        {
+            Dictionary<string, object> record = new Dictionary<string, object>();
+            foreach (PropertyInfo property in Properties)
+            {
+                if (IsValue(property.PropertyType) && property.CanWrite)
+                    record[property.Name] = property.GetValue(this, null);
+                else if (typeof(IComponent).IsAssignableFrom(property.PropertyType)
+                         && !typeof(IComponentCollection).IsAssignableFrom(property.PropertyType))
+                {
+                    Component child = property.GetValue(this, null) as Component;
+                    if (child != null)
+                        record[property.Name] = child.ComponentKey > 1 ? new ChildRef(child.GetType(), child.ComponentKey) : null;
+                }
+            }
+            return record;
+        }
+
+        /// <summary>Takes the values of a record; children load to a small depth, collections only at the top.</summary>
+        internal void Read(Dictionary<string, object> record, int depth)
+        {
+            foreach (PropertyInfo property in Properties)
+            {
+                object value;
+                if (!record.TryGetValue(property.Name, out value))
+                    continue;
+                if (IsValue(property.PropertyType))
+                    property.SetValue(this, value, null);
+                else
+                {
+                    Component child = property.GetValue(this, null) as Component;
+                    if (child == null)
+                        continue;
+                    ChildRef reference = value as ChildRef;
+                    Dictionary<string, object> childRecord = reference == null ? null : Store.Get(child.GetType(), reference.Key);
+                    if (childRecord == null || depth >= MaxChildDepth)
+                        child.ComponentKey = reference == null ? 1 : reference.Key;
+                    else
+                        child.Read(childRecord, depth + 1);
+                }
+            }
+            if (depth == 0)
+                foreach (ComponentCollectionBase collection in Collections)
+                    collection.LoadItems(1);
+            IsLoaded = true;
+            _clean = Write();
+        }
+
+        public virtual Result Load()
+        {
+            return LoadByKey();
+        }
+
+        public virtual Result LoadByKey()
+        {
+            Dictionary<string, object> record = Store.Get(GetType(), ComponentKey);
+            if (record == null)
+                return Result.NoDataFound;
+            Read(record, 0);
+            return Result.Success;
+        }
+
+        /// <summary>Loads the stored record whose Name is this component's Name.</summary>
+        public virtual Result LoadByID()
+        {
+            object name = GetType().GetProperty("Name").GetValue(this, null);
+            KeyValuePair<int, Dictionary<string, object>> found = Store.Table(GetType())
+                .FirstOrDefault(r => Equals(r.Value["Name"], name));
+            if (found.Value == null)
+                return Result.NoDataFound;
+            Read(Store.Get(GetType(), found.Key), 0);
+            return Result.Success;
+        }
+
+        public virtual Result Add()
+        {
+            ComponentKey = Store.NextKey(GetType());
+            return Save();
+        }
+
+        public virtual Result Update()
+        {
+            if (Store.Get(GetType(), ComponentKey) == null)
+                return Result.NoDataFound;
+            return Save();
+        }
+
+        private Result Save()
+        {
+            Store.Put(GetType(), ComponentKey, Write());
+            Result result = Result.Success;
+            if (ProcessCollectionsRecursively)
+                foreach (ComponentCollectionBase collection in OwnedCollections)
+                    result += collection.Update();
+            IsLoaded = true;
+            _clean = Write();
+            return result;
+        }
+
+        /// <summary>Deletes the record and its child collections; refused (6012) while another record refers to it.</summary>
+        public virtual Result Delete()
+        {
+            List<Type> owned = OwnedCollections.Select(c => c.ItemType).ToList();
+            if (Store.IsReferenced(GetType(), ComponentKey, owned))
+                return Result.Failure(Result.InUseCode, GetType().Name + " " + ComponentKey + " is in use");
+            Result result = Result.Success;
+            foreach (ComponentCollectionBase collection in OwnedCollections)
+                result += collection.Delete();
+            Store.Remove(GetType(), ComponentKey);
+            IsLoaded = false;
+            return result;
+        }
+
+        public virtual Result ValidateData()
+        {
+            return Result.Success;
+        }
+
+        public virtual bool IsDirty()
+        {
+            Dictionary<string, object> now = Write();
+            return _clean == null || now.Count != _clean.Count || now.Any(v => !Equals(v.Value, _clean[v.Key]))
+                   || OwnedCollections.Any(c => c.IsDirty());
+        }
+
+        public virtual Result CopyFrom(IComponent source)
+        {
+            Read(((Component)source).Write(), 1);
+            return Result.Success;
+        }
+
+        public virtual Result Clear()
+        {
+            Read(((Component)Activator.CreateInstance(GetType())).Write(), 1);
+            IsLoaded = false;
+            return Result.Success;
+        }
+    }
+
+    /// <summary>What the host needs of any collection, whatever its item class.</summary>
+    public abstract class ComponentCollectionBase : IComponentCollection
+    {
+        public abstract Type ItemType { get; }
+        internal bool Owned { get; set; }
+        internal abstract void LoadItems(int depth);
+        public abstract int Count { get; }
+        public abstract IComponent NewChild();
+        public abstract Result Add(IComponent child);
+        public abstract IEnumerator GetEnumerator();
+        public abstract Result Load();
+        public abstract Result Update();
+        public abstract Result Delete();
+        public abstract Result Clear();
+        public abstract bool IsDirty();
+        public bool AutoPage { get; set; }
+        public int MaxRecords { get; set; }
+        public bool IsLoaded { get; protected set; }
+        public bool ProcessCollectionsRecursively { get; set; }
+
+        public virtual Result LoadByKey()
+        {
+            return Load();
+        }
+
+        public virtual Result LoadByID()
+        {
+            return Load();
+        }
+
+        Result IComponent.Add()
+        {
+            return Update();
+        }
+
+        public virtual Result ValidateData()
+        {
+            return Result.Success;
+        }
+
+        public virtual Result CopyFrom(IComponent source)
+        {
+            Clear();
+            foreach (Component item in (IEnumerable)source)
+            {
+                Component copy = (Component)NewChild();
+                copy.CopyFrom(item);
+                Add(copy);
+            }
+            return Result.Success;
+        }
+    }
+
+    /// <summary>
+    /// The stored records of class T; a child collection holds those whose owner property
+    /// refers to its owner.
+    /// </summary>
+    public class ComponentCollection<T> : ComponentCollectionBase where T : Component, new()
+    {
+        private readonly Component _owner;
+        private readonly string _ownerProperty;
+        private readonly List<T> _items = new List<T>();
+        private readonly List<T> _removed = new List<T>();
+
+        public ComponentCollection()
+        {
+        }
+
+        /// <summary>The records whose owner property refers to the owner; owned ones are saved and deleted with it.</summary>
+        public ComponentCollection(Component owner, string ownerProperty, bool owned = true)
+        {
+            _owner = owner;
+            _ownerProperty = ownerProperty;
+            Owned = owned;
+        }
+
+        public override Type ItemType
+        {
+            get { return typeof(T); }
+        }
+
+        public override int Count
+        {
+            get { return _items.Count; }
+        }
+
+        private Component OwnerOf(T item)
+        {
+            return (Component)typeof(T).GetProperty(_ownerProperty).GetValue(item, null);
+        }
+
+        internal override void LoadItems(int depth)
+        {
+            _items.Clear();
+            _removed.Clear();
+            ChildRef owner = _owner == null ? null : new ChildRef(_owner.GetType(), _owner.ComponentKey);
+            foreach (KeyValuePair<int, Dictionary<string, object>> record in Store.Table(typeof(T)).ToList())
+            {
+                if (owner != null && !owner.Equals(record.Value[_ownerProperty]))
+                    continue;
+                T item = new T();
+                item.Read(Store.Get(typeof(T), record.Key), depth);
+                _items.Add(item);
+            }
+            IsLoaded = true;
+        }
+
+        public override Result Load()
+        {
+            LoadItems(_owner == null ? 0 : 1);
+            return Result.Success;
+        }
+
+        public override IComponent NewChild()
+        {
+            T item = new T();
+            if (_owner != null)
+                OwnerOf(item).ComponentKey = _owner.ComponentKey;
+            return item;
+        }
+
+        public override Result Add(IComponent child)
+        {
+            _items.Add((T)child);
+            return Result.Success;
+        }
+
+        /// <summary>Saves the items: new ones are added, the others updated, removed ones deleted.</summary>
+        public override Result Update()
+        {
+            Result result = Result.Success;
+            foreach (T item in _removed.Where(i => i.ComponentKey > 1))
+                result += item.Delete();
+            _removed.Clear();
+            foreach (T item in _items)
+            {
+                if (_owner != null)
+                    OwnerOf(item).ComponentKey = _owner.ComponentKey;
+                item.ProcessCollectionsRecursively = ProcessCollectionsRecursively;
+                result += item.ComponentKey > 1 && Store.Get(typeof(T), item.ComponentKey) != null ? item.Update() : item.Add();
+            }
+            return result;
+        }
+
+        public override Result Delete()
+        {
+            Result result = Result.Success;
+            foreach (T item in _items.Where(i => i.ComponentKey > 1))
+                result += item.Delete();
+            _items.Clear();
+            return result;
+        }
+
+        public override Result Clear()
+        {
+            _removed.AddRange(_items);
+            _items.Clear();
+            return Result.Success;
+        }
+
+        public override bool IsDirty()
+        {
+            return _removed.Count > 0 || _items.Any(i => i.IsDirty());
+        }
+
+        public override IEnumerator GetEnumerator()
+        {
+            return _items.ToList().GetEnumerator();
+        }
+    }
+}

@@ -1,0 +1,198 @@
+// Stand-in for the Welririx platform: the host that opens applets, loads their views, carries
+// the user's input to them and records what they show.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.UI.Web
+{
+    public static class Host
+    {
+        private static readonly List<VisualApplet> _applets = new List<VisualApplet>();
+
+        /// <summary>The messages shown since the client last took them.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>The applet on top: the screen the user sees.</summary>
+        public static VisualApplet Current
+        {
+            get { return _applets.LastOrDefault(); }
+        }
+
+        /// <summary>Closes every screen and forgets the messages.</summary>
+        public static void Reset()
+        {
+            _applets.Clear();
+            Messages.Clear();
+        }
+
+        /// <summary>Opens the applet of the moniker with the caller's arguments.</summary>
+        public static VisualApplet Open(string moniker, params object[] args)
+        {
+            Type type = Components.Find(moniker);
+            if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
+                throw new ArgumentException("No applet is registered as " + moniker);
+            VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
+            applet.CompList = new ComponentList();
+            _applets.Add(applet);
+            Show(applet.SetDefaultValues());
+            Show(Call(applet, "InitView", args));
+            Show(applet.InitialLoad());
+            return applet;
+        }
+
+        internal static void Close(VisualApplet applet)
+        {
+            applet.CleanUpStateSettings();
+            _applets.Remove(applet);
+        }
+
+        /// <summary>The user presses a button: the public applet method it names is called.</summary>
+        public static Result Press(string method, params object[] args)
+        {
+            return Show(Call(Current, method, args));
+        }
+
+        private static Result Show(Result result)
+        {
+            if (result != null && !result.IsSuccess)
+                Messages.Add(result.ToString());
+            return result;
+        }
+
+        /// <summary>Calls the public method of that name whose parameters take the arguments' types.</summary>
+        private static Result Call(object target, string name, object[] args)
+        {
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name == name && m.GetParameters().Length == args.Length)
+                .OrderByDescending(m => m.GetParameters().Select((p, i) => args[i] != null && p.ParameterType == args[i].GetType()).Count(exact => exact))
+                .FirstOrDefault();
+            if (method == null)
+                throw new MissingMethodException(target.GetType().Name, name);
+            object[] values = method.GetParameters()
+                .Select((p, i) => p.ParameterType.IsInstanceOfType(args[i]) || args[i] == null ? args[i] : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
+                .ToArray();
+            try
+            {
+                return (Result)method.Invoke(target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>Loads the view named by the page path's file name and creates its declared controls.</summary>
+        internal static void LoadView(VisualApplet applet)
+        {
+            string name = System.IO.Path.GetFileNameWithoutExtension(applet.ViewPagePath);
+            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => t.Name == name && typeof(System.Web.UI.Control).IsAssignableFrom(t));
+            if (type == null)
+                throw new ArgumentException("No view page " + applet.ViewPagePath);
+            System.Web.UI.Control view = (System.Web.UI.Control)Activator.CreateInstance(type);
+            applet.ViewControls.Clear();
+            for (Type declaring = type; declaring.Assembly == type.Assembly; declaring = declaring.BaseType)
+                foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                             .Where(f => typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType)))
+                {
+                    System.Web.UI.Control control = (System.Web.UI.Control)Activator.CreateInstance(field.FieldType);
+                    control.ID = field.Name;
+                    if (control is NavigationBar)
+                        ((NavigationBar)control).ViewControls = applet.ViewControls;
+                    field.SetValue(view, control);
+                    applet.ViewControls[field.Name] = control;
+                }
+            typeof(System.Web.UI.Control).GetMethod("OnInit", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(view, new object[] { EventArgs.Empty });
+            applet.View = view;
+            // A grid gX shows the collection of X in the applet's CompList; loading the page queries it anew.
+            foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
+            {
+                grid.State.Collection = ((ComponentList)applet.CompList).All.OfType<ComponentCollectionBase>()
+                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID);
+                if (grid.State.Collection != null && grid.State.Collection.IsLoaded)
+                    grid.State.Collection.Load();
+            }
+        }
+
+        private static System.Web.UI.Control Control(string id)
+        {
+            System.Web.UI.Control control;
+            if (Current == null || !Current.ViewControls.TryGetValue(id, out control))
+                throw new ArgumentException("The screen has no control " + id);
+            return control;
+        }
+
+        /// <summary>The user types into a control.</summary>
+        public static void Type(string id, object value)
+        {
+            ((ValueControl)Control(id)).Value = value;
+        }
+
+        /// <summary>A bound control sets a component's field: "RiskRating.Name" is Name of the CompList's RiskRating.</summary>
+        public static void SetField(string path, string value)
+        {
+            string[] names = path.Split('.');
+            object target = Current.CompList.GetByID(names[0]);
+            if (target == null)
+                throw new ArgumentException("The screen has no component " + names[0]);
+            for (int i = 1; i < names.Length - 1; i++)
+                target = target.GetType().GetProperty(names[i]).GetValue(target, null);
+            PropertyInfo property = target.GetType().GetProperty(names[names.Length - 1]);
+            if (property == null)
+                throw new ArgumentException(names[0] + " has no field " + path);
+            Type type = property.PropertyType;
+            object converted = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            property.SetValue(target, converted, null);
+        }
+
+        /// <summary>The rows of a grid on the screen.</summary>
+        public static IEnumerable<GridState.GridRow> Rows(string gridId)
+        {
+            return ((Grid)Control(gridId)).State.Rows;
+        }
+
+        /// <summary>The user deletes the grid's rows that match.</summary>
+        public static void DeleteRows(string gridId, Func<GridState.GridRow, bool> match)
+        {
+            GridState state = ((Grid)Control(gridId)).State;
+            foreach (GridState.GridRow row in state.Rows.Where(match).ToList())
+                ((List<object>)state.DeletedKeys).Add(row.Key);
+        }
+
+        /// <summary>What the screen shows: the view, its controls and grids, and the messages.</summary>
+        public static IEnumerable<string> Describe()
+        {
+            List<string> lines = new List<string>();
+            VisualApplet applet = Current;
+            if (applet == null)
+                lines.Add("(no screen open)");
+            else
+            {
+                Page page = applet.View as Page;
+                lines.Add(string.Format("[{0}] {1}{2}", applet.GetType().Name, applet.ViewPagePath,
+                    page != null && page.HeaderTitle != null ? " \"" + page.HeaderTitle + "\"" : string.Empty));
+                foreach (ValueControl input in applet.ViewControls.Values.OfType<ValueControl>().Where(c => c.Value != null))
+                    lines.Add(string.Format("  {0} = {1}", input.ID, input.Value));
+                foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
+                {
+                    List<GridState.GridRow> rows = grid.State.Rows.ToList();
+                    lines.Add(string.Format("  grid {0}: {1} row(s)", grid.ID, rows.Count));
+                    foreach (GridState.GridRow row in rows)
+                        lines.Add("    " + string.Join("; ", row.Cells.Cast<GridState.GridCell>()
+                            .Where(c => row.Prefix == null || !c.Column.Bind.StartsWith(row.Prefix))
+                            .Select(c => c.Column.Bind + "=" + Convert.ToString(c.Value, CultureInfo.InvariantCulture))));
+                }
+            }
+            lines.AddRange(Messages.Select(m => "  message: " + m));
+            Messages.Clear();
+            return lines;
+        }
+    }
+}

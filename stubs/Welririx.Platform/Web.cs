@@ -1,0 +1,160 @@
+// Stand-in for the Welririx platform: applets, the controllers of the web client's screens.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.UI.Web
+{
+    /// <summary>The applet's view of the server application.</summary>
+    public class ServerApplicationAccessor
+    {
+        internal static readonly ServerApplicationAccessor Instance = new ServerApplicationAccessor();
+
+        public ServerSysConfig SysConfig
+        {
+            get { return ServerSysConfig.Instance; }
+        }
+    }
+
+    public class ServerSysConfig
+    {
+        internal static readonly ServerSysConfig Instance = new ServerSysConfig();
+
+        public int MaximumUnPagedLookups
+        {
+            get { return Welririx.Core.ServerApplication.SysConfig.MaximumUnPagedLookups; }
+        }
+    }
+
+    /// <summary>
+    /// The controller of a screen. The host gives it a CompList, calls SetDefaultValues, then
+    /// InitView with the caller's arguments (which sets the view page), then InitialLoad.
+    /// </summary>
+    public class VisualApplet
+    {
+        private readonly Dictionary<string, object> _state = new Dictionary<string, object>();
+
+        internal readonly Dictionary<string, System.Web.UI.Control> ViewControls =
+            new Dictionary<string, System.Web.UI.Control>(StringComparer.OrdinalIgnoreCase);
+
+        public IComponentList CompList { get; internal set; }
+
+        /// <summary>The page the applet shows, as it set it.</summary>
+        public string ViewPagePath { get; internal set; }
+
+        /// <summary>The code-behind object of that page.</summary>
+        public System.Web.UI.Control View { get; internal set; }
+
+        protected string PagePath
+        {
+            get { return string.Empty; }
+        }
+
+        public ServerApplicationAccessor ServerApplication
+        {
+            get { return ServerApplicationAccessor.Instance; }
+        }
+
+        protected bool IsClean { get; set; }
+
+        protected internal virtual Result SetDefaultValues()
+        {
+            return Result.Success;
+        }
+
+        public virtual Result InitView()
+        {
+            return Result.Success;
+        }
+
+        protected internal virtual Result InitialLoad()
+        {
+            return Result.Success;
+        }
+
+        protected internal virtual void CleanUpStateSettings()
+        {
+            _state.Clear();
+        }
+
+        protected IComponent NewComponent(string moniker)
+        {
+            return Components.Create(moniker);
+        }
+
+        protected Result SetViewPage(string page)
+        {
+            ViewPagePath = page;
+            Host.LoadView(this);
+            return Result.Success;
+        }
+
+        protected Result CloseView()
+        {
+            Host.Close(this);
+            return Result.Success;
+        }
+
+        protected bool ValidatePageControls()
+        {
+            return true;
+        }
+
+        protected void SaveStateValue(string name, object value)
+        {
+            _state[name] = value;
+        }
+
+        protected void ClearStateValue(string name)
+        {
+            _state.Remove(name);
+        }
+
+        /// <summary>The value of the control whose (decorated) id contains the name.</summary>
+        protected object GetControlValueContaining(string name)
+        {
+            System.Web.UI.Control control = ViewControls
+                .Where(c => c.Key.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
+                .Select(c => c.Value).FirstOrDefault();
+            Grid grid = control as Grid;
+            if (grid != null)
+                return grid.State;
+            ValueControl input = control as ValueControl;
+            return input == null ? null : input.Value;
+        }
+
+        /// <summary>The default text when one is passed, else the id.</summary>
+        protected string LoadLocalString(string id, params object[] defaults)
+        {
+            return defaults.Length > 0 && defaults[0] is string ? (string)defaults[0] : id;
+        }
+
+        /// <summary>Deletes the records of the rows the user deleted in the grid.</summary>
+        protected Result DeleteGridRows(GridState gridState)
+        {
+            Result result = Result.Success;
+            foreach (object key in gridState.DeletedKeys)
+            {
+                Component record = (Component)gridState.Collection.NewChild();
+                record.ComponentKey = (int)key;
+                result += record.LoadByKey();
+                result += record.Delete();
+            }
+            return result;
+        }
+
+        protected void OpenErrorBox(Exception exception)
+        {
+            Host.Messages.Add("Error: " + exception.Message);
+        }
+
+        protected Result OpenMessageBox(string message)
+        {
+            Host.Messages.Add(message);
+            return Result.Success;
+        }
+    }
+}
