@@ -55,7 +55,11 @@ namespace RiskHost
                     PropertyInfo property = record.GetType().GetProperty(pair[0]);
                     property.SetValue(record, Convert.ChangeType(pair[1], property.PropertyType), null);
                 }
-                record.Add();
+                // A record that names its key keeps it (risk book 1); the others get the next key.
+                if (((Component)record).ComponentKey > 0)
+                    Store.Insert(record);
+                else
+                    record.Add();
             }
         }
 
@@ -90,6 +94,9 @@ namespace RiskHost
                     break;
                 case "press":
                     Host.Press(words[1], Arguments(words.Skip(2)));
+                    break;
+                case "close":
+                    Host.Close();
                     break;
                 case "show":
                     break;

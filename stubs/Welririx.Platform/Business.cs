@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Welririx.Core.Data;
 
 namespace Welririx.Core.Business
 {
@@ -20,6 +21,7 @@ namespace Welririx.Core.Business
         bool ProcessCollectionsRecursively { get; set; }
         Result LoadByKey();
         Result LoadByID();
+        Result Load(DBOperativeCollection operatives);
         Result Add();
         Result Update();
         Result Delete();
@@ -41,6 +43,7 @@ namespace Welririx.Core.Business
     public interface IComponentList
     {
         void Add(IComponent component, string id);
+        void Add(string moniker, string id);
         IComponent GetByID(string id);
     }
 
@@ -53,6 +56,11 @@ namespace Welririx.Core.Business
             _components[id] = component;
         }
 
+        public void Add(string moniker, string id)
+        {
+            _components[id] = Components.Create(moniker);
+        }
+
         public IComponent GetByID(string id)
         {
             IComponent component;
@@ -62,6 +70,11 @@ namespace Welririx.Core.Business
         internal IEnumerable<IComponent> All
         {
             get { return _components.Values; }
+        }
+
+        internal IEnumerable<KeyValuePair<string, IComponent>> Entries
+        {
+            get { return _components; }
         }
     }
 
@@ -89,6 +102,14 @@ namespace Welririx.Core.Business
             if (type == null)
                 throw new ArgumentException("No component is registered as " + moniker);
             return (IComponent)Activator.CreateInstance(type);
+        }
+
+        /// <summary>Creates the class that implements T.</summary>
+        public static T Create<T>()
+        {
+            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                .First(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface);
+            return (T)Activator.CreateInstance(type);
         }
     }
 
@@ -158,6 +179,13 @@ namespace Welririx.Core.Business
         {
             Dictionary<string, object> record;
             return Table(type).TryGetValue(key, out record) ? new Dictionary<string, object>(record) : null;
+        }
+
+        /// <summary>Stores a platform record under its own key.</summary>
+        public static void Insert(IComponent record)
+        {
+            Component component = (Component)record;
+            Put(component.GetType(), component.ComponentKey, component.Write());
         }
 
         internal static void Remove(Type type, int key)
@@ -241,7 +269,7 @@ namespace Welririx.Core.Business
                 {
                     Component child = property.GetValue(this, null) as Component;
                     if (child != null)
-                        record[property.Name] = child.ComponentKey > 1 ? new ChildRef(child.GetType(), child.ComponentKey) : null;
+                        record[property.Name] = child.ComponentKey > 0 ? new ChildRef(child.GetType(), child.ComponentKey) : null;
                 }
             }
             return record;
@@ -303,16 +331,36 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
+        /// <summary>Loads the first stored record that every operative matches.</summary>
+        public virtual Result Load(DBOperativeCollection operatives)
+        {
+            foreach (int key in Store.Table(GetType()).Keys.ToList())
+            {
+                Component candidate = (Component)Activator.CreateInstance(GetType());
+                candidate.Read(Store.Get(GetType(), key), 1);
+                if (operatives.All(o => o.Matches(candidate)))
+                {
+                    Read(Store.Get(GetType(), key), 0);
+                    return Result.Success;
+                }
+            }
+            return Result.NoDataFound;
+        }
+
         public virtual Result Add()
         {
             ComponentKey = Store.NextKey(GetType());
             return Save();
         }
 
+        /// <summary>Saves the record; refused (6011) when it changed since this component read it.</summary>
         public virtual Result Update()
         {
-            if (Store.Get(GetType(), ComponentKey) == null)
+            Dictionary<string, object> stored = Store.Get(GetType(), ComponentKey);
+            if (stored == null)
                 return Result.NoDataFound;
+            if (_clean != null && stored.Any(v => !Equals(v.Value, _clean[v.Key])))
+                return Result.Failure(Result.RecordChangedCode, "RecordChanged");
             return Save();
         }
 
@@ -373,12 +421,13 @@ namespace Welririx.Core.Business
     {
         public abstract Type ItemType { get; }
         internal bool Owned { get; set; }
-        internal abstract void LoadItems(int depth);
+        internal abstract void LoadItems(int depth, DBOperativeCollection operatives = null);
         public abstract int Count { get; }
         public abstract IComponent NewChild();
         public abstract Result Add(IComponent child);
         public abstract IEnumerator GetEnumerator();
         public abstract Result Load();
+        public abstract Result Load(DBOperativeCollection operatives);
         public abstract Result Update();
         public abstract Result Delete();
         public abstract Result Clear();
@@ -459,7 +508,7 @@ namespace Welririx.Core.Business
             return (Component)typeof(T).GetProperty(_ownerProperty).GetValue(item, null);
         }
 
-        internal override void LoadItems(int depth)
+        internal override void LoadItems(int depth, DBOperativeCollection operatives = null)
         {
             _items.Clear();
             _removed.Clear();
@@ -470,7 +519,8 @@ namespace Welririx.Core.Business
                     continue;
                 T item = new T();
                 item.Read(Store.Get(typeof(T), record.Key), depth);
-                _items.Add(item);
+                if (operatives == null || operatives.All(o => o.Matches(item)))
+                    _items.Add(item);
             }
             IsLoaded = true;
         }
@@ -478,6 +528,13 @@ namespace Welririx.Core.Business
         public override Result Load()
         {
             LoadItems(_owner == null ? 0 : 1);
+            return Result.Success;
+        }
+
+        /// <summary>Loads the records that every operative matches.</summary>
+        public override Result Load(DBOperativeCollection operatives)
+        {
+            LoadItems(_owner == null ? 0 : 1, operatives);
             return Result.Success;
         }
 

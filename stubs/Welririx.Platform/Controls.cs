@@ -142,6 +142,16 @@ namespace Welririx.UI.Web.Controls
             /// <summary>The class-name prefix of the cells that repeat the others.</summary>
             internal string Prefix { get; private set; }
 
+            /// <summary>The cells as the screen shows them.</summary>
+            internal IEnumerable<string> Shown
+            {
+                get
+                {
+                    return Cells.Cast<GridCell>().Where(c => Prefix == null || !c.Column.Bind.StartsWith(Prefix))
+                        .Select(c => c.Column.Bind + "=" + Convert.ToString(c.Value, System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+
             /// <summary>A component's row: cells named by property, and by the class name and property.</summary>
             internal static GridRow Of(Component component)
             {

@@ -11,6 +11,7 @@ namespace Welririx.Core
     {
         public const long InUseCode = 6012;
         public const long NoDataFoundCode = 1403;
+        public const long RecordChangedCode = 6011;
 
         public static readonly Result Success = new Result(0, ResultSeverity.Success, null, null);
         public static readonly Result NoDataFound = new Result(NoDataFoundCode, ResultSeverity.Information, "No data found", null);
@@ -21,6 +22,11 @@ namespace Welririx.Core
             Severity = severity;
             Message = message;
             Exception = exception;
+        }
+
+        public Result(object source, long code, ResultSeverity severity, string message)
+            : this(code, severity, message, null)
+        {
         }
 
         public long Code { get; private set; }

@@ -46,6 +46,12 @@ namespace Welririx.UI.Web
             return applet;
         }
 
+        /// <summary>The user closes the screen (a client-side Close button).</summary>
+        public static void Close()
+        {
+            Close(Current);
+        }
+
         internal static void Close(VisualApplet applet)
         {
             applet.CleanUpStateSettings();
@@ -178,6 +184,9 @@ namespace Welririx.UI.Web
                 Page page = applet.View as Page;
                 lines.Add(string.Format("[{0}] {1}{2}", applet.GetType().Name, applet.ViewPagePath,
                     page != null && page.HeaderTitle != null ? " \"" + page.HeaderTitle + "\"" : string.Empty));
+                // The fields of the screen's components, which its bound controls show.
+                foreach (KeyValuePair<string, IComponent> entry in ((ComponentList)applet.CompList).Entries.Where(e => e.Value is Component))
+                    lines.Add(string.Format("  {0}: {1}", entry.Key, string.Join("; ", GridState.GridRow.Of((Component)entry.Value).Shown)));
                 foreach (ValueControl input in applet.ViewControls.Values.OfType<ValueControl>().Where(c => c.Value != null))
                     lines.Add(string.Format("  {0} = {1}", input.ID, input.Value));
                 foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
@@ -185,9 +194,7 @@ namespace Welririx.UI.Web
                     List<GridState.GridRow> rows = grid.State.Rows.ToList();
                     lines.Add(string.Format("  grid {0}: {1} row(s)", grid.ID, rows.Count));
                     foreach (GridState.GridRow row in rows)
-                        lines.Add("    " + string.Join("; ", row.Cells.Cast<GridState.GridCell>()
-                            .Where(c => row.Prefix == null || !c.Column.Bind.StartsWith(row.Prefix))
-                            .Select(c => c.Column.Bind + "=" + Convert.ToString(c.Value, CultureInfo.InvariantCulture))));
+                        lines.Add("    " + string.Join("; ", row.Shown));
                 }
             }
             lines.AddRange(Messages.Select(m => "  message: " + m));

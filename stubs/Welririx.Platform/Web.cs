@@ -17,7 +17,31 @@ namespace Welririx.UI.Web
         {
             get { return ServerSysConfig.Instance; }
         }
+
+        public ServerStrings Strings
+        {
+            get { return ServerStrings.Instance; }
+        }
     }
+
+    /// <summary>The platform's local strings: there are no texts here, so a string is its id.</summary>
+    public class ServerStrings
+    {
+        internal static readonly ServerStrings Instance = new ServerStrings();
+
+        public string LoadLocalString(string id)
+        {
+            return id;
+        }
+
+        public Result LoadLocalString(ref string text, object applet, string id)
+        {
+            text = id;
+            return Result.Success;
+        }
+    }
+
+    public enum PageValidationMode { Search, DataEntry }
 
     public class ServerSysConfig
     {
@@ -60,6 +84,11 @@ namespace Welririx.UI.Web
 
         protected bool IsClean { get; set; }
 
+        protected PageValidationMode PageValidationMode { get; set; }
+
+        /// <summary>The title of the screen's tab.</summary>
+        public string ViewTabTitle { get; private set; }
+
         protected internal virtual Result SetDefaultValues()
         {
             return Result.Success;
@@ -85,6 +114,17 @@ namespace Welririx.UI.Web
             return Components.Create(moniker);
         }
 
+        protected T NewComponent<T>()
+        {
+            return Components.Create<T>();
+        }
+
+        protected Result SetViewTabTitle(string title)
+        {
+            ViewTabTitle = title;
+            return Result.Success;
+        }
+
         protected Result SetViewPage(string page)
         {
             ViewPagePath = page;
@@ -108,6 +148,12 @@ namespace Welririx.UI.Web
             _state[name] = value;
         }
 
+        protected object GetStateValue(string name)
+        {
+            object value;
+            return _state.TryGetValue(name, out value) ? value : null;
+        }
+
         protected void ClearStateValue(string name)
         {
             _state.Remove(name);
@@ -124,6 +170,11 @@ namespace Welririx.UI.Web
                 return grid.State;
             ValueControl input = control as ValueControl;
             return input == null ? null : input.Value;
+        }
+
+        protected T GetControlValueContaining<T>(string name)
+        {
+            return (T)GetControlValueContaining(name);
         }
 
         /// <summary>The default text when one is passed, else the id.</summary>
@@ -149,6 +200,13 @@ namespace Welririx.UI.Web
         protected void OpenErrorBox(Exception exception)
         {
             Host.Messages.Add("Error: " + exception.Message);
+        }
+
+        /// <summary>Shows a message at a control ("grid!column" for a grid's column).</summary>
+        protected Result SetValidationMessage(string control, string message)
+        {
+            Host.Messages.Add(string.Format("validation {0}: {1}", control, message));
+            return Result.Success;
         }
 
         protected Result OpenMessageBox(string message)

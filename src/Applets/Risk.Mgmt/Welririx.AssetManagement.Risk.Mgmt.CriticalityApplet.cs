@@ -63,7 +63,7 @@ public class CriticalityApplet : Welririx.UI.Web.VisualApplet
   /// <summary>
   /// the main criticality page
   /// </summary>
-  protected const string _PAGE = "/Configuration/Criticality.aspx";
+  protected const string _PAGE = "/Configuration/CriticalityConfig.aspx";
 
     #endregion Local Declarations
 
@@ -87,6 +87,10 @@ public class CriticalityApplet : Welririx.UI.Web.VisualApplet
           xCriticalitys.MaxRecords = ServerApplication.SysConfig.MaximumUnPagedLookups;
           CompList.Add(xCriticalitys, _CRITICALITIES);
         }
+
+        ICriticality xCriticality = (ICriticality)NewComponent(_COMPONENT_CRITICALITY);
+        if (xCriticality != null)
+          CompList.Add(xCriticality, _CRITICALITY);
       }
 
       return results;

@@ -28,6 +28,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     protected Welririx.UI.Web.Controls.Button button1;
     protected Welririx.UI.Web.Controls.Button button2;
     protected Welririx.UI.Web.Controls.GroupArea GACriticality;
+    protected Welririx.UI.Web.Controls.Grid gCriticality;
     protected Welririx.UI.Web.Controls.Button button3;
 		private void Page_Load(object sender, System.EventArgs e)
 		{

@@ -19,7 +19,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 	/// <summary>
 	/// Methods for Likelihood
 	/// </summary>
-	public class Likelihood : Page
+	public class LikelihoodConfig : Page
 	{
 		#region Variables
 
@@ -28,6 +28,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     protected Welririx.UI.Web.Controls.Button button1;
     protected Welririx.UI.Web.Controls.Button button2;
     protected Welririx.UI.Web.Controls.GroupArea GALikelihood;
+    protected Welririx.UI.Web.Controls.Grid gLikelihood;
     protected Welririx.UI.Web.Controls.Button button3;
 		private void Page_Load(object sender, System.EventArgs e)
 		{

@@ -63,7 +63,7 @@ public class LikelihoodApplet : Welririx.UI.Web.VisualApplet
   /// <summary>
   /// the main likelihood page
   /// </summary>
-  protected const string _PAGE = "/Configuration/Likelihood.aspx";
+  protected const string _PAGE = "/Configuration/LikelihoodConfig.aspx";
 
     #endregion Local Declarations
 
@@ -87,6 +87,10 @@ public class LikelihoodApplet : Welririx.UI.Web.VisualApplet
           xLikelihoods.MaxRecords = ServerApplication.SysConfig.MaximumUnPagedLookups;
           CompList.Add(xLikelihoods, _LIKELIHOODS);
         }
+
+        ILikelihood xLikelihood = (ILikelihood)NewComponent(_COMPONENT_LIKELIHOOD);
+        if (xLikelihood != null)
+          CompList.Add(xLikelihood, _LIKELIHOOD);
       }
 
       return results;

@@ -19,7 +19,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 		protected const string _COMPONENT_PoFDescription			= "Welririx.AssetManagement.Risk.Mgmt.PoFDescription";
 		protected const string _COMPONENT_PoFDescriptionS			= "Welririx.AssetManagement.Risk.Mgmt.PoFDescriptionCollection";
 
-		protected const string _PAGE								= "/Configuration/PoFDescription.aspx";
+		protected const string _PAGE								= "/Configuration/PoFDescriptionConfig.aspx";
 
 
 		protected override Result SetDefaultValues()
@@ -35,6 +35,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 					col.AutoPage = false;
 					col.MaxRecords = ServerApplication.SysConfig.MaximumUnPagedLookups;
 					CompList.Add( col, _PoFDescriptionS );
+				}
+
+				IPoFDescription oDesc = (IPoFDescription) NewComponent( _COMPONENT_PoFDescription );
+				if (oDesc != null)
+				{
+					CompList.Add( oDesc, _PoFDescription );
 				}
 			}
 

@@ -27,7 +27,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         /// <summary>
         /// _PAGE is the forward slash delimetered name of the ASPX file.
         /// </summary>
-        protected const string _PAGE = "/Configuration/RiskCostMultiplier.aspx";
+        protected const string _PAGE = "/Configuration/RiskCostMultiplierConfig.aspx";
         /// <summary>
         /// _CONFIGFILENAME is the partial physical name of the configuration file.
         /// </summary>
@@ -94,7 +94,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 if (m_Component != null)
                 {
                     DBOperativeCollection m_OperativeCollection = new DBOperativeCollection();
-                    m_OperativeCollection.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskCostMultiplier.RiskCostMultiplierKey", ComparisonOperator.Equal, m_BookKey));
+                    m_OperativeCollection.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskCostMultiplier.RiskBook.RiskBookKey", ComparisonOperator.Equal, m_BookKey));
                     result = m_Component.Load(m_OperativeCollection );
                     if (result.IsSuccess)
                     {
