@@ -74,23 +74,47 @@ namespace RiskHost
             return row => row.Cells[pair[0]] != null && Convert.ToString(row.Cells[pair[0]].Value) == pair[1];
         }
 
+        private static Dictionary<string, string> Cells(string cells)
+        {
+            return cells.Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(c => c.Split(new[] { '=' }, 2)).ToDictionary(c => c[0], c => c[1]);
+        }
+
         private static void Step(string line)
         {
             string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string rest = line.Length > words[0].Length ? line.Substring(words[0].Length).Trim() : string.Empty;
+            string after = words.Length > 1 ? rest.Substring(words[1].Length).Trim() : string.Empty;
             switch (words[0])
             {
                 case "open":
                     Host.Open(words[1], Arguments(words.Skip(2)));
                     break;
                 case "set":
-                    Host.SetField(words[1], rest.Substring(words[1].Length).Trim());
+                    Host.SetField(words[1], after);
                     break;
                 case "type":
-                    Host.Type(words[1], rest.Substring(words[1].Length).Trim());
+                    Host.Type(words[1], after);
                     break;
                 case "delete":
-                    Host.DeleteRows(words[1], Match(words[2]));
+                    Host.DeleteRows(words[1], Match(after));
+                    break;
+                case "select":
+                    Host.SelectRows(words[1], Match(after));
+                    break;
+                case "add":
+                    Host.AddRow(words[1], Cells(after));
+                    break;
+                case "update":
+                    string[] parts = after.Split(new[] { " -> " }, 2, StringSplitOptions.None);
+                    Host.UpdateRow(words[1], Match(parts[0]), Cells(parts[1]));
+                    break;
+                case "zoom":
+                    string grid = words[2];
+                    Host.Open(words[1], Host.Rows(grid).First(Match(rest.Substring(rest.IndexOf(grid, StringComparison.Ordinal) + grid.Length).Trim())).Key);
+                    break;
+                case "answer":
+                    Host.Answer(words[1]);
                     break;
                 case "press":
                     Host.Press(words[1], Arguments(words.Skip(2)));

@@ -81,7 +81,11 @@ namespace Welririx.Core.Business
     /// <summary>Creates components by moniker (the class's full name) or by interface.</summary>
     public static class Components
     {
-        private static readonly Dictionary<string, Type> _monikers = new Dictionary<string, Type>();
+        private static readonly Dictionary<string, Type> _monikers = new Dictionary<string, Type>
+        {
+            // The platform's event handlers are its formulas; no class may take the name EventHandler there.
+            { "Welririx.Core.EventHandler", typeof(FormulaHandler) }
+        };
 
         public static Type Find(string fullName)
         {
@@ -94,6 +98,13 @@ namespace Welririx.Core.Business
                 _monikers[fullName] = type;
             }
             return type;
+        }
+
+        /// <summary>The component class of that simple name (the X of a grid gX).</summary>
+        public static Type FindClass(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
         }
 
         public static IComponent Create(string moniker)
@@ -218,6 +229,12 @@ namespace Welririx.Core.Business
             get { return GetType().Name + "Key"; }
         }
 
+        /// <summary>The property LoadByID finds a record by.</summary>
+        protected virtual string IDName
+        {
+            get { return "Name"; }
+        }
+
         public int ComponentKey
         {
             get { return (int)GetType().GetProperty(KeyName).GetValue(this, null); }
@@ -293,7 +310,7 @@ namespace Welririx.Core.Business
                     ChildRef reference = value as ChildRef;
                     Dictionary<string, object> childRecord = reference == null ? null : Store.Get(child.GetType(), reference.Key);
                     if (childRecord == null || depth >= MaxChildDepth)
-                        child.ComponentKey = reference == null ? 1 : reference.Key;
+                        child.ComponentKey = reference == null ? 0 : reference.Key;
                     else
                         child.Read(childRecord, depth + 1);
                 }
@@ -319,12 +336,12 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
-        /// <summary>Loads the stored record whose Name is this component's Name.</summary>
+        /// <summary>Loads the stored record whose ID (its Name) is this component's.</summary>
         public virtual Result LoadByID()
         {
-            object name = GetType().GetProperty("Name").GetValue(this, null);
+            object name = GetType().GetProperty(IDName).GetValue(this, null);
             KeyValuePair<int, Dictionary<string, object>> found = Store.Table(GetType())
-                .FirstOrDefault(r => Equals(r.Value["Name"], name));
+                .FirstOrDefault(r => Equals(r.Value[IDName], name));
             if (found.Value == null)
                 return Result.NoDataFound;
             Read(Store.Get(GetType(), found.Key), 0);
@@ -421,6 +438,12 @@ namespace Welririx.Core.Business
     {
         public abstract Type ItemType { get; }
         internal bool Owned { get; set; }
+
+        /// <summary>Whether it holds stored records of its own, not the children of an owner.</summary>
+        internal abstract bool IsTopLevel { get; }
+
+        /// <summary>Queries the store again as it was last loaded.</summary>
+        internal abstract void Reload();
         internal abstract void LoadItems(int depth, DBOperativeCollection operatives = null);
         public abstract int Count { get; }
         public abstract IComponent NewChild();
@@ -480,6 +503,7 @@ namespace Welririx.Core.Business
         private readonly string _ownerProperty;
         private readonly List<T> _items = new List<T>();
         private readonly List<T> _removed = new List<T>();
+        private DBOperativeCollection _operatives;
 
         public ComponentCollection()
         {
@@ -496,6 +520,16 @@ namespace Welririx.Core.Business
         public override Type ItemType
         {
             get { return typeof(T); }
+        }
+
+        internal override bool IsTopLevel
+        {
+            get { return _owner == null; }
+        }
+
+        internal override void Reload()
+        {
+            LoadItems(_owner == null ? 0 : 1, _operatives);
         }
 
         public override int Count
@@ -527,14 +561,16 @@ namespace Welririx.Core.Business
 
         public override Result Load()
         {
-            LoadItems(_owner == null ? 0 : 1);
+            _operatives = null;
+            Reload();
             return Result.Success;
         }
 
         /// <summary>Loads the records that every operative matches.</summary>
         public override Result Load(DBOperativeCollection operatives)
         {
-            LoadItems(_owner == null ? 0 : 1, operatives);
+            _operatives = operatives;
+            Reload();
             return Result.Success;
         }
 
@@ -564,7 +600,7 @@ namespace Welririx.Core.Business
                 if (_owner != null)
                     OwnerOf(item).ComponentKey = _owner.ComponentKey;
                 item.ProcessCollectionsRecursively = ProcessCollectionsRecursively;
-                result += item.ComponentKey > 1 && Store.Get(typeof(T), item.ComponentKey) != null ? item.Update() : item.Add();
+                result += item.IsLoaded ? item.Update() : item.Add();
             }
             return result;
         }

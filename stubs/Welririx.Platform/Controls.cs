@@ -33,6 +33,22 @@ namespace Welririx.UI.Web.Controls
     {
     }
 
+    /// <summary>A dropdown: its value is the chosen item's value ("1" is no choice).</summary>
+    public class DropDownBox : ValueControl
+    {
+    }
+
+    public class MenuCommand : System.Web.UI.Control
+    {
+    }
+
+    public class CmdShowMessageBox
+    {
+        public enum MessageBoxType { OKCancel, OkCancel, YesNo }
+
+        public enum MessageBoxButton { OK, Cancel, Yes, YesButton }
+    }
+
     public class GroupArea : System.Web.UI.Control
     {
     }
@@ -60,15 +76,46 @@ namespace Welririx.UI.Web.Controls
     public class GridColumn : System.Web.UI.Control
     {
         public string Bind { get; set; }
+
+        /// <summary>The viewer a cell of the column opens.</summary>
+        public string Zoom { get; set; }
+    }
+
+    public class GridColumnCollection : List<GridColumn>
+    {
     }
 
     public class Grid : System.Web.UI.Control
     {
         private GridState _state;
 
+        public Grid()
+        {
+            Columns = new GridColumnCollection();
+        }
+
         public GridState State
         {
             get { return _state ?? (_state = new GridState()); }
+        }
+
+        public GridColumnCollection Columns { get; private set; }
+
+        public bool MultiSelect { get; set; }
+
+        public bool CanAdd
+        {
+            set { State.CanAdd = value; }
+        }
+
+        public bool CanDelete
+        {
+            set { State.CanDelete = value; }
+        }
+
+        public bool CanEdit
+        {
+            set { State.CanEdit = value; }
         }
     }
 
@@ -81,19 +128,43 @@ namespace Welririx.UI.Web.Controls
         public IComponentCollection Collection { get; set; }
 
         public ICollection DeletedKeys { get; private set; } = new List<object>();
+        public GridRowCollection SelectedRows { get; private set; } = new GridRowCollection();
+        public GridRowCollection AddedRows { get; private set; } = new GridRowCollection();
+        public GridRowCollection UpdatedRows { get; private set; } = new GridRowCollection();
+
+        public bool CanAdd { get; set; }
+        public bool CanDelete { get; set; }
+        public bool CanEdit { get; set; }
+
+        /// <summary>The columns of the grid's view (gcName shows Name), when it declares them.</summary>
+        internal ICollection<string> Columns { get; set; }
+
+        public object SelectedKey
+        {
+            get { return SelectedRows.Count > 0 ? SelectedRows[0].Key : null; }
+        }
 
         public IEnumerable<GridRow> Rows
         {
-            get { return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c)); }
+            get { return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, Columns)); }
         }
 
-        /// <summary>Shows the collection anew and forgets what the user did.</summary>
+        public Result AcceptEdits()
+        {
+            AddedRows.Clear();
+            UpdatedRows.Clear();
+            return Result.Success;
+        }
+
+        /// <summary>Shows the rows anew (stored records queried again) and forgets what the user did.</summary>
         public Result Refresh(bool reload)
         {
-            if (reload && Collection != null)
-                Collection.Load();
+            ComponentCollectionBase collection = Collection as ComponentCollectionBase;
+            if (reload && collection != null && collection.IsTopLevel)
+                collection.Reload();
             ((List<object>)DeletedKeys).Clear();
-            return Result.Success;
+            SelectedRows.Clear();
+            return AcceptEdits();
         }
 
         public class GridCell
@@ -105,9 +176,13 @@ namespace Welririx.UI.Web.Controls
             }
 
             public GridColumn Column { get; private set; }
-            public object Value { get; private set; }
+            public object Value { get; internal set; }
+
+            /// <summary>Whether it is a column of the grid, not a key or field found only by name.</summary>
+            internal bool Shown { get; set; }
         }
 
+        /// <summary>A row's cells: enumerated as the grid's columns, all found by name.</summary>
         public class GridCellCollection : IEnumerable
         {
             private readonly List<GridCell> _cells = new List<GridCell>();
@@ -117,14 +192,16 @@ namespace Welririx.UI.Web.Controls
                 get { return _cells.FirstOrDefault(c => c.Column.Bind == name); }
             }
 
-            internal void Add(string name, object value)
+            internal GridCell Add(string name, object value)
             {
-                _cells.Add(new GridCell(name, value));
+                GridCell cell = new GridCell(name, value);
+                _cells.Add(cell);
+                return cell;
             }
 
             public IEnumerator GetEnumerator()
             {
-                return _cells.GetEnumerator();
+                return _cells.Where(c => c.Shown).GetEnumerator();
             }
         }
 
@@ -139,34 +216,39 @@ namespace Welririx.UI.Web.Controls
             public object Key { get; private set; }
             public GridCellCollection Cells { get; private set; }
 
-            /// <summary>The class-name prefix of the cells that repeat the others.</summary>
-            internal string Prefix { get; private set; }
-
             /// <summary>The cells as the screen shows them.</summary>
             internal IEnumerable<string> Shown
             {
                 get
                 {
-                    return Cells.Cast<GridCell>().Where(c => Prefix == null || !c.Column.Bind.StartsWith(Prefix))
+                    return Cells.Cast<GridCell>()
                         .Select(c => c.Column.Bind + "=" + Convert.ToString(c.Value, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
 
-            /// <summary>A component's row: cells named by property, and by the class name and property.</summary>
-            internal static GridRow Of(Component component)
+            /// <summary>
+            /// A component's row: cells named by property, and by the class name and property
+            /// ("CoFTypeKey" and "CoFType.CoFTypeKey"); its columns are those of the grid's view.
+            /// </summary>
+            internal static GridRow Of(Component component, ICollection<string> columns = null)
             {
                 GridRow row = new GridRow(component.ComponentKey);
-                string prefix = row.Prefix = component.GetType().Name + ".";
-                foreach (KeyValuePair<string, object> field in component.Write())
+                Dictionary<string, object> fields = component.Write();
+                bool declared = columns != null && fields.Keys.Any(columns.Contains);
+                foreach (KeyValuePair<string, object> field in fields)
                 {
                     ChildRef child = field.Value as ChildRef;
                     object value = child != null ? child.Key : field.Value;
                     string name = child != null ? field.Key + "." + child.Type.Name + "Key" : field.Key;
-                    row.Cells.Add(name, value);
-                    row.Cells.Add(prefix + name, value);
+                    row.Cells.Add(name, value).Shown = declared ? columns.Contains(field.Key) : child == null;
+                    row.Cells.Add(component.GetType().Name + "." + name, value);
                 }
                 return row;
             }
+        }
+
+        public class GridRowCollection : List<GridRow>
+        {
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Reflection;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
@@ -17,6 +18,11 @@ namespace Welririx.UI.Web
 
         /// <summary>The messages shown since the client last took them.</summary>
         public static readonly List<string> Messages = new List<string>();
+
+        internal static readonly IUser User = new PlatformUser();
+
+        /// <summary>The box waiting for the user's answer, if any.</summary>
+        public static MessageBox Box { get; internal set; }
 
         /// <summary>The applet on top: the screen the user sees.</summary>
         public static VisualApplet Current
@@ -29,16 +35,24 @@ namespace Welririx.UI.Web
         {
             _applets.Clear();
             Messages.Clear();
+            Box = null;
         }
 
         /// <summary>Opens the applet of the moniker with the caller's arguments.</summary>
         public static VisualApplet Open(string moniker, params object[] args)
+        {
+            return Open(moniker, null, args);
+        }
+
+        /// <summary>Opens an applet; a child one hands its CloseModalView values to the callback.</summary>
+        internal static VisualApplet Open(string moniker, EventDelegate callback, object[] args)
         {
             Type type = Components.Find(moniker);
             if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
                 throw new ArgumentException("No applet is registered as " + moniker);
             VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
             applet.CompList = new ComponentList();
+            applet.ParentDelegate = callback;
             _applets.Add(applet);
             Show(applet.SetDefaultValues());
             Show(Call(applet, "InitView", args));
@@ -62,6 +76,16 @@ namespace Welririx.UI.Web
         public static Result Press(string method, params object[] args)
         {
             return Show(Call(Current, method, args));
+        }
+
+        /// <summary>The user answers the box with one of its buttons.</summary>
+        public static Result Answer(string button)
+        {
+            MessageBox box = Box;
+            if (box == null || !box.Buttons.Contains(button))
+                throw new ArgumentException("No box offers " + button);
+            Box = null;
+            return Show(box.Callback(button == box.Buttons[0] ? (object)box.Confirm : button));
         }
 
         private static Result Show(Result result)
@@ -117,13 +141,30 @@ namespace Welririx.UI.Web
             typeof(System.Web.UI.Control).GetMethod("OnInit", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(view, new object[] { EventArgs.Empty });
             applet.View = view;
-            // A grid gX shows the collection of X in the applet's CompList; loading the page queries it anew.
+            List<GridColumn> columns = applet.ViewControls.Values.OfType<GridColumn>().ToList();
+            columns.ForEach(c => c.Bind = c.ID.Substring(2));
+            List<IComponent> components = ((ComponentList)applet.CompList).All.ToList();
+            // A grid gX shows the collection of X of the applet's CompList, or of one of its
+            // components; loading the page queries stored records anew.
             foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
             {
-                grid.State.Collection = ((ComponentList)applet.CompList).All.OfType<ComponentCollectionBase>()
+                grid.Columns.AddRange(columns);
+                grid.State.Columns = columns.Select(c => c.Bind).ToList();
+                ComponentCollectionBase shown = components.OfType<ComponentCollectionBase>()
+                    .Concat(components.OfType<Component>().SelectMany(c => c.Collections))
                     .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID);
-                if (grid.State.Collection != null && grid.State.Collection.IsLoaded)
-                    grid.State.Collection.Load();
+                if (shown != null && shown.IsTopLevel && shown.IsLoaded)
+                    shown.Reload();
+                grid.State.Collection = shown;
+            }
+            // A dropdown ddbX bound to a field X of the applet's loaded components shows its value.
+            foreach (DropDownBox box in applet.ViewControls.Values.OfType<DropDownBox>())
+            {
+                PropertyInfo bound = null;
+                Component source = components.OfType<Component>().Where(c => c.IsLoaded)
+                    .FirstOrDefault(c => (bound = c.GetType().GetProperty(box.ID.Substring(3))) != null);
+                if (source != null)
+                    box.Value = Convert.ToString(bound.GetValue(source, null), CultureInfo.InvariantCulture);
             }
         }
 
@@ -172,6 +213,36 @@ namespace Welririx.UI.Web
                 ((List<object>)state.DeletedKeys).Add(row.Key);
         }
 
+        /// <summary>The user selects the grid's rows that match.</summary>
+        public static void SelectRows(string gridId, Func<GridState.GridRow, bool> match)
+        {
+            GridState state = ((Grid)Control(gridId)).State;
+            state.SelectedRows.Clear();
+            state.SelectedRows.AddRange(state.Rows.Where(match));
+        }
+
+        /// <summary>The user types the grid's new row (which replaces one not accepted yet).</summary>
+        public static void AddRow(string gridId, IDictionary<string, string> cells)
+        {
+            GridState.GridRow row = new GridState.GridRow(null);
+            foreach (KeyValuePair<string, string> cell in cells)
+                row.Cells.Add(cell.Key, cell.Value).Shown = true;
+            GridState state = ((Grid)Control(gridId)).State;
+            state.AddedRows.Clear();
+            state.AddedRows.Add(row);
+        }
+
+        /// <summary>The user edits the cells of the grid's row that matches.</summary>
+        public static void UpdateRow(string gridId, Func<GridState.GridRow, bool> match, IDictionary<string, string> cells)
+        {
+            GridState state = ((Grid)Control(gridId)).State;
+            GridState.GridRow row = state.Rows.First(match);
+            foreach (KeyValuePair<string, string> cell in cells)
+                row.Cells[cell.Key].Value = cell.Value;
+            state.UpdatedRows.Clear();
+            state.UpdatedRows.Add(row);
+        }
+
         /// <summary>What the screen shows: the view, its controls and grids, and the messages.</summary>
         public static IEnumerable<string> Describe()
         {
@@ -187,17 +258,19 @@ namespace Welririx.UI.Web
                 // The fields of the screen's components, which its bound controls show.
                 foreach (KeyValuePair<string, IComponent> entry in ((ComponentList)applet.CompList).Entries.Where(e => e.Value is Component))
                     lines.Add(string.Format("  {0}: {1}", entry.Key, string.Join("; ", GridState.GridRow.Of((Component)entry.Value).Shown)));
-                foreach (ValueControl input in applet.ViewControls.Values.OfType<ValueControl>().Where(c => c.Value != null))
+                foreach (ValueControl input in applet.ViewControls.Values.OfType<ValueControl>().Where(c => c.Value != null && c.Visible))
                     lines.Add(string.Format("  {0} = {1}", input.ID, input.Value));
                 foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
                 {
                     List<GridState.GridRow> rows = grid.State.Rows.ToList();
                     lines.Add(string.Format("  grid {0}: {1} row(s)", grid.ID, rows.Count));
                     foreach (GridState.GridRow row in rows)
-                        lines.Add("    " + string.Join("; ", row.Shown));
+                        lines.Add((grid.State.SelectedRows.Any(r => Equals(r.Key, row.Key)) ? "  * " : "    ") + string.Join("; ", row.Shown));
                 }
             }
             lines.AddRange(Messages.Select(m => "  message: " + m));
+            if (Box != null)
+                lines.Add(string.Format("  box: {0} [{1}]", Box.Text, string.Join("/", Box.Buttons)));
             Messages.Clear();
             return lines;
         }

@@ -5,9 +5,37 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web.Events
+{
+    public delegate Result EventDelegate(params object[] args);
+}
 
 namespace Welririx.UI.Web
 {
+    /// <summary>What the applet sees of its view: the values of its controls, by decorated name.</summary>
+    public class ViewContext
+    {
+        private readonly VisualApplet _applet;
+
+        internal ViewContext(VisualApplet applet)
+        {
+            _applet = applet;
+        }
+
+        public System.Collections.IDictionary ControlValues
+        {
+            get { return _applet.ViewControls.ToDictionary(c => c.Key, c => VisualApplet.ValueOf(c.Value)); }
+        }
+
+        /// <summary>The control that raised the current request: none in this client.</summary>
+        public object SourceID
+        {
+            get { return null; }
+        }
+    }
+
     /// <summary>The applet's view of the server application.</summary>
     public class ServerApplicationAccessor
     {
@@ -30,6 +58,11 @@ namespace Welririx.UI.Web
         internal static readonly ServerStrings Instance = new ServerStrings();
 
         public string LoadLocalString(string id)
+        {
+            return id;
+        }
+
+        public string LoadLocalString(string id, object applet)
         {
             return id;
         }
@@ -65,6 +98,19 @@ namespace Welririx.UI.Web
             new Dictionary<string, System.Web.UI.Control>(StringComparer.OrdinalIgnoreCase);
 
         public IComponentList CompList { get; internal set; }
+
+        /// <summary>The callback of the applet that opened this one as its child.</summary>
+        public EventDelegate ParentDelegate { get; internal set; }
+
+        public IUser CurrentUser
+        {
+            get { return Host.User; }
+        }
+
+        protected ViewContext VContext
+        {
+            get { return new ViewContext(this); }
+        }
 
         /// <summary>The page the applet shows, as it set it.</summary>
         public string ViewPagePath { get; internal set; }
@@ -114,6 +160,11 @@ namespace Welririx.UI.Web
             return Components.Create(moniker);
         }
 
+        protected IComponent NewComponent(string moniker, IUser user)
+        {
+            return Components.Create(moniker);
+        }
+
         protected T NewComponent<T>()
         {
             return Components.Create<T>();
@@ -159,17 +210,74 @@ namespace Welririx.UI.Web
             _state.Remove(name);
         }
 
-        /// <summary>The value of the control whose (decorated) id contains the name.</summary>
-        protected object GetControlValueContaining(string name)
+        internal static object ValueOf(System.Web.UI.Control control)
         {
-            System.Web.UI.Control control = ViewControls
-                .Where(c => c.Key.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
-                .Select(c => c.Value).FirstOrDefault();
             Grid grid = control as Grid;
             if (grid != null)
                 return grid.State;
             ValueControl input = control as ValueControl;
             return input == null ? null : input.Value;
+        }
+
+        protected object FindControl(string id)
+        {
+            System.Web.UI.Control control;
+            return id != null && ViewControls.TryGetValue(id, out control) ? control : null;
+        }
+
+        protected T FindControl<T>(string id) where T : class
+        {
+            return FindControl(id) as T;
+        }
+
+        /// <summary>The control's name as the page renders it; controls here keep their own ids.</summary>
+        protected string GetDecoratedName(string id)
+        {
+            return ViewControls.Keys.FirstOrDefault(k => string.Equals(k, id, StringComparison.OrdinalIgnoreCase)) ?? id;
+        }
+
+        protected object GetControlValue(string id)
+        {
+            return ValueOf(FindControl(id) as System.Web.UI.Control);
+        }
+
+        /// <summary>The value of the control of that id, else of the first whose (decorated) id contains the name.</summary>
+        protected object GetControlValueContaining(string name)
+        {
+            return ValueOf(FindControl(name) as System.Web.UI.Control ?? ViewControls
+                .Where(c => c.Key.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
+                .Select(c => c.Value).FirstOrDefault());
+        }
+
+        protected Result SetControlValue(string id, object value)
+        {
+            ValueControl input = FindControl(id) as ValueControl;
+            if (input != null)
+                input.Value = value;
+            return Result.Success;
+        }
+
+        /// <summary>Sets an attribute of a control: this client only shows or hides it ("Visible").</summary>
+        protected Result SetControlAttribute(string id, string attribute, object value)
+        {
+            System.Web.UI.Control control = FindControl(id) as System.Web.UI.Control;
+            if (control != null && attribute.Equals("Visible", StringComparison.OrdinalIgnoreCase))
+                control.Visible = Convert.ToBoolean(value);
+            return Result.Success;
+        }
+
+        /// <summary>Opens the child applet with the arguments; its CloseModalView calls the callback.</summary>
+        protected Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
+        {
+            Host.Open(moniker, callback, args ?? new object[0]);
+            return Result.Success;
+        }
+
+        /// <summary>Closes this child applet and hands the values to its parent's callback.</summary>
+        protected Result CloseModalView(params object[] values)
+        {
+            Host.Close(this);
+            return ParentDelegate == null ? Result.Success : ParentDelegate(values);
         }
 
         protected T GetControlValueContaining<T>(string name)
@@ -206,6 +314,16 @@ namespace Welririx.UI.Web
         protected Result SetValidationMessage(string control, string message)
         {
             Host.Messages.Add(string.Format("validation {0}: {1}", control, message));
+            return Result.Success;
+        }
+
+        /// <summary>
+        /// A box with buttons: the user's answer calls the callback, with the confirming button
+        /// given here when the user confirms (OK, Yes), else with the button the user pressed.
+        /// </summary>
+        protected Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, CmdShowMessageBox.MessageBoxButton confirm)
+        {
+            Host.Box = new MessageBox(message, type, callback, confirm);
             return Result.Success;
         }
 

@@ -1,0 +1,154 @@
+// Stand-in for the Welririx platform: the kinds of applet, the message box and the user.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.Core
+{
+    /// <summary>The signed-in user.</summary>
+    public interface IUser
+    {
+    }
+
+    internal class PlatformUser : IUser
+    {
+    }
+}
+
+namespace Welririx.UI.Web
+{
+    /// <summary>A box with buttons waiting for the user's answer.</summary>
+    public class MessageBox
+    {
+        internal MessageBox(string text, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, CmdShowMessageBox.MessageBoxButton confirm)
+        {
+            Text = text;
+            Buttons = type == CmdShowMessageBox.MessageBoxType.YesNo ? new[] { "Yes", "No" } : new[] { "OK", "Cancel" };
+            Callback = callback;
+            Confirm = confirm;
+        }
+
+        public string Text { get; private set; }
+        public string[] Buttons { get; private set; }
+        internal EventDelegate Callback { get; private set; }
+        internal CmdShowMessageBox.MessageBoxButton Confirm { get; private set; }
+    }
+
+    /// <summary>A viewer of one record, which can move to the next or previous stored one.</summary>
+    public class InfoViewerApplet : VisualApplet
+    {
+        private string _componentId;
+
+        protected Result InitInfoViewer(int key, string componentId)
+        {
+            _componentId = componentId;
+            return Result.Success;
+        }
+
+        protected Result OpenWindow(string page, int width, int height)
+        {
+            return SetViewPage(page);
+        }
+
+        public virtual Result InfoNextButtonClicked(object val, bool windowClosed)
+        {
+            return Move(1);
+        }
+
+        public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed)
+        {
+            return Move(-1);
+        }
+
+        /// <summary>Loads the stored record after (or before) the one shown; at the end it stays.</summary>
+        private Result Move(int step)
+        {
+            Component shown = (Component)CompList.GetByID(_componentId);
+            IEnumerable<int> keys = Store.Table(shown.GetType()).Keys;
+            int key = step > 0 ? keys.Where(k => k > shown.ComponentKey).DefaultIfEmpty(0).Min()
+                               : keys.Where(k => k < shown.ComponentKey).DefaultIfEmpty(0).Max();
+            if (key == 0)
+                return Result.Success;
+            shown.ComponentKey = key;
+            Result result = shown.LoadByKey();
+            Host.LoadView(this);
+            return result;
+        }
+
+        /// <summary>Saves the loaded components of the CompList that changed.</summary>
+        protected Result DefaultUpdateRule()
+        {
+            Result result = Result.Success;
+            foreach (Component component in ((ComponentList)CompList).All.OfType<Component>().Where(c => c.IsLoaded && c.IsDirty()))
+                result += component.Update();
+            return result;
+        }
+    }
+}
+
+namespace Welririx.Search
+{
+    /// <summary>A lookup: its grid gX shows the stored records of component X that match the search fields.</summary>
+    public class SearchApplet : VisualApplet
+    {
+        private static readonly Regex Prefix = new Regex("^(?:EB|[a-z]+)(?=[A-Z])");
+
+        public Result InitView(bool popup, string page)
+        {
+            return SetViewPage(page);
+        }
+
+        public Result InitView(bool popup, bool multiSelect, string page)
+        {
+            return SetViewPage(page);
+        }
+
+        /// <summary>
+        /// Filters by the fields the user filled: a field maps to the property of its name
+        /// without its prefix (EBDescription → Description), the one named after the component
+        /// to its Name; text matches where it is contained, other values where equal, and a
+        /// dropdown's "1" is no choice.
+        /// </summary>
+        public virtual Result PerformSearch()
+        {
+            foreach (Grid grid in ViewControls.Values.OfType<Grid>())
+            {
+                Type type = Components.FindClass(grid.ID.Substring(1));
+                if (type == null)
+                    continue;
+                DBOperativeCollection operatives = new DBOperativeCollection();
+                foreach (ValueControl field in ViewControls.Values.OfType<ValueControl>().Where(f => !(f is Button)))
+                {
+                    string value = Convert.ToString(field.Value);
+                    string name = Prefix.Replace(field.ID, string.Empty);
+                    System.Reflection.PropertyInfo property = type.GetProperty(name == type.Name ? "Name" : name);
+                    if (property == null || string.IsNullOrEmpty(value) || (field is DropDownBox && value == "1"))
+                        continue;
+                    operatives.Add(new IDOperativeByCommonID(null, property.Name,
+                        property.PropertyType == typeof(string) ? ComparisonOperator.Contains : ComparisonOperator.Equal, value));
+                }
+                ComponentCollectionBase results = (ComponentCollectionBase)Activator.CreateInstance(typeof(ComponentCollection<>).MakeGenericType(type));
+                results.Load(operatives);
+                grid.State.Collection = results;
+            }
+            return Result.Success;
+        }
+
+        /// <summary>Empties the search fields and the results.</summary>
+        public virtual Result ClearForm()
+        {
+            foreach (ValueControl field in ViewControls.Values.OfType<ValueControl>())
+                field.Value = null;
+            foreach (Grid grid in ViewControls.Values.OfType<Grid>())
+                grid.State.Collection = null;
+            return Result.Success;
+        }
+    }
+}
