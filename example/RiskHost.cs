@@ -52,8 +52,12 @@ namespace RiskHost
                 foreach (string field in parts[1].Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     string[] pair = field.Split(new[] { '=' }, 2);
-                    PropertyInfo property = record.GetType().GetProperty(pair[0]);
-                    property.SetValue(record, Convert.ChangeType(pair[1], property.PropertyType), null);
+                    object target = record;
+                    string[] path = pair[0].Split('.');
+                    foreach (string name in path.Take(path.Length - 1))
+                        target = target.GetType().GetProperty(name).GetValue(target, null);
+                    PropertyInfo property = target.GetType().GetProperty(path.Last());
+                    property.SetValue(target, Convert.ChangeType(pair[1], property.PropertyType), null);
                 }
                 // A record that names its key keeps it (risk book 1); the others get the next key.
                 if (((Component)record).ComponentKey > 0)

@@ -152,3 +152,36 @@ namespace Welririx.Search
         }
     }
 }
+
+namespace Welririx.UI.Web
+{
+    /// <summary>A plain picker over the stored records of one component; the picked row's grid state goes back.</summary>
+    public class PopupSearchApplet : Welririx.Search.SearchApplet
+    {
+        private string _column;
+
+        public Result InitView(string moniker, string column)
+        {
+            _column = column.Substring(column.LastIndexOf('.') + 1);
+            Result result = SetViewPage("/Search/PopupSearch.ascx");
+            ComponentCollectionBase records = (ComponentCollectionBase)Activator.CreateInstance(
+                typeof(ComponentCollection<>).MakeGenericType(Components.Find(moniker)));
+            result += records.Load();
+            FindControl<Grid>("gResults").State.Collection = records;
+            return result;
+        }
+
+        public Result OnSelect()
+        {
+            GridState results = (GridState)GetControlValue("gResults");
+            if (results.SelectedRows.Count == 0)
+                return OpenMessageBox("Select a row.");
+            return CloseModalView(results, results.SelectedRows[0].Cells[_column].Value);
+        }
+    }
+
+    public class PopupSearch : System.Web.UI.UserControl
+    {
+        protected Grid gResults;
+    }
+}

@@ -1,5 +1,10 @@
-// Stand-in for the Welririx platform: the asset registry's records that the module reads.
+// Stand-in for the Welririx platform: the asset registry's records that the module reads, and
+// the platform's lookups over them.
+using System.Linq;
+using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Search;
+using Welririx.UI.Web.Controls;
 
 namespace Welririx.AssetManagement
 {
@@ -14,5 +19,104 @@ namespace Welririx.AssetManagement
     {
         public int RiskBookKey { get; set; }
         public string Name { get; set; }
+    }
+
+    /// <summary>An asset type: its code (100 is Roadway) is its key.</summary>
+    public interface IAssetType : IComponent
+    {
+        int AssetType { get; set; }
+        string ComponentTypeCode { get; set; }
+        string Description { get; set; }
+    }
+
+    public class AssetTypeDefinition : Component, IAssetType
+    {
+        protected override string KeyName
+        {
+            get { return "AssetType"; }
+        }
+
+        public int AssetType { get; set; }
+        public string ComponentTypeCode { get; set; }
+        public string Description { get; set; }
+    }
+
+    public interface IAssetTypeCollection : IComponent
+    {
+    }
+
+    public class AssetTypeCollection : ComponentCollection<AssetTypeDefinition>, IAssetTypeCollection
+    {
+    }
+
+    public interface IAssetGroup : IComponent
+    {
+        int GroupKey { get; set; }
+        string AssetGroupID { get; set; }
+        string Description { get; set; }
+    }
+
+    public class AssetGroup : Component, IAssetGroup
+    {
+        protected override string KeyName
+        {
+            get { return "GroupKey"; }
+        }
+
+        protected override string IDName
+        {
+            get { return "AssetGroupID"; }
+        }
+
+        public int GroupKey { get; set; }
+        public string AssetGroupID { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>A failure definition: a way assets of one type fail. Its moniker is "Welririx.AssetManagement.Failure".</summary>
+    public interface IFailure : IComponent
+    {
+        int FailureDefinitionKey { get; set; }
+        string Failure { get; set; }
+        IAssetType AssetType { get; }
+    }
+
+    public class FailureDefinition : Component, IFailure
+    {
+        protected override string IDName
+        {
+            get { return "Failure"; }
+        }
+
+        public int FailureDefinitionKey { get; set; }
+        public string Failure { get; set; }
+        public IAssetType AssetType { get; private set; } = new AssetTypeDefinition();
+    }
+
+    /// <summary>The platform's asset-group lookup: as a picker it returns the picked groups' keys.</summary>
+    public class AssetGroupLookupApplet : SearchApplet
+    {
+        public override Result InitView()
+        {
+            return InitView(false, "/Asset/AssetGroup_Lookup.ascx");
+        }
+
+        public Result InitView(bool multiSelect, bool lazy)
+        {
+            return InitView(true, multiSelect, "/Asset/AssetGroup_Lookup.ascx") + PerformSearch();
+        }
+
+        public Result OnSelect()
+        {
+            GridState groups = (GridState)GetControlValue("gAssetGroup");
+            return CloseModalView(groups.SelectedRows.Select(r => r.Key).ToArray());
+        }
+    }
+
+    public class AssetGroup_Lookup : System.Web.UI.UserControl
+    {
+        protected EditBox EBAssetGroupID;
+        protected EditBox EBDescription;
+        protected Grid gAssetGroup;
     }
 }

@@ -84,7 +84,9 @@ namespace Welririx.Core.Business
         private static readonly Dictionary<string, Type> _monikers = new Dictionary<string, Type>
         {
             // The platform's event handlers are its formulas; no class may take the name EventHandler there.
-            { "Welririx.Core.EventHandler", typeof(FormulaHandler) }
+            { "Welririx.Core.EventHandler", typeof(FormulaHandler) },
+            // A failure definition's name is its field Failure, which its class can't share.
+            { "Welririx.AssetManagement.Failure", typeof(Welririx.AssetManagement.FailureDefinition) }
         };
 
         public static Type Find(string fullName)
@@ -259,7 +261,19 @@ namespace Welririx.Core.Business
             get
             {
                 return Properties.Where(p => typeof(IComponentCollection).IsAssignableFrom(p.PropertyType))
-                    .Select(p => (ComponentCollectionBase)p.GetValue(this, null));
+                    .Select(p => { ComponentCollectionBase c = (ComponentCollectionBase)p.GetValue(this, null); c.Name = p.Name; return c; });
+            }
+        }
+
+        /// <summary>The child components, by property name.</summary>
+        internal IEnumerable<KeyValuePair<string, Component>> Children
+        {
+            get
+            {
+                return Properties.Where(p => typeof(Component).IsAssignableFrom(p.PropertyType) || (p.PropertyType.IsInterface
+                        && typeof(IComponent).IsAssignableFrom(p.PropertyType) && !typeof(IComponentCollection).IsAssignableFrom(p.PropertyType)))
+                    .Select(p => new KeyValuePair<string, Component>(p.Name, p.GetValue(this, null) as Component))
+                    .Where(c => c.Value != null);
             }
         }
 
@@ -439,6 +453,12 @@ namespace Welririx.Core.Business
         public abstract Type ItemType { get; }
         internal bool Owned { get; set; }
 
+        /// <summary>The name of the owner's property that holds it.</summary>
+        internal string Name { get; set; }
+
+        /// <summary>The items' property that refers to the owner, if any.</summary>
+        internal abstract string OwnerProperty { get; }
+
         /// <summary>Whether it holds stored records of its own, not the children of an owner.</summary>
         internal abstract bool IsTopLevel { get; }
 
@@ -484,11 +504,7 @@ namespace Welririx.Core.Business
         {
             Clear();
             foreach (Component item in (IEnumerable)source)
-            {
-                Component copy = (Component)NewChild();
-                copy.CopyFrom(item);
-                Add(copy);
-            }
+                ((Component)NewChild()).CopyFrom(item);
             return Result.Success;
         }
     }
@@ -525,6 +541,11 @@ namespace Welririx.Core.Business
         internal override bool IsTopLevel
         {
             get { return _owner == null; }
+        }
+
+        internal override string OwnerProperty
+        {
+            get { return _ownerProperty; }
         }
 
         internal override void Reload()
@@ -574,11 +595,13 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
+        /// <summary>A new item, added to the collection.</summary>
         public override IComponent NewChild()
         {
             T item = new T();
             if (_owner != null)
                 OwnerOf(item).ComponentKey = _owner.ComponentKey;
+            _items.Add(item);
             return item;
         }
 

@@ -13,6 +13,9 @@ namespace Welririx.UI.Web.Controls
     public class Page : System.Web.UI.Page
     {
         public string HeaderTitle { get; set; }
+
+        /// <summary>The file name of the page.</summary>
+        public string ViewPage { get; internal set; }
     }
 
     public class InfoViewerPage : Page
@@ -146,7 +149,11 @@ namespace Welririx.UI.Web.Controls
 
         public IEnumerable<GridRow> Rows
         {
-            get { return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, Columns)); }
+            get
+            {
+                string owner = Collection == null ? null : ((ComponentCollectionBase)Collection).OwnerProperty;
+                return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, Columns, owner));
+            }
         }
 
         public Result AcceptEdits()
@@ -228,13 +235,20 @@ namespace Welririx.UI.Web.Controls
 
             /// <summary>
             /// A component's row: cells named by property, and by the class name and property
-            /// ("CoFTypeKey" and "CoFType.CoFTypeKey"); its columns are those of the grid's view.
+            /// ("CoFTypeKey" and "CoFType.CoFTypeKey"), and its children's fields ("CoFType.Name").
+            /// Its columns are those of the grid's view (own fields first, else children's but its owner's);
+            /// without them, its own values and its children's names.
             /// </summary>
-            internal static GridRow Of(Component component, ICollection<string> columns = null)
+            internal static GridRow Of(Component component, ICollection<string> columns = null, string owner = null)
             {
                 GridRow row = new GridRow(component.ComponentKey);
                 Dictionary<string, object> fields = component.Write();
-                bool declared = columns != null && fields.Keys.Any(columns.Contains);
+                // A child that is only a key shows its stored record, as the grid's data source would.
+                List<KeyValuePair<string, object>> childFields = component.Children.Where(c => c.Key != owner)
+                    .SelectMany(c => ((c.Value.IsLoaded ? null : Store.Get(c.Value.GetType(), c.Value.ComponentKey)) ?? c.Value.Write())
+                        .Where(f => !(f.Value is ChildRef))
+                        .Select(f => new KeyValuePair<string, object>(c.Key + "." + f.Key, f.Value))).ToList();
+                bool declared = columns != null && fields.Keys.Concat(childFields.Select(f => f.Key.Substring(f.Key.IndexOf('.') + 1))).Any(columns.Contains);
                 foreach (KeyValuePair<string, object> field in fields)
                 {
                     ChildRef child = field.Value as ChildRef;
@@ -242,6 +256,13 @@ namespace Welririx.UI.Web.Controls
                     string name = child != null ? field.Key + "." + child.Type.Name + "Key" : field.Key;
                     row.Cells.Add(name, value).Shown = declared ? columns.Contains(field.Key) : child == null;
                     row.Cells.Add(component.GetType().Name + "." + name, value);
+                }
+                foreach (KeyValuePair<string, object> field in childFields.Where(f => row.Cells[f.Key] == null))
+                {
+                    string name = field.Key.Substring(field.Key.IndexOf('.') + 1);
+                    row.Cells.Add(field.Key, field.Value).Shown = declared
+                        ? columns.Contains(name) && !fields.ContainsKey(name) && !row.Cells.Cast<GridCell>().Any(c => c.Column.Bind.EndsWith("." + name))
+                        : name == "Name";
                 }
                 return row;
             }

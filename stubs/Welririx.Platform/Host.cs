@@ -55,7 +55,10 @@ namespace Welririx.UI.Web
             applet.ParentDelegate = callback;
             _applets.Add(applet);
             Show(applet.SetDefaultValues());
-            Show(Call(applet, "InitView", args));
+            // The caller's arguments go to the InitView that takes them; the others are the popup's
+            // settings (multi-select, title, size), and the applet gets InitView().
+            bool taken = type.GetMethods().Any(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
+            Show(Call(applet, "InitView", taken ? args : new object[0]));
             Show(applet.InitialLoad());
             return applet;
         }
@@ -144,15 +147,15 @@ namespace Welririx.UI.Web
             List<GridColumn> columns = applet.ViewControls.Values.OfType<GridColumn>().ToList();
             columns.ForEach(c => c.Bind = c.ID.Substring(2));
             List<IComponent> components = ((ComponentList)applet.CompList).All.ToList();
-            // A grid gX shows the collection of X of the applet's CompList, or of one of its
-            // components; loading the page queries stored records anew.
+            // A grid gX shows the collection of X (or named X or Xs) of the applet's CompList, or of one
+            // of its components; loading the page queries stored records anew.
             foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
             {
                 grid.Columns.AddRange(columns);
                 grid.State.Columns = columns.Select(c => c.Bind).ToList();
                 ComponentCollectionBase shown = components.OfType<ComponentCollectionBase>()
                     .Concat(components.OfType<Component>().SelectMany(c => c.Collections))
-                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID);
+                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID || "g" + c.Name == grid.ID || "g" + c.Name == grid.ID + "s");
                 if (shown != null && shown.IsTopLevel && shown.IsLoaded)
                     shown.Reload();
                 grid.State.Collection = shown;

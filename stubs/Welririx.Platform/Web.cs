@@ -183,6 +183,31 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
+        /// <summary>The page shown, as its file name.</summary>
+        protected Page Page
+        {
+            get { return new Page { ViewPage = System.IO.Path.GetFileName(ViewPagePath) }; }
+        }
+
+        protected Result OpenModalWindow(string page, int width, int height, string title)
+        {
+            return SetViewPage(page);
+        }
+
+        /// <summary>Opens a picker: the lookup applet the moniker names, else one over the component it names.</summary>
+        protected Result SystemPopupSearch(string moniker, string column, EventDelegate callback)
+        {
+            bool applet = typeof(VisualApplet).IsAssignableFrom(Components.Find(moniker));
+            Host.Open(applet ? moniker : typeof(PopupSearchApplet).FullName, callback, applet ? new object[0] : new object[] { moniker, column });
+            return Result.Success;
+        }
+
+        /// <summary>Leaves the screen for the home page.</summary>
+        protected Result ReturnToHomePage()
+        {
+            return CloseView();
+        }
+
         protected Result CloseView()
         {
             Host.Close(this);
@@ -297,7 +322,7 @@ namespace Welririx.UI.Web
             Result result = Result.Success;
             foreach (object key in gridState.DeletedKeys)
             {
-                Component record = (Component)gridState.Collection.NewChild();
+                Component record = (Component)Activator.CreateInstance(((ComponentCollectionBase)gridState.Collection).ItemType);
                 record.ComponentKey = (int)key;
                 result += record.LoadByKey();
                 result += record.Delete();

@@ -23,6 +23,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected EditBox EBCoFMultiplier;
 		protected EditBox EBFormula;
 		protected EditBox EBValue;
+		protected DropDownBox ddbMethod;
 		protected GridColumn gcGroupKey;
 		protected GridColumn gcName;
 		protected GridColumn gcDesc;

@@ -153,7 +153,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				{
 					string str = LoadLocalString("CoFGroupSaved", "CoFGroupSaved");
 					result += OpenMessageBox( str );
-					result += CloseView();
+					result += CloseModalView();
 				}
 			}
 			return result;

@@ -11,6 +11,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 	{
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
 		protected Welririx.UI.Web.Controls.EditBox EBCoFGroup;
+		protected Welririx.UI.Web.Controls.Grid gCoFType;
 	
 		protected void Page_Load(object sender, System.EventArgs e)
 		{

@@ -22,6 +22,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected Welririx.UI.Web.Controls.Button btnClear;
 		protected Welririx.UI.Web.Controls.Button btnClose;
 		protected Welririx.UI.Web.Controls.Grid gAnalysis;
+		protected Welririx.UI.Web.Controls.Grid gCoFGroup;
 		protected Welririx.UI.Web.Controls.SearchGridLayout sglNeedsAnalysis;
 	
 		private void Page_Load(object sender, System.EventArgs e)

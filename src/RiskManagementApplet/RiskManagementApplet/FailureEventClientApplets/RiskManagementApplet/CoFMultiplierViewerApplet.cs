@@ -19,7 +19,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
         private const String _COFMULTI = "CoFMultiplier";
         private const string _ISASSETADD = "IsAssetAdd";
-        protected const string _PAGE_VIEWER = "/Configuration/CoFMultiplier_Viewer.aspx";
+        protected const string _PAGE_VIEWER = "/Configuration/CoFMulitplier_Viewer.aspx";
         protected const string _COMPONENT_COFMULTI = "Welririx.AssetManagement.Risk.Mgmt.CoFMultiplier";
         protected const string _COMPONENT_ASSETCOFGROUP = "Welririx.AssetManagement.Risk.Mgmt.AssetTypeCoFGroup";        
         protected const string _APPLET_FORMULA_POPUP = "Welririx.EventMaintenance.FormulaPopupApplet";
@@ -380,7 +380,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 {
                     String sRequired = "CoFMNameExists";
                     sReqMessage = LoadLocalString(sRequired, "CoFMNameExists");
-                    oResult += SetValidationMessage("EBCoFGroup", sReqMessage);
+                    oResult += SetValidationMessage("EBCoFMultiplier", sReqMessage);
                 }
             }
             return oResult;
