@@ -9,6 +9,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     public interface IRiskEventType : IComponent
     {
         int RiskEventTypeKey { get; set; }
+        IPoFType PoFType { get; }
         ICoFGroup CoFGroup { get; }
     }
 
@@ -19,6 +20,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     public class RiskEventType : Component, IRiskEventType
     {
         public int RiskEventTypeKey { get; set; }
+        public IPoFType PoFType { get; private set; } = new PoFType();
         public ICoFGroup CoFGroup { get; private set; } = new CoFGroup();
     }
 

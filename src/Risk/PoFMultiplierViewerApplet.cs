@@ -252,7 +252,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				else
 				{
 					string sError = "PoFMNameExists";
-					result = result + base.SetValidationMessage("EBCoFGroup", base.LoadLocalString(sError, new string[] { sError }));
+					result = result + base.SetValidationMessage("EBPoFMultiplier", base.LoadLocalString(sError, new string[] { sError }));
 				}
 
 			}

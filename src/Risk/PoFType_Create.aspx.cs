@@ -14,6 +14,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected Welririx.UI.Web.Controls.EditBox EBDescription;
 		protected Welririx.UI.Web.Controls.EditBox EBExpiryDate;
 		protected Welririx.UI.Web.Controls.DropDownBox ddbMethod;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbAssetType;
 		protected Welririx.UI.Web.Controls.EditBox EBFormula;
 		protected Welririx.UI.Web.Controls.Grid gAssetType;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssetType;

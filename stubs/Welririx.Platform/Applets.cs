@@ -162,21 +162,24 @@ namespace Welririx.UI.Web
 
         public Result InitView(string moniker, string column)
         {
-            _column = column.Substring(column.LastIndexOf('.') + 1);
+            // The column names the component's class, then the path of the cell ("Failure.Failure").
+            _column = column.Substring(column.IndexOf('.') + 1);
             Result result = SetViewPage("/Search/PopupSearch.ascx");
             ComponentCollectionBase records = (ComponentCollectionBase)Activator.CreateInstance(
                 typeof(ComponentCollection<>).MakeGenericType(Components.Find(moniker)));
             result += records.Load();
             FindControl<Grid>("gResults").State.Collection = records;
+            FindControl<Grid>("gResults").State.Column = _column;
             return result;
         }
 
-        public Result OnSelect()
+        public virtual Result OnSelect()
         {
             GridState results = (GridState)GetControlValue("gResults");
             if (results.SelectedRows.Count == 0)
                 return OpenMessageBox("Select a row.");
-            return CloseModalView(results, results.SelectedRows[0].Cells[_column].Value);
+            GridState.GridCell cell = results.SelectedRows[0].Cells[_column];
+            return CloseModalView(results, cell == null ? null : cell.Value);
         }
     }
 

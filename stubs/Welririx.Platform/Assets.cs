@@ -4,6 +4,7 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Search;
+using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.AssetManagement
@@ -39,6 +40,49 @@ namespace Welririx.AssetManagement
         public int AssetType { get; set; }
         public string ComponentTypeCode { get; set; }
         public string Description { get; set; }
+
+        /// <summary>The moniker of the component its assets are.</summary>
+        public string AssetMoniker { get; set; }
+    }
+
+    public static class BaseClassUtil
+    {
+        /// <summary>The moniker of the component the assets of that type are.</summary>
+        public static string GetAssetMonikerFromTypeCode(int assetType)
+        {
+            AssetTypeDefinition type = new AssetTypeDefinition { AssetType = assetType };
+            return type.LoadByKey().IsNoDataFound ? string.Empty : type.AssetMoniker;
+        }
+    }
+
+    public class UnitType : Component
+    {
+        public int UnitTypeKey { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>An asset of the registry.</summary>
+    public interface IAsset : IComponent
+    {
+        int AssetKey { get; set; }
+        string ID { get; set; }
+        string UnitDesc { get; set; }
+        IAssetType AssetType { get; }
+    }
+
+    public class Asset : Component, IAsset
+    {
+        protected override string IDName
+        {
+            get { return "ID"; }
+        }
+
+        public int AssetKey { get; set; }
+        public string ID { get; set; }
+        public string UnitDesc { get; set; }
+        public IAssetType AssetType { get; private set; } = new AssetTypeDefinition();
+        public UnitType UnitType { get; private set; } = new UnitType();
     }
 
     public interface IAssetTypeCollection : IComponent
@@ -118,5 +162,104 @@ namespace Welririx.AssetManagement
         protected EditBox EBAssetGroupID;
         protected EditBox EBDescription;
         protected Grid gAssetGroup;
+    }
+}
+
+namespace Welririx.AssetManagement.Roadway
+{
+    public interface IElementType : IComponent
+    {
+        int ElementKey { get; set; }
+        string Code { get; set; }
+    }
+
+    public interface ILaneType : IComponent
+    {
+        int LaneKey { get; set; }
+        string Code { get; set; }
+    }
+
+    public interface IMarkingType : IComponent
+    {
+        int MarkingKey { get; set; }
+        string Code { get; set; }
+    }
+
+    /// <summary>A kind of roadway element (pavement, shoulder, ...).</summary>
+    public class ElementType : Component, IElementType
+    {
+        protected override string KeyName
+        {
+            get { return "ElementKey"; }
+        }
+
+        public int ElementKey { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+
+    public class LaneType : Component, ILaneType
+    {
+        protected override string KeyName
+        {
+            get { return "LaneKey"; }
+        }
+
+        public int LaneKey { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+
+    public class MarkingType : Component, IMarkingType
+    {
+        protected override string KeyName
+        {
+            get { return "MarkingKey"; }
+        }
+
+        public int MarkingKey { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>Picks a roadway feature type; the picked one's key goes back.</summary>
+    public abstract class FeatureTypePopupApplet : PopupSearchApplet
+    {
+        protected abstract string Moniker { get; }
+
+        public override Result InitView()
+        {
+            return InitView(Moniker, "Code");
+        }
+
+        public override Result OnSelect()
+        {
+            GridState types = (GridState)GetControlValue("gResults");
+            return types.SelectedKey == null ? OpenMessageBox("Select a row.") : CloseModalView(types.SelectedKey);
+        }
+    }
+
+    public class ElementTypePopupApplet : FeatureTypePopupApplet
+    {
+        protected override string Moniker
+        {
+            get { return typeof(ElementType).FullName; }
+        }
+    }
+
+    public class LaneTypePopupApplet : FeatureTypePopupApplet
+    {
+        protected override string Moniker
+        {
+            get { return typeof(LaneType).FullName; }
+        }
+    }
+
+    public class MarkingTypePopupApplet : FeatureTypePopupApplet
+    {
+        protected override string Moniker
+        {
+            get { return typeof(MarkingType).FullName; }
+        }
     }
 }

@@ -237,6 +237,11 @@ namespace Welririx.Core.Business
             get { return "Name"; }
         }
 
+        internal string ID
+        {
+            get { return IDName; }
+        }
+
         public int ComponentKey
         {
             get { return (int)GetType().GetProperty(KeyName).GetValue(this, null); }
@@ -300,7 +305,7 @@ namespace Welririx.Core.Business
                 {
                     Component child = property.GetValue(this, null) as Component;
                     if (child != null)
-                        record[property.Name] = child.ComponentKey > 0 ? new ChildRef(child.GetType(), child.ComponentKey) : null;
+                        record[property.Name] = new ChildRef(child.GetType(), child.ComponentKey);
                 }
             }
             return record;
@@ -324,7 +329,7 @@ namespace Welririx.Core.Business
                     ChildRef reference = value as ChildRef;
                     Dictionary<string, object> childRecord = reference == null ? null : Store.Get(child.GetType(), reference.Key);
                     if (childRecord == null || depth >= MaxChildDepth)
-                        child.ComponentKey = reference == null ? 0 : reference.Key;
+                        child.ComponentKey = reference.Key;
                     else
                         child.Read(childRecord, depth + 1);
                 }

@@ -139,8 +139,8 @@ namespace Welririx.UI.Web.Controls
         public bool CanDelete { get; set; }
         public bool CanEdit { get; set; }
 
-        /// <summary>The columns of the grid's view (gcName shows Name), when it declares them.</summary>
-        internal ICollection<string> Columns { get; set; }
+        /// <summary>A cell the rows show besides their own fields (a picker's column).</summary>
+        internal string Column { get; set; }
 
         public object SelectedKey
         {
@@ -152,7 +152,7 @@ namespace Welririx.UI.Web.Controls
             get
             {
                 string owner = Collection == null ? null : ((ComponentCollectionBase)Collection).OwnerProperty;
-                return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, Columns, owner));
+                return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, owner, Column));
             }
         }
 
@@ -185,11 +185,11 @@ namespace Welririx.UI.Web.Controls
             public GridColumn Column { get; private set; }
             public object Value { get; internal set; }
 
-            /// <summary>Whether it is a column of the grid, not a key or field found only by name.</summary>
+            /// <summary>Whether it is a column of the row, not a key or field found only by name.</summary>
             internal bool Shown { get; set; }
         }
 
-        /// <summary>A row's cells: enumerated as the grid's columns, all found by name.</summary>
+        /// <summary>A row's cells: enumerated as its columns, all found by name.</summary>
         public class GridCellCollection : IEnumerable
         {
             private readonly List<GridCell> _cells = new List<GridCell>();
@@ -234,36 +234,31 @@ namespace Welririx.UI.Web.Controls
             }
 
             /// <summary>
-            /// A component's row: cells named by property, and by the class name and property
-            /// ("CoFTypeKey" and "CoFType.CoFTypeKey"), and its children's fields ("CoFType.Name").
-            /// Its columns are those of the grid's view (own fields first, else children's but its owner's);
-            /// without them, its own values and its children's names.
+            /// A component's row: its own fields are its columns; its children's keys ("CoFType.CoFTypeKey"),
+            /// its fields again by class name ("CoFType.Name") and its children's fields
+            /// ("CoFType.Name") are cells found by name, a child's ID (its name; not its owner's) shown too.
             /// </summary>
-            internal static GridRow Of(Component component, ICollection<string> columns = null, string owner = null)
+            internal static GridRow Of(Component component, string owner = null, string column = null)
             {
                 GridRow row = new GridRow(component.ComponentKey);
-                Dictionary<string, object> fields = component.Write();
-                // A child that is only a key shows its stored record, as the grid's data source would.
-                List<KeyValuePair<string, object>> childFields = component.Children.Where(c => c.Key != owner)
-                    .SelectMany(c => ((c.Value.IsLoaded ? null : Store.Get(c.Value.GetType(), c.Value.ComponentKey)) ?? c.Value.Write())
-                        .Where(f => !(f.Value is ChildRef))
-                        .Select(f => new KeyValuePair<string, object>(c.Key + "." + f.Key, f.Value))).ToList();
-                bool declared = columns != null && fields.Keys.Concat(childFields.Select(f => f.Key.Substring(f.Key.IndexOf('.') + 1))).Any(columns.Contains);
-                foreach (KeyValuePair<string, object> field in fields)
+                foreach (KeyValuePair<string, object> field in component.Write())
                 {
                     ChildRef child = field.Value as ChildRef;
                     object value = child != null ? child.Key : field.Value;
                     string name = child != null ? field.Key + "." + child.Type.Name + "Key" : field.Key;
-                    row.Cells.Add(name, value).Shown = declared ? columns.Contains(field.Key) : child == null;
+                    row.Cells.Add(name, value).Shown = child == null;
                     row.Cells.Add(component.GetType().Name + "." + name, value);
                 }
-                foreach (KeyValuePair<string, object> field in childFields.Where(f => row.Cells[f.Key] == null))
+                // A child that is only a key shows its stored record, as the grid's data source would.
+                foreach (KeyValuePair<string, Component> child in component.Children.Where(c => c.Value.ComponentKey > 0))
                 {
-                    string name = field.Key.Substring(field.Key.IndexOf('.') + 1);
-                    row.Cells.Add(field.Key, field.Value).Shown = declared
-                        ? columns.Contains(name) && !fields.ContainsKey(name) && !row.Cells.Cast<GridCell>().Any(c => c.Column.Bind.EndsWith("." + name))
-                        : name == "Name";
+                    Dictionary<string, object> record = (child.Value.IsLoaded ? null : Store.Get(child.Value.GetType(), child.Value.ComponentKey))
+                        ?? child.Value.Write();
+                    foreach (KeyValuePair<string, object> field in record.Where(f => !(f.Value is ChildRef) && row.Cells[child.Key + "." + f.Key] == null))
+                        row.Cells.Add(child.Key + "." + field.Key, field.Value).Shown = field.Key == child.Value.ID && child.Key != owner;
                 }
+                if (column != null && row.Cells[column] != null)
+                    row.Cells[column].Shown = true;
                 return row;
             }
         }

@@ -60,6 +60,7 @@ namespace Welririx.UI.Web
             bool taken = type.GetMethods().Any(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
             Show(Call(applet, "InitView", taken ? args : new object[0]));
             Show(applet.InitialLoad());
+            applet.SaveStateSettings(false);
             return applet;
         }
 
@@ -78,7 +79,11 @@ namespace Welririx.UI.Web
         /// <summary>The user presses a button: the public applet method it names is called.</summary>
         public static Result Press(string method, params object[] args)
         {
-            return Show(Call(Current, method, args));
+            VisualApplet applet = Current;
+            Show(applet.RetrieveStateSettings());
+            Result result = Show(Call(applet, method, args));
+            applet.SaveStateSettings(false);
+            return result;
         }
 
         /// <summary>The user answers the box with one of its buttons.</summary>
@@ -147,15 +152,14 @@ namespace Welririx.UI.Web
             List<GridColumn> columns = applet.ViewControls.Values.OfType<GridColumn>().ToList();
             columns.ForEach(c => c.Bind = c.ID.Substring(2));
             List<IComponent> components = ((ComponentList)applet.CompList).All.ToList();
-            // A grid gX shows the collection of X (or named X or Xs) of the applet's CompList, or of one
+            // A grid gX shows the collection of X (or named ...X or ...Xs) of the applet's CompList, or of one
             // of its components; loading the page queries stored records anew.
             foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
             {
                 grid.Columns.AddRange(columns);
-                grid.State.Columns = columns.Select(c => c.Bind).ToList();
                 ComponentCollectionBase shown = components.OfType<ComponentCollectionBase>()
                     .Concat(components.OfType<Component>().SelectMany(c => c.Collections))
-                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID || "g" + c.Name == grid.ID || "g" + c.Name == grid.ID + "s");
+                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID || c.Name != null && (c.Name + "/").Replace("s/", "/").EndsWith(grid.ID.Substring(1).TrimEnd('s') + "/"));
                 if (shown != null && shown.IsTopLevel && shown.IsLoaded)
                     shown.Reload();
                 grid.State.Collection = shown;
@@ -227,10 +231,14 @@ namespace Welririx.UI.Web
         /// <summary>The user types the grid's new row (which replaces one not accepted yet).</summary>
         public static void AddRow(string gridId, IDictionary<string, string> cells)
         {
-            GridState.GridRow row = new GridState.GridRow(null);
-            foreach (KeyValuePair<string, string> cell in cells)
-                row.Cells.Add(cell.Key, cell.Value).Shown = true;
             GridState state = ((Grid)Control(gridId)).State;
+            // The new row has a cell for each field of the grid's records, blank until typed.
+            ComponentCollectionBase records = state.Collection as ComponentCollectionBase;
+            GridState.GridRow row = new GridState.GridRow(null);
+            IEnumerable<string> fields = records == null ? new string[0]
+                : GridState.GridRow.Of((Component)Activator.CreateInstance(records.ItemType)).Cells.Cast<GridState.GridCell>().Select(c => c.Column.Bind);
+            foreach (string field in fields.Concat(cells.Keys).Distinct())
+                row.Cells.Add(field, cells.ContainsKey(field) ? cells[field] : string.Empty).Shown = true;
             state.AddedRows.Clear();
             state.AddedRows.Add(row);
         }

@@ -150,6 +150,17 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
+        /// <summary>Takes back what SaveStateSettings kept, before each request.</summary>
+        protected internal virtual Result RetrieveStateSettings()
+        {
+            return Result.Success;
+        }
+
+        /// <summary>Keeps the applet's own settings, after each request.</summary>
+        protected internal virtual void SaveStateSettings(bool final)
+        {
+        }
+
         protected internal virtual void CleanUpStateSettings()
         {
             _state.Clear();
@@ -192,6 +203,12 @@ namespace Welririx.UI.Web
         protected Result OpenModalWindow(string page, int width, int height, string title)
         {
             return SetViewPage(page);
+        }
+
+        /// <summary>A search popup with nothing to hand back.</summary>
+        protected Result SystemPopupSearch(string moniker, string column)
+        {
+            return SystemPopupSearch(moniker, column, null);
         }
 
         /// <summary>Opens a picker: the lookup applet the moniker names, else one over the component it names.</summary>

@@ -15,6 +15,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected Welririx.UI.Web.Controls.EditBox EBPoFMultiplier;
 		protected Welririx.UI.Web.Controls.EditBox EBFormula;
 		protected Welririx.UI.Web.Controls.EditBox EBValue;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbMethod;
 		protected Welririx.UI.Web.Controls.GridColumn gcGroupKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcName;
 		protected Welririx.UI.Web.Controls.GridColumn gcDesc;

@@ -14,6 +14,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 {
 	public partial class PoFType_Viewer : InfoViewerPage
 	{
+		protected Welririx.UI.Web.Controls.DropDownBox ddbAssetType;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbRWType;
+		protected Welririx.UI.Web.Controls.EditBox ebFeature;
+
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// Put user code to initialize the page here
