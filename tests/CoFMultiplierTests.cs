@@ -58,8 +58,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         [Fact]
         public void FormulaMultiplierTakesThePickedFormula()
         {
-            FormulaHandler formula = new FormulaHandler { HandlerDisplayName = "Traffic", Signature = "CoFMultiplierFormula" };
-            formula.Add();
+            FormulaHandler formula = StoreFormula("Traffic", "CoFMultiplierFormula");
             Host.Open(Module + "CoFMultiplierCreateApplet");
             Host.SetField("CoFMultiplier.Name", "Traffic factor");
             Host.Type("ddbMethod", "Formula");

@@ -34,13 +34,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             return type.LoadByID().IsNoDataFound ? null : type;
         }
 
-        private static FormulaHandler StoreFormula(string name)
-        {
-            FormulaHandler formula = new FormulaHandler { HandlerDisplayName = name, Signature = "CoFTypeFormula", Expression = "Length * 2" };
-            formula.Add();
-            return formula;
-        }
-
         [Fact]
         public void RatedTypeIsSavedWithItsItems()
         {
@@ -69,7 +62,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         [Fact]
         public void FormulaTypeTakesThePickedFormula()
         {
-            FormulaHandler formula = StoreFormula("Repair cost");
+            FormulaHandler formula = StoreFormula("Repair cost", "CoFTypeFormula");
             Host.Open(Module + "CoFTypeCreateApplet");
             Host.SetField("CoFType.Name", "Repair");
             Host.Type("ddbMethod", "Formula");
@@ -86,7 +79,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         [Fact]
         public void FormulaTypedByNameIsFoundOrReported()
         {
-            FormulaHandler formula = StoreFormula("Repair cost");
+            FormulaHandler formula = StoreFormula("Repair cost", "CoFTypeFormula");
             Host.Open(Module + "CoFTypeCreateApplet");
             Host.Type("EBFormula", "Repair cost per metre");
             Host.Press("OnFormulaChanged");

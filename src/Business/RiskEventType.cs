@@ -11,6 +11,19 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         int RiskEventTypeKey { get; set; }
         IPoFType PoFType { get; }
         ICoFGroup CoFGroup { get; }
+        IRiskEventTypeMitigationCollection Mitigations { get; }
+    }
+
+    /// <summary>A mitigation of a risk event type.</summary>
+    public interface IRiskEventTypeMitigation : IComponent
+    {
+        int RiskEventTypeMitigationKey { get; set; }
+        IMitigation Mitigation { get; }
+        IRiskEventType RiskEventType { get; }
+    }
+
+    public interface IRiskEventTypeMitigationCollection : IComponentCollection
+    {
     }
 
     public interface IRiskEventTypeCollection : IComponentCollection
@@ -19,9 +32,30 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public class RiskEventType : Component, IRiskEventType
     {
+        public RiskEventType()
+        {
+            Mitigations = new RiskEventTypeMitigationCollection(this);
+        }
+
         public int RiskEventTypeKey { get; set; }
         public IPoFType PoFType { get; private set; } = new PoFType();
         public ICoFGroup CoFGroup { get; private set; } = new CoFGroup();
+        public IRiskEventTypeMitigationCollection Mitigations { get; private set; }
+    }
+
+    public class RiskEventTypeMitigation : Component, IRiskEventTypeMitigation
+    {
+        public int RiskEventTypeMitigationKey { get; set; }
+        public IMitigation Mitigation { get; private set; } = new Mitigation();
+        public IRiskEventType RiskEventType { get; private set; } = new RiskEventType();
+    }
+
+    public class RiskEventTypeMitigationCollection : ComponentCollection<RiskEventTypeMitigation>, IRiskEventTypeMitigationCollection
+    {
+        public RiskEventTypeMitigationCollection(RiskEventType owner)
+            : base(owner, "RiskEventType")
+        {
+        }
     }
 
     public class RiskEventTypeCollection : ComponentCollection<RiskEventType>, IRiskEventTypeCollection

@@ -3,6 +3,7 @@
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -43,6 +44,9 @@ namespace Welririx.AssetManagement
 
         /// <summary>The moniker of the component its assets are.</summary>
         public string AssetMoniker { get; set; }
+
+        /// <summary>Whether the site has bought the module of this asset type.</summary>
+        public bool Purchased { get; set; }
     }
 
     public static class BaseClassUtil
@@ -87,10 +91,20 @@ namespace Welririx.AssetManagement
 
     public interface IAssetTypeCollection : IComponent
     {
+        /// <summary>The asset types the site has bought.</summary>
+        IComponent GetPurchasedAssetTypesCollection();
     }
 
     public class AssetTypeCollection : ComponentCollection<AssetTypeDefinition>, IAssetTypeCollection
     {
+        public IComponent GetPurchasedAssetTypesCollection()
+        {
+            DBOperativeCollection purchased = new DBOperativeCollection();
+            purchased.Add(new IDOperativeByCommonID(null, "Purchased", ComparisonOperator.Equal, true));
+            AssetTypeCollection types = new AssetTypeCollection();
+            types.Load(purchased);
+            return types;
+        }
     }
 
     public interface IAssetGroup : IComponent

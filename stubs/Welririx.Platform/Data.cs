@@ -28,29 +28,31 @@ namespace Welririx.Core.Data
             _value = value;
         }
 
-        /// <summary>The value at a path; a first name that is not a property names the component's class.</summary>
-        internal static object Value(object component, string path)
+        /// <summary>
+        /// The values at a path; a first name that is not a property names the component's class,
+        /// and a collection on the way gives the values of each of its items.
+        /// </summary>
+        internal static IEnumerable<object> Values(object component, string path)
         {
-            object value = component;
+            IEnumerable<object> values = new[] { component };
             foreach (string name in path.Split('.').SkipWhile((n, i) => i == 0 && component.GetType().GetProperty(n) == null))
-            {
-                if (value == null)
-                    return null;
-                System.Reflection.PropertyInfo property = value.GetType().GetProperty(name);
-                if (property == null)
-                    return null;
-                value = property.GetValue(value, null);
-            }
-            return value;
+                values = values.Where(v => v != null)
+                    .SelectMany(v => v is System.Collections.IEnumerable && !(v is string) ? ((System.Collections.IEnumerable)v).Cast<object>() : new[] { v })
+                    .Select(v => v.GetType().GetProperty(name) == null ? null : v.GetType().GetProperty(name).GetValue(v, null))
+                    .ToList();
+            return values;
         }
 
         internal override bool Matches(object component)
         {
-            string actual = Convert.ToString(Value(component, _path), CultureInfo.InvariantCulture) ?? string.Empty;
             string expected = Convert.ToString(_value, CultureInfo.InvariantCulture) ?? string.Empty;
-            return _operator == ComparisonOperator.Contains
-                ? actual.IndexOf(expected, StringComparison.OrdinalIgnoreCase) >= 0
-                : string.Equals(actual, expected, StringComparison.OrdinalIgnoreCase);
+            return Values(component, _path).Any(value =>
+            {
+                string actual = Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
+                return _operator == ComparisonOperator.Contains
+                    ? actual.IndexOf(expected, StringComparison.OrdinalIgnoreCase) >= 0
+                    : string.Equals(actual, expected, StringComparison.OrdinalIgnoreCase);
+            });
         }
     }
 

@@ -27,6 +27,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     protected Welririx.UI.Web.Controls.GroupArea GAMitigation_Create;
     protected Welririx.UI.Web.Controls.DropDownBox ddbMethod;
     protected Welririx.UI.Web.Controls.EditBox EBMitigation;
+    protected Welririx.UI.Web.Controls.EditBox EBFormula;
+    protected Welririx.UI.Web.Controls.Grid gAssetGroups;
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
     }

@@ -151,7 +151,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					return result;
 				}
                 //else we can save it
-				result = oMitigation.Add();
+				result = oMitigation.IsLoaded ? oMitigation.Update() : oMitigation.Add();
                 if (result.IsSuccess)
                 {
                     ReturnToHomePage();

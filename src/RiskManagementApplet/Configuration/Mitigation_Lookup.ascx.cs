@@ -16,6 +16,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         protected Welririx.UI.Web.Controls.GridColumn gcValue;
 		protected Welririx.UI.Web.Controls.NavigationBar NavBar;
 		protected Welririx.UI.Web.Controls.Button btnSearch;
+		protected Welririx.UI.Web.Controls.Button btnSelect;
 		protected Welririx.UI.Web.Controls.Button btnPrint;
 		protected Welririx.UI.Web.Controls.Button btnSpace;
 		protected Welririx.UI.Web.Controls.Button btnClear;

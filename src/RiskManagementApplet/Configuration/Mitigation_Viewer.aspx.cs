@@ -21,6 +21,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         protected Welririx.UI.Web.Controls.EditBox EBDefaultValue;
 		protected Welririx.UI.Web.Controls.DropDownBox ddbMethod;
 		protected Welririx.UI.Web.Controls.Grid gAssetType;
+		protected Welririx.UI.Web.Controls.Grid gAssetGroups;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssetType;
 		protected Welririx.UI.Web.Controls.GridColumn gcUnitType;
 		protected Welririx.UI.Web.Controls.GridColumn gcFeatureType;
