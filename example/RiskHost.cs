@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 
@@ -72,6 +73,15 @@ namespace RiskHost
             return words.Select(w => { int number; return int.TryParse(w, out number) ? (object)number : w; }).ToArray();
         }
 
+        /// <summary>An argument the user gives by clicking a grid row: grid[column=value].cell.</summary>
+        private static object[] Arguments(string rest)
+        {
+            Match cell = Regex.Match(rest, @"^(\w+)\[(.+)\]\.([\w.]+)$");
+            if (!cell.Success)
+                return Arguments(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            return new[] { Host.Rows(cell.Groups[1].Value).First(Match(cell.Groups[2].Value)).Cells[cell.Groups[3].Value].Value };
+        }
+
         private static Func<Welririx.UI.Web.Controls.GridState.GridRow, bool> Match(string condition)
         {
             string[] pair = condition.Split(new[] { '=' }, 2);
@@ -121,7 +131,7 @@ namespace RiskHost
                     Host.Answer(words[1]);
                     break;
                 case "press":
-                    Host.Press(words[1], Arguments(words.Skip(2)));
+                    Host.Press(words[1], Arguments(after));
                     break;
                 case "close":
                     Host.Close();

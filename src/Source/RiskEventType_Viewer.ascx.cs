@@ -19,6 +19,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected  Welririx.UI.Web.Controls.DropDownBox ddPoFRating;
 		protected  Welririx.UI.Web.Controls.EditBox EBCoFGroup;
 		protected Grid gCoFType;
+		protected Grid gMitigations;
+		protected  Welririx.UI.Web.Controls.DropDownBox ddbMethod;
 		protected GridColumn gcCoFTypeKey;
 		protected GridColumn gcMethod;
 		protected GridColumn gcFormula;

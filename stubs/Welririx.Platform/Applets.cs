@@ -67,6 +67,12 @@ namespace Welririx.UI.Web
             return Move(-1);
         }
 
+        /// <summary>Puts the viewer in edit mode: here every viewer is editable.</summary>
+        public virtual Result InfoEditButtonClicked(string editID)
+        {
+            return Result.Success;
+        }
+
         /// <summary>Loads the stored record after (or before) the one shown; at the end it stays.</summary>
         private Result Move(int step)
         {
@@ -131,14 +137,27 @@ namespace Welririx.Search
                     System.Reflection.PropertyInfo property = type.GetProperty(name == type.Name ? "Name" : name);
                     if (property == null || string.IsNullOrEmpty(value) || (field is DropDownBox && value == "1"))
                         continue;
-                    operatives.Add(new IDOperativeByCommonID(null, property.Name,
-                        property.PropertyType == typeof(string) ? ComparisonOperator.Contains : ComparisonOperator.Equal, value));
+                    // A child is found by its ID (its name): EBPoFType searches PoFType.Name.
+                    Component child = property.GetValue(Activator.CreateInstance(type), null) as Component;
+                    string path = child == null ? property.Name : property.Name + "." + child.ID;
+                    operatives.Add(new IDOperativeByCommonID(null, path,
+                        child != null || property.PropertyType == typeof(string) ? ComparisonOperator.Contains : ComparisonOperator.Equal, value));
                 }
                 ComponentCollectionBase results = (ComponentCollectionBase)Activator.CreateInstance(typeof(ComponentCollection<>).MakeGenericType(type));
                 results.Load(operatives);
                 grid.State.Collection = results;
             }
             return Result.Success;
+        }
+
+        /// <summary>The popup search's Select: the picked row's grid state and cell go back to the caller.</summary>
+        public Result PopupSelect()
+        {
+            GridState picked = ViewControls.Values.OfType<Grid>().Select(g => g.State).FirstOrDefault(g => g.SelectedRows.Count > 0);
+            if (picked == null)
+                return OpenMessageBox("Select a row.");
+            GridState.GridCell cell = PopupColumn == null ? null : picked.SelectedRows[0].Cells[PopupColumn];
+            return CloseModalView(picked, cell == null ? null : cell.Value);
         }
 
         /// <summary>Empties the search fields and the results.</summary>
@@ -158,28 +177,39 @@ namespace Welririx.UI.Web
     /// <summary>A plain picker over the stored records of one component; the picked row's grid state goes back.</summary>
     public class PopupSearchApplet : Welririx.Search.SearchApplet
     {
-        private string _column;
-
         public Result InitView(string moniker, string column)
         {
-            // The column names the component's class, then the path of the cell ("Failure.Failure").
-            _column = column.Substring(column.IndexOf('.') + 1);
             Result result = SetViewPage("/Search/PopupSearch.ascx");
             ComponentCollectionBase records = (ComponentCollectionBase)Activator.CreateInstance(
                 typeof(ComponentCollection<>).MakeGenericType(Components.Find(moniker)));
             result += records.Load();
-            FindControl<Grid>("gResults").State.Collection = records;
-            FindControl<Grid>("gResults").State.Column = _column;
+            GridState results = FindControl<Grid>("gResults").State;
+            results.Collection = records;
+            // The column names the component's class, then the path of the cell ("Failure.Failure").
+            results.Column = column.Substring(column.IndexOf('.') + 1);
             return result;
         }
 
         public virtual Result OnSelect()
         {
-            GridState results = (GridState)GetControlValue("gResults");
-            if (results.SelectedRows.Count == 0)
-                return OpenMessageBox("Select a row.");
-            GridState.GridCell cell = results.SelectedRows[0].Cells[_column];
-            return CloseModalView(results, cell == null ? null : cell.Value);
+            return PopupSelect();
+        }
+    }
+
+    /// <summary>A picker over one component's records that hands back the picked record's key.</summary>
+    public abstract class KeyPopupApplet : PopupSearchApplet
+    {
+        protected abstract string Moniker { get; }
+
+        public override Result InitView()
+        {
+            return InitView(Moniker, "Code");
+        }
+
+        public override Result OnSelect()
+        {
+            GridState records = (GridState)GetControlValue("gResults");
+            return records.SelectedKey == null ? OpenMessageBox("Select a row.") : CloseModalView(records.SelectedKey);
         }
     }
 

@@ -151,6 +151,28 @@ namespace Welririx.AssetManagement
         public IAssetType AssetType { get; private set; } = new AssetTypeDefinition();
     }
 
+    /// <summary>A definition of the segments a linear asset is cut into for its risk.</summary>
+    public interface IAssetSegmentDefinition : IComponent
+    {
+        int AssetSegmentDefinitionKey { get; set; }
+    }
+
+    public class AssetSegmentDefinition : Component, IAssetSegmentDefinition
+    {
+        public int AssetSegmentDefinitionKey { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>The platform's segment-definition lookup: it returns the picked definition's key.</summary>
+    public class AssetSegmentDefinitionLookupApplet : KeyPopupApplet
+    {
+        protected override string Moniker
+        {
+            get { return typeof(AssetSegmentDefinition).FullName; }
+        }
+    }
+
     /// <summary>The platform's asset-group lookup: as a picker it returns the picked groups' keys.</summary>
     public class AssetGroupLookupApplet : SearchApplet
     {
@@ -236,24 +258,7 @@ namespace Welririx.AssetManagement.Roadway
         public string Description { get; set; }
     }
 
-    /// <summary>Picks a roadway feature type; the picked one's key goes back.</summary>
-    public abstract class FeatureTypePopupApplet : PopupSearchApplet
-    {
-        protected abstract string Moniker { get; }
-
-        public override Result InitView()
-        {
-            return InitView(Moniker, "Code");
-        }
-
-        public override Result OnSelect()
-        {
-            GridState types = (GridState)GetControlValue("gResults");
-            return types.SelectedKey == null ? OpenMessageBox("Select a row.") : CloseModalView(types.SelectedKey);
-        }
-    }
-
-    public class ElementTypePopupApplet : FeatureTypePopupApplet
+    public class ElementTypePopupApplet : KeyPopupApplet
     {
         protected override string Moniker
         {
@@ -261,7 +266,7 @@ namespace Welririx.AssetManagement.Roadway
         }
     }
 
-    public class LaneTypePopupApplet : FeatureTypePopupApplet
+    public class LaneTypePopupApplet : KeyPopupApplet
     {
         protected override string Moniker
         {
@@ -269,7 +274,7 @@ namespace Welririx.AssetManagement.Roadway
         }
     }
 
-    public class MarkingTypePopupApplet : FeatureTypePopupApplet
+    public class MarkingTypePopupApplet : KeyPopupApplet
     {
         protected override string Moniker
         {

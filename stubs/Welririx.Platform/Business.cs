@@ -438,9 +438,11 @@ namespace Welririx.Core.Business
                    || OwnedCollections.Any(c => c.IsDirty());
         }
 
+        /// <summary>Takes the values of another; one that is only a key gives those of its stored record.</summary>
         public virtual Result CopyFrom(IComponent source)
         {
-            Read(((Component)source).Write(), 1);
+            Component other = (Component)source;
+            Read((other.IsLoaded ? null : Store.Get(other.GetType(), other.ComponentKey)) ?? other.Write(), 1);
             return Result.Success;
         }
 
@@ -560,7 +562,18 @@ namespace Welririx.Core.Business
 
         public override int Count
         {
-            get { return _items.Count; }
+            get
+            {
+                EnsureLoaded();
+                return _items.Count;
+            }
+        }
+
+        /// <summary>The records of an owner that was stored but not loaded load when first asked for.</summary>
+        private void EnsureLoaded()
+        {
+            if (!IsLoaded && _owner != null && _owner.ComponentKey > 0)
+                Reload();
         }
 
         private Component OwnerOf(T item)
@@ -603,6 +616,7 @@ namespace Welririx.Core.Business
         /// <summary>A new item, added to the collection.</summary>
         public override IComponent NewChild()
         {
+            EnsureLoaded();
             T item = new T();
             if (_owner != null)
                 OwnerOf(item).ComponentKey = _owner.ComponentKey;
@@ -612,6 +626,7 @@ namespace Welririx.Core.Business
 
         public override Result Add(IComponent child)
         {
+            EnsureLoaded();
             _items.Add((T)child);
             return Result.Success;
         }
@@ -630,6 +645,7 @@ namespace Welririx.Core.Business
                 item.ProcessCollectionsRecursively = ProcessCollectionsRecursively;
                 result += item.IsLoaded ? item.Update() : item.Add();
             }
+            IsLoaded = true;
             return result;
         }
 
@@ -644,8 +660,10 @@ namespace Welririx.Core.Business
 
         public override Result Clear()
         {
+            EnsureLoaded();
             _removed.AddRange(_items);
             _items.Clear();
+            IsLoaded = true;
             return Result.Success;
         }
 
@@ -656,6 +674,7 @@ namespace Welririx.Core.Business
 
         public override IEnumerator GetEnumerator()
         {
+            EnsureLoaded();
             return _items.ToList().GetEnumerator();
         }
     }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -16,6 +17,15 @@ namespace Welririx.UI.Web.Controls
 
         /// <summary>The file name of the page.</summary>
         public string ViewPage { get; internal set; }
+
+        /// <summary>The controls the page's commands run on.</summary>
+        internal IDictionary<string, System.Web.UI.Control> Commanded { get; set; }
+
+        public Result AddCommand(Command command)
+        {
+            command.Run(Commanded);
+            return Result.Success;
+        }
     }
 
     public class InfoViewerPage : Page
@@ -25,7 +35,14 @@ namespace Welririx.UI.Web.Controls
     /// <summary>A control that holds a value the user typed or the applet set.</summary>
     public abstract class ValueControl : System.Web.UI.Control
     {
+        public ValueControl()
+        {
+            Enabled = true;
+        }
+
         public object Value { get; set; }
+
+        public bool Enabled { get; set; }
     }
 
     public class Button : ValueControl
@@ -39,6 +56,82 @@ namespace Welririx.UI.Web.Controls
     /// <summary>A dropdown: its value is the chosen item's value ("1" is no choice).</summary>
     public class DropDownBox : ValueControl
     {
+        public DropDownBox()
+        {
+            Items = new DropDownItemCollection();
+        }
+
+        public DropDownItemCollection Items { get; private set; }
+
+        /// <summary>The value chosen until the user chooses one.</summary>
+        public string DefaultValue
+        {
+            set
+            {
+                if (Value == null)
+                    Value = value;
+            }
+        }
+    }
+
+    public class DropDownItem
+    {
+        public DropDownItem(string text, string value, string image)
+        {
+            Text = text;
+            Value = value;
+        }
+
+        public string Text { get; private set; }
+        public string Value { get; private set; }
+    }
+
+    public class DropDownItemCollection : List<DropDownItem>
+    {
+    }
+
+    /// <summary>A command the page runs on its controls in the browser.</summary>
+    public abstract class Command
+    {
+        internal abstract void Run(IDictionary<string, System.Web.UI.Control> controls);
+    }
+
+    public class CmdClearDropDownBox : Command
+    {
+        private readonly string _id;
+
+        public CmdClearDropDownBox(string id)
+        {
+            _id = id;
+        }
+
+        internal override void Run(IDictionary<string, System.Web.UI.Control> controls)
+        {
+            System.Web.UI.Control box;
+            if (controls.TryGetValue(_id, out box))
+                ((DropDownBox)box).Items.Clear();
+        }
+    }
+
+    public class CmdAddDropDownSelection : Command
+    {
+        private readonly string _id;
+        private readonly string _text;
+        private readonly string _value;
+
+        public CmdAddDropDownSelection(string id, string text, string value)
+        {
+            _id = id;
+            _text = text;
+            _value = value;
+        }
+
+        internal override void Run(IDictionary<string, System.Web.UI.Control> controls)
+        {
+            System.Web.UI.Control box;
+            if (controls.TryGetValue(_id, out box))
+                ((DropDownBox)box).Items.Add(new DropDownItem(_text, _value, string.Empty));
+        }
     }
 
     public class MenuCommand : System.Web.UI.Control
@@ -120,6 +213,11 @@ namespace Welririx.UI.Web.Controls
         {
             set { State.CanEdit = value; }
         }
+
+        public Result AddData(DataTable data, bool append)
+        {
+            return State.AddData(data, append);
+        }
     }
 
     /// <summary>The rows a grid shows, and what the user did to them.</summary>
@@ -154,6 +252,28 @@ namespace Welririx.UI.Web.Controls
                 string owner = Collection == null ? null : ((ComponentCollectionBase)Collection).OwnerProperty;
                 return Collection == null ? _rows : Collection.Cast<Component>().Select(c => GridRow.Of(c, owner, Column));
             }
+        }
+
+        /// <summary>Shows the rows of a table: a cell a column (gcName is Name), the first one the key.</summary>
+        public Result AddData(DataTable data, bool append)
+        {
+            if (!append)
+                ClearData();
+            foreach (DataRow source in data.Rows)
+            {
+                GridRow row = new GridRow(source[0]);
+                foreach (DataColumn column in data.Columns)
+                    row.Cells.Add(column.ColumnName.StartsWith("gc") ? column.ColumnName.Substring(2) : column.ColumnName, source[column]).Shown = true;
+                _rows.Add(row);
+            }
+            return Result.Success;
+        }
+
+        public Result ClearData()
+        {
+            Collection = null;
+            _rows.Clear();
+            return Result.Success;
         }
 
         public Result AcceptEdits()
@@ -249,11 +369,10 @@ namespace Welririx.UI.Web.Controls
                     row.Cells.Add(name, value).Shown = child == null;
                     row.Cells.Add(component.GetType().Name + "." + name, value);
                 }
-                // A child that is only a key shows its stored record, as the grid's data source would.
+                // A child shows the stored record its key refers to, as the grid's data source would.
                 foreach (KeyValuePair<string, Component> child in component.Children.Where(c => c.Value.ComponentKey > 0))
                 {
-                    Dictionary<string, object> record = (child.Value.IsLoaded ? null : Store.Get(child.Value.GetType(), child.Value.ComponentKey))
-                        ?? child.Value.Write();
+                    Dictionary<string, object> record = Store.Get(child.Value.GetType(), child.Value.ComponentKey) ?? child.Value.Write();
                     foreach (KeyValuePair<string, object> field in record.Where(f => !(f.Value is ChildRef) && row.Cells[child.Key + "." + f.Key] == null))
                         row.Cells.Add(child.Key + "." + field.Key, field.Value).Shown = field.Key == child.Value.ID && child.Key != owner;
                 }

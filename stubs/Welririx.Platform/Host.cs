@@ -152,14 +152,18 @@ namespace Welririx.UI.Web
             List<GridColumn> columns = applet.ViewControls.Values.OfType<GridColumn>().ToList();
             columns.ForEach(c => c.Bind = c.ID.Substring(2));
             List<IComponent> components = ((ComponentList)applet.CompList).All.ToList();
-            // A grid gX shows the collection of X (or named ...X or ...Xs) of the applet's CompList, or of one
-            // of its components; loading the page queries stored records anew.
+            // A grid gX shows the collection of X (or named ...X or ...Xs, or else of items that
+            // each have an X) of the applet's CompList, or of one of its components; loading the
+            // page queries stored records anew.
             foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
             {
                 grid.Columns.AddRange(columns);
-                ComponentCollectionBase shown = components.OfType<ComponentCollectionBase>()
-                    .Concat(components.OfType<Component>().SelectMany(c => c.Collections))
-                    .FirstOrDefault(c => "g" + c.ItemType.Name == grid.ID || c.Name != null && (c.Name + "/").Replace("s/", "/").EndsWith(grid.ID.Substring(1).TrimEnd('s') + "/"));
+                List<ComponentCollectionBase> collections = components.OfType<ComponentCollectionBase>()
+                    .Concat(components.OfType<Component>().SelectMany(c => c.Collections)).ToList();
+                string shows = grid.ID.Substring(1);
+                ComponentCollectionBase shown = collections.FirstOrDefault(c => c.ItemType.Name == shows
+                        || c.Name != null && (c.Name + "/").Replace("s/", "/").EndsWith(shows.TrimEnd('s') + "/"))
+                    ?? collections.FirstOrDefault(c => c.ItemType.GetProperty(shows) != null && typeof(IComponent).IsAssignableFrom(c.ItemType.GetProperty(shows).PropertyType));
                 if (shown != null && shown.IsTopLevel && shown.IsLoaded)
                     shown.Reload();
                 grid.State.Collection = shown;
@@ -183,10 +187,12 @@ namespace Welririx.UI.Web
             return control;
         }
 
-        /// <summary>The user types into a control.</summary>
+        /// <summary>The user types into a control; in a dropdown, picks the item of that text (or value).</summary>
         public static void Type(string id, object value)
         {
-            ((ValueControl)Control(id)).Value = value;
+            DropDownBox box = Control(id) as DropDownBox;
+            DropDownItem item = box == null ? null : box.Items.FirstOrDefault(i => Equals(i.Text, value));
+            ((ValueControl)Control(id)).Value = item == null ? value : item.Value;
         }
 
         /// <summary>A bound control sets a component's field: "RiskRating.Name" is Name of the CompList's RiskRating.</summary>
@@ -270,7 +276,9 @@ namespace Welririx.UI.Web
                 foreach (KeyValuePair<string, IComponent> entry in ((ComponentList)applet.CompList).Entries.Where(e => e.Value is Component))
                     lines.Add(string.Format("  {0}: {1}", entry.Key, string.Join("; ", GridState.GridRow.Of((Component)entry.Value).Shown)));
                 foreach (ValueControl input in applet.ViewControls.Values.OfType<ValueControl>().Where(c => c.Value != null && c.Visible))
-                    lines.Add(string.Format("  {0} = {1}", input.ID, input.Value));
+                    lines.Add(string.Format("  {0} = {1}{2}", input.ID, input.Value, input.Enabled ? string.Empty : " (read-only)"));
+                foreach (DropDownBox box in applet.ViewControls.Values.OfType<DropDownBox>().Where(c => c.Items.Count > 0))
+                    lines.Add(string.Format("  {0} offers {1}", box.ID, string.Join(", ", box.Items.Select(i => i.Text + "=" + i.Value))));
                 foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>())
                 {
                     List<GridState.GridRow> rows = grid.State.Rows.ToList();

@@ -99,6 +99,9 @@ namespace Welririx.UI.Web
 
         public IComponentList CompList { get; internal set; }
 
+        /// <summary>Opened by a popup search: the cell that goes back with the picked row.</summary>
+        internal string PopupColumn { get; set; }
+
         /// <summary>The callback of the applet that opened this one as its child.</summary>
         public EventDelegate ParentDelegate { get; internal set; }
 
@@ -194,15 +197,35 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
-        /// <summary>The page shown, as its file name.</summary>
+        private readonly Stack<string> _underModal = new Stack<string>();
+
+        /// <summary>The page shown: its file name, and the commands it runs on its controls.</summary>
         protected Page Page
         {
-            get { return new Page { ViewPage = System.IO.Path.GetFileName(ViewPagePath) }; }
+            get { return new Page { ViewPage = System.IO.Path.GetFileName(ViewPagePath), Commanded = ViewControls }; }
         }
 
+        /// <summary>Opens a page of this applet in a modal window over the one shown, and loads it.</summary>
         protected Result OpenModalWindow(string page, int width, int height, string title)
         {
-            return SetViewPage(page);
+            if (ViewPagePath == null)
+                return SetViewPage(page);
+            _underModal.Push(ViewPagePath);
+            return SetViewPage(page) + InitialLoad();
+        }
+
+        protected Result EnableControl(string id, bool enabled)
+        {
+            ValueControl input = FindControl(id) as ValueControl;
+            if (input != null)
+                input.Enabled = enabled;
+            return Result.Success;
+        }
+
+        /// <summary>Checks the pages of the applet's child applets: none here has rules of its own.</summary>
+        protected Result ValidateChildApplets()
+        {
+            return Result.Success;
         }
 
         /// <summary>A search popup with nothing to hand back.</summary>
@@ -215,7 +238,8 @@ namespace Welririx.UI.Web
         protected Result SystemPopupSearch(string moniker, string column, EventDelegate callback)
         {
             bool applet = typeof(VisualApplet).IsAssignableFrom(Components.Find(moniker));
-            Host.Open(applet ? moniker : typeof(PopupSearchApplet).FullName, callback, applet ? new object[0] : new object[] { moniker, column });
+            VisualApplet popup = Host.Open(applet ? moniker : typeof(PopupSearchApplet).FullName, callback, applet ? new object[0] : new object[] { moniker, column });
+            popup.PopupColumn = column.Substring(column.IndexOf('.') + 1);
             return Result.Success;
         }
 
@@ -315,9 +339,19 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
-        /// <summary>Closes this child applet and hands the values to its parent's callback.</summary>
+        /// <summary>
+        /// Closes this applet's modal window, back to the page under it, which then runs the
+        /// method the value names; or closes this child applet and hands the values to its parent.
+        /// </summary>
         protected Result CloseModalView(params object[] values)
         {
+            if (_underModal.Count > 0)
+            {
+                Result result = SetViewPage(_underModal.Pop());
+                System.Reflection.MethodInfo method = values.Length == 1 && values[0] is string
+                    ? GetType().GetMethod((string)values[0], Type.EmptyTypes) : null;
+                return method == null ? result : result + (Result)method.Invoke(this, null);
+            }
             Host.Close(this);
             return ParentDelegate == null ? Result.Success : ParentDelegate(values);
         }

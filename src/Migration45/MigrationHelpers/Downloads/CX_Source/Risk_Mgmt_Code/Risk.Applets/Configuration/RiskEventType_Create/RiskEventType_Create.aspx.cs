@@ -23,6 +23,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected EditBox EBPoFNA;
 		protected DropDownBox ddPoFRating;
 		protected EditBox EBCoFGroup;
+		protected DropDownBox ddbMethod;
+		protected Grid gCoFType;
+		protected Grid gMitigations;
 		protected Grid gAssetType;
 		protected GridColumn gcAssetType;
 		protected GridColumn gcUnitType;
