@@ -82,10 +82,11 @@ namespace RiskHost
             return new[] { Host.Rows(cell.Groups[1].Value).First(Match(cell.Groups[2].Value)).Cells[cell.Groups[3].Value].Value };
         }
 
-        private static Func<Welririx.UI.Web.Controls.GridState.GridRow, bool> Match(string condition)
+        /// <summary>A row whose cell has the value; conditions separated by " | " match any of them.</summary>
+        private static Func<Welririx.UI.Web.Controls.GridState.GridRow, bool> Match(string conditions)
         {
-            string[] pair = condition.Split(new[] { '=' }, 2);
-            return row => row.Cells[pair[0]] != null && Convert.ToString(row.Cells[pair[0]].Value) == pair[1];
+            string[][] pairs = conditions.Split(new[] { " | " }, StringSplitOptions.None).Select(c => c.Split(new[] { '=' }, 2)).ToArray();
+            return row => pairs.Any(pair => row.Cells[pair[0]] != null && Convert.ToString(row.Cells[pair[0]].Value) == pair[1]);
         }
 
         private static Dictionary<string, string> Cells(string cells)
@@ -138,6 +139,11 @@ namespace RiskHost
                     break;
                 case "show":
                     break;
+                case "records":
+                    Console.WriteLine("> " + line);
+                    _screen = string.Join(Environment.NewLine, Host.Records(words[1]));
+                    Console.WriteLine(_screen);
+                    return;
                 case "expect":
                     if (_screen.IndexOf(rest, StringComparison.Ordinal) < 0)
                         throw new InvalidOperationException("the screen does not show \"" + rest + "\"");

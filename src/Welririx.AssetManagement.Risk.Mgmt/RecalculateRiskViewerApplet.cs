@@ -170,7 +170,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         case RiskCalculationType.Asset:
                             result += this.CallChildApplet("Welririx.AssetManagement.AssetLookupApplet",
-                                new EventDelegate(AddRecalRiskAssets), new object[] {true, true});
+                                new EventDelegate(items => AddRecalRiskAssets(items[0])), new object[] {true, true});
                             break;
                         case RiskCalculationType.AssetGroup:
                             result += this.CallChildApplet("Welririx.AssetManagement.AssetGroupLookupApplet",
@@ -516,7 +516,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         if( CheckForAssetGroupDuplicate(oRecalc, Core.Converter.CastToInt(item)) )
                         {
-                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)Core.ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
+                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
                      
                             if(item != null && oRecalCrit.AssetGroup != null)
                             {
@@ -555,7 +555,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                             {
                                 if( CheckForAssetDuplicate(oRecalc, Core.Converter.CastToInt(cell.Value)) )
                                 {
-                                    IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)Core.ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
+                                    IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
 
                                     oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
                                     oRecalCrit.Asset.AssetKey = Core.Converter.CastToInt(cell.Value);
@@ -591,7 +591,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
                         if(CheckForAssetTypeDuplicate(oRecalc, iSelectedAssetType))
                         {
-                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)Core.ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
+                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
 
                             if(iSelectedAssetType > 0 && oRecalCrit.AssetType != null)
                             {
@@ -624,7 +624,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         if( CheckForEventTypeDuplicate(oRecalc, Core.Converter.CastToInt(item)) )
                         {
-                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)Core.ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
+                            IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
                      
                             if(item != null && oRecalCrit.AssetGroup != null)
                             {
@@ -668,7 +668,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                         {
                             if( CheckForSummaryGroupHistories(Core.Converter.CastToInt(item)) )
                             {
-                                IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)Core.ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
+                                IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
                      
                                 if(item != null && oRecalCrit.AssetGroup != null)
                                 {
@@ -840,7 +840,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             oSchedule.Task.TaskType = "1";
             oSchedule.Task.Moniker = m_COMPONENT;
             oSchedule.Task.Condition = oRecalc.RecalculateRiskKey.ToString();
-            oSchedule.Task.UccappletName = "RecalculateRisk_TaskManagerApplet";
+            oSchedule.Task.UccappletName = "Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskTaskManagerApplet";
             oResult += oSchedule.Task.Add();
 
             // TimeSchedule

@@ -15,10 +15,16 @@ namespace Welririx.Core
     /// <summary>The signed-in user.</summary>
     public interface IUser
     {
+        object UserInfo { get; }
     }
 
-    internal class PlatformUser : IUser
+    /// <summary>The user this client signs in as; a component, as the platform's users are.</summary>
+    internal class PlatformUser : Component, IUser
     {
+        public override object UserInfo
+        {
+            get { return "risk.manager"; }
+        }
     }
 }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Welririx platform: the asset registry's records that the module reads, and
 // the platform's lookups over them.
+using System.Collections.Generic;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -75,6 +76,7 @@ namespace Welririx.AssetManagement
         IAssetType AssetType { get; }
     }
 
+    /// <summary>An asset; its numeric fields (Length, Population) are the variables of formulas.</summary>
     public class Asset : Component, IAsset
     {
         protected override string IDName
@@ -87,6 +89,69 @@ namespace Welririx.AssetManagement
         public string UnitDesc { get; set; }
         public IAssetType AssetType { get; private set; } = new AssetTypeDefinition();
         public UnitType UnitType { get; private set; } = new UnitType();
+        public double Length { get; set; }
+        public double Population { get; set; }
+    }
+
+    /// <summary>An asset's membership of an asset group.</summary>
+    public class AssetGroupMember : Component
+    {
+        public int AssetGroupMemberKey { get; set; }
+        public AssetGroup AssetGroup { get; private set; } = new AssetGroup();
+        public Asset Asset { get; private set; } = new Asset();
+
+        /// <summary>The keys of the stored assets that are members of the group.</summary>
+        public static IEnumerable<int> AssetsOf(int groupKey)
+        {
+            ComponentCollection<AssetGroupMember> members = new ComponentCollection<AssetGroupMember>();
+            DBOperativeCollection ofGroup = new DBOperativeCollection();
+            ofGroup.Add(new IDOperativeByCommonID(null, "AssetGroup.GroupKey", ComparisonOperator.Equal, groupKey));
+            members.Load(ofGroup);
+            return members.Cast<AssetGroupMember>().Select(m => m.Asset.AssetKey).ToList();
+        }
+    }
+
+    /// <summary>The platform's asset lookup: as a picker it closes with its grid state.</summary>
+    public class AssetLookupApplet : SearchApplet
+    {
+        public Result InitView(bool multiSelect, bool lazy)
+        {
+            return InitView(true, multiSelect, "/Asset/Asset_Lookup.ascx");
+        }
+
+        public Result OnSelect()
+        {
+            return CloseModalView(GetControlValue("gAsset"));
+        }
+    }
+
+    public class Asset_Lookup : System.Web.UI.UserControl
+    {
+        protected EditBox EBID;
+        protected EditBox EBUnitDesc;
+        protected Grid gAsset;
+    }
+
+    /// <summary>Picks one of the purchased asset types; closes with its grid state.</summary>
+    public class AssetTypePopupApplet : VisualApplet
+    {
+        public override Result InitView()
+        {
+            Result result = SetViewPage("/Asset/AssetType_Popup.ascx");
+            AssetTypeCollection types = new AssetTypeCollection();
+            FindControl<Grid>("gAssetType").State.Collection = (IComponentCollection)types.GetPurchasedAssetTypesCollection();
+            return result;
+        }
+
+        public Result OnSelect()
+        {
+            return CloseModalView(GetControlValue("gAssetType"));
+        }
+    }
+
+    public class AssetType_Popup : System.Web.UI.UserControl
+    {
+        protected Grid gAssetType;
     }
 
     public interface IAssetTypeCollection : IComponent

@@ -29,6 +29,9 @@ namespace Welririx.Core.Business
         bool IsDirty();
         Result CopyFrom(IComponent source);
         Result Clear();
+
+        /// <summary>The user the component works for.</summary>
+        object UserInfo { get; }
     }
 
     public interface IComponentCollection : IComponent, IEnumerable
@@ -224,6 +227,7 @@ namespace Welririx.Core.Business
     {
         private const int MaxChildDepth = 2;
         private Dictionary<string, object> _clean;
+        private int _readKey;
 
         /// <summary>The name of the key property: the class name followed by "Key".</summary>
         protected virtual string KeyName
@@ -251,6 +255,11 @@ namespace Welririx.Core.Business
         public bool IsLoaded { get; private set; }
 
         public bool ProcessCollectionsRecursively { get; set; }
+
+        public virtual object UserInfo
+        {
+            get { return null; }
+        }
 
         private IEnumerable<PropertyInfo> Properties
         {
@@ -338,7 +347,21 @@ namespace Welririx.Core.Business
                 foreach (ComponentCollectionBase collection in Collections)
                     collection.LoadItems(1);
             IsLoaded = true;
+            _readKey = ComponentKey;
             _clean = Write();
+        }
+
+        /// <summary>A child that holds only a new key loads its stored record when it is read.</summary>
+        protected T Loaded<T>(T child) where T : class
+        {
+            Component component = child as Component;
+            if (component != null && component.ComponentKey > 1 && component._readKey != component.ComponentKey)
+            {
+                Dictionary<string, object> record = Store.Get(component.GetType(), component.ComponentKey);
+                if (record != null)
+                    component.Read(record, 1);
+            }
+            return child;
         }
 
         public virtual Result Load()
@@ -438,11 +461,26 @@ namespace Welririx.Core.Business
                    || OwnedCollections.Any(c => c.IsDirty());
         }
 
-        /// <summary>Takes the values of another; one that is only a key gives those of its stored record.</summary>
+        /// <summary>Whether it holds nothing but a key: no value of its own was set or read.</summary>
+        private bool IsKeyOnly
+        {
+            get
+            {
+                Dictionary<string, object> blank = ((Component)Activator.CreateInstance(GetType())).Write();
+                return !IsLoaded && Write().All(f => f.Key == KeyName || Equals(f.Value, blank[f.Key]));
+            }
+        }
+
+        /// <summary>
+        /// Takes the values of another (one that holds only a key gives those of its stored record);
+        /// a loaded component stays loaded, its changes to be saved.
+        /// </summary>
         public virtual Result CopyFrom(IComponent source)
         {
             Component other = (Component)source;
-            Read((other.IsLoaded ? null : Store.Get(other.GetType(), other.ComponentKey)) ?? other.Write(), 1);
+            Dictionary<string, object> clean = IsLoaded ? _clean : null;
+            Read((other.IsKeyOnly ? Store.Get(other.GetType(), other.ComponentKey) : null) ?? other.Write(), 1);
+            _clean = clean ?? _clean;
             return Result.Success;
         }
 
@@ -486,6 +524,11 @@ namespace Welririx.Core.Business
         public int MaxRecords { get; set; }
         public bool IsLoaded { get; protected set; }
         public bool ProcessCollectionsRecursively { get; set; }
+
+        public object UserInfo
+        {
+            get { return null; }
+        }
 
         public virtual Result LoadByKey()
         {

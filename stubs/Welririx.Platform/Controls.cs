@@ -138,6 +138,10 @@ namespace Welririx.UI.Web.Controls
     {
     }
 
+    public class Label : ValueControl
+    {
+    }
+
     public class CmdShowMessageBox
     {
         public enum MessageBoxType { OKCancel, OkCancel, YesNo }
@@ -317,6 +321,12 @@ namespace Welririx.UI.Web.Controls
             public GridCell this[string name]
             {
                 get { return _cells.FirstOrDefault(c => c.Column.Bind == name); }
+            }
+
+            /// <summary>The cell of the column whose internal id (its field) is given.</summary>
+            public GridCell GetByInternalColumnID(string id)
+            {
+                return this[id];
             }
 
             internal GridCell Add(string name, object value)

@@ -49,9 +49,15 @@ namespace Welririx.Core.Data
             return Values(component, _path).Any(value =>
             {
                 string actual = Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
-                return _operator == ComparisonOperator.Contains
-                    ? actual.IndexOf(expected, StringComparison.OrdinalIgnoreCase) >= 0
-                    : string.Equals(actual, expected, StringComparison.OrdinalIgnoreCase);
+                if (_operator == ComparisonOperator.Contains)
+                    return actual.IndexOf(expected, StringComparison.OrdinalIgnoreCase) >= 0;
+                // A date matches its day, an enum any of its names or its number.
+                DateTime day;
+                if (value is DateTime && DateTime.TryParse(expected, CultureInfo.InvariantCulture, DateTimeStyles.None, out day))
+                    return ((DateTime)value).Date == day.Date;
+                if (value is Enum && (Enum.IsDefined(value.GetType(), expected) || expected.Length > 0 && expected.All(char.IsDigit)))
+                    return Equals(Enum.Parse(value.GetType(), expected), value);
+                return string.Equals(actual, expected, StringComparison.OrdinalIgnoreCase);
             });
         }
     }

@@ -22,6 +22,9 @@ namespace Welririx.Core
         string HandlerDisplayName { get; set; }
         int PrimaryKey { set; }
         IEvent Event { get; }
+
+        /// <summary>The formula's value for a record, whose numeric fields are its variables.</summary>
+        double Evaluate(object record);
     }
 
     public class FormulaEvent : Component, IEvent
@@ -57,6 +60,44 @@ namespace Welririx.Core
         public int PrimaryKey
         {
             set { HandlerKey = value; }
+        }
+
+        /// <summary>
+        /// Computes the expression with System.Data's expression evaluator, the record's numeric
+        /// fields as its variables; a name that is not one of them fails (FormulaException).
+        /// </summary>
+        public double Evaluate(object record)
+        {
+            try
+            {
+                System.Data.DataTable table = new System.Data.DataTable();
+                System.Collections.Generic.List<System.Reflection.PropertyInfo> fields = record.GetType().GetProperties()
+                    .Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType == typeof(double) || p.PropertyType == typeof(int))).ToList();
+                foreach (System.Reflection.PropertyInfo field in fields)
+                    table.Columns.Add(field.Name, typeof(double));
+                table.Columns.Add("Value", typeof(double), Expression);
+                System.Data.DataRow row = table.NewRow();
+                foreach (System.Reflection.PropertyInfo field in fields)
+                    row[field.Name] = System.Convert.ToDouble(field.GetValue(record, null));
+                table.Rows.Add(row);
+                return System.Convert.ToDouble(row["Value"]);
+            }
+            catch (System.Exception e)
+            {
+                throw new FormulaException(HandlerDisplayName + ": " + e.Message);
+            }
+        }
+    }
+}
+
+namespace Welririx.Core
+{
+    /// <summary>A formula that can't be computed for a record.</summary>
+    public class FormulaException : System.Exception
+    {
+        public FormulaException(string message)
+            : base(message)
+        {
         }
     }
 }

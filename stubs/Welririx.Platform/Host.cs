@@ -260,6 +260,15 @@ namespace Welririx.UI.Web
             state.UpdatedRows.Add(row);
         }
 
+        /// <summary>The stored records of a component, as the database shows them.</summary>
+        public static IEnumerable<string> Records(string moniker)
+        {
+            ComponentCollectionBase records = (ComponentCollectionBase)Activator.CreateInstance(
+                typeof(ComponentCollection<>).MakeGenericType(Components.Find(moniker)));
+            records.Load();
+            return records.Cast<Component>().Select(r => "  " + string.Join("; ", GridState.GridRow.Of(r).Shown));
+        }
+
         /// <summary>What the screen shows: the view, its controls and grids, and the messages.</summary>
         public static IEnumerable<string> Describe()
         {

@@ -50,6 +50,16 @@ namespace Welririx.UI.Web
         {
             get { return ServerStrings.Instance; }
         }
+
+        public object NewComponent(string moniker, object userInfo)
+        {
+            return Components.Create(moniker);
+        }
+
+        public DateTime GetDateToday()
+        {
+            return DateTime.Today;
+        }
     }
 
     /// <summary>The platform's local strings: there are no texts here, so a string is its id.</summary>
@@ -401,6 +411,12 @@ namespace Welririx.UI.Web
         {
             Host.Box = new MessageBox(message, type, callback, confirm);
             return Result.Success;
+        }
+
+        /// <summary>Shows a result's message.</summary>
+        protected Result OpenMessageBox(Result result)
+        {
+            return OpenMessageBox(result.ToString());
         }
 
         protected Result OpenMessageBox(string message)

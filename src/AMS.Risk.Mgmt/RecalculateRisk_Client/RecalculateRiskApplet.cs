@@ -31,7 +31,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 		protected const string m_COMPONENT			= "Welririx.AssetManagement.Risk.Mgmt.RecalculateRisk";
 		protected const string m_RECALCULATERISK	= "RecalculateRisk";
-		protected const string m_PAGE_CREATE		= "/RiskEvent/RecalculateRisk.aspx";
+		protected const string m_PAGE_CREATE		= "/RiskEvent/RecalculateRiskPage.aspx";
 		protected const string m_ASSETTYPE			= "AssetTypeCollection";
 		#endregion
 	
@@ -171,7 +171,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					switch(recalc.SelectionType)
 					{
 						case RiskCalculationType.Asset:
-							result += this.CallChildApplet("Welririx.AssetManagement.AssetLookupApplet", new EventDelegate(AddRecalRiskAssets), true, true);
+							result += this.CallChildApplet("Welririx.AssetManagement.AssetLookupApplet", new EventDelegate(items => AddRecalRiskAssets(items[0])), true, true);
 							break;
 						case RiskCalculationType.AssetGroup:
 							result += this.CallChildApplet("Welririx.AssetManagement.AssetGroupLookupApplet", new EventDelegate(AddRecalRiskAssetGroups), true, true);
@@ -785,7 +785,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			newSchedule.Task.TaskType = "1";
 			newSchedule.Task.Moniker = m_COMPONENT;
 			newSchedule.Task.Condition	= oRecalc.RecalculateRiskKey.ToString();
-			newSchedule.Task.UccappletName = "RecalculateRisk_TaskManagerApplet";
+			newSchedule.Task.UccappletName = "Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskTaskManagerApplet";
 
 			result += newSchedule.Task.Add();
 			
