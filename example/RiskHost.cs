@@ -36,7 +36,7 @@ namespace RiskHost
                     }
                     catch (Exception e)
                     {
-                        Console.WriteLine("FAILED at {0}:{1}: {2}", script, number, e.Message);
+                        Console.WriteLine("FAILED at {0}:{1}: {2}", script, number, e);
                         return 1;
                     }
                 }

@@ -25,7 +25,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         {
             Store.Insert(new RiskBook { RiskBookKey = 1, Name = "Default" });
             foreach (int code in new[] { 100, 200 })
-                Store.Insert(new AssetTypeDefinition { AssetType = code, Purchased = true, Description = code == 100 ? "Road" : "Bridge" });
+                Store.Insert(new AssetTypeDefinition { AssetType = code, Purchased = true, Description = code == 100 ? "Road" : "Bridge", AssetMoniker = typeof(Asset).FullName });
             North.Add();
             South.Add();
             R1 = NewAsset("R1", 100, 0, North);

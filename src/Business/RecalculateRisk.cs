@@ -36,7 +36,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         string Name { get; set; }
         RiskCalculationType SelectionType { get; set; }
         DateTime EffectiveDate { get; set; }
-        IRiskBook RiskBook { get; }
+        IRiskBook RiskBook { get; set; }
         bool IsScheduled { get; set; }
         bool IsTempRecalc { get; set; }
         IRecalculateRiskCriteriaCollection RecalculateRiskCriterias { get; }
@@ -60,7 +60,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     public interface IRecalculateRiskCriteria : IComponent
     {
         int RecalculateRiskCriteriaKey { get; set; }
-        IAsset Asset { get; }
+        IAsset Asset { get; set; }
         IAssetGroup AssetGroup { get; }
         IAssetType AssetType { get; }
         IRiskEventType RiskEventType { get; }
@@ -84,7 +84,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public string Name { get; set; }
         public RiskCalculationType SelectionType { get; set; }
         public DateTime EffectiveDate { get; set; }
-        public IRiskBook RiskBook { get; private set; } = new RiskBook();
+        public IRiskBook RiskBook { get; set; } = new RiskBook();
         public bool IsScheduled { get; set; }
         public bool IsTempRecalc { get; set; }
         public IRecalculateRiskCriteriaCollection RecalculateRiskCriterias { get; private set; }
@@ -110,7 +110,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public class RecalculateRiskCriteria : Component, IRecalculateRiskCriteria
     {
-        private readonly IAsset _asset = new Asset();
+        private IAsset _asset = new Asset();
         private readonly IAssetGroup _assetGroup = new AssetGroup();
         private readonly IAssetType _assetType = new AssetTypeDefinition();
         private readonly IRiskEventType _riskEventType = new RiskEventType();
@@ -123,6 +123,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public IAsset Asset
         {
             get { return Loaded(_asset); }
+            set { _asset = value; }
         }
 
         public IAssetGroup AssetGroup

@@ -107,7 +107,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public Result RemoveOverride()
         {
             OverrideRiskValues = false;
-            return RiskCalculation.TakeEventTypeInputs(this);
+            try
+            {
+                return RiskCalculation.TakeEventTypeInputs(this);
+            }
+            catch (FormulaException e)
+            {
+                return new Result(0, ResultSeverity.Error, e.Message, e);
+            }
         }
     }
 

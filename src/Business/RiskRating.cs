@@ -36,6 +36,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public bool IsDefault { get; set; }
         public string DisplayColor { get; set; }
         public IComponentCollection AssetRiskAverageRiskRating { get; private set; }
+
+        /// <summary>A rating shows as its name.</summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     public class RiskRatingCollection : ComponentCollection<RiskRating>, IRiskRatingCollection

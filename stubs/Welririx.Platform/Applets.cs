@@ -123,36 +123,88 @@ namespace Welririx.Search
         }
 
         /// <summary>
-        /// Filters by the fields the user filled: a field maps to the property of its name
-        /// without its prefix (EBDescription → Description), the one named after the component
-        /// to its Name; text matches where it is contained, other values where equal, and a
-        /// dropdown's "1" is no choice.
+        /// Filters by the fields the user filled: a field maps to the record's property of its
+        /// name without its prefix (EBDescription: Description; the one named after the component:
+        /// Name), else to a child's (ddbAssetType: Asset.AssetType; EBAssetID: Asset.ID); a child
+        /// is matched by its key from a dropdown, by its ID (its name) when typed. Text matches
+        /// where it is contained, other values where equal, and a dropdown's "1" is no choice.
         /// </summary>
         public virtual Result PerformSearch()
+        {
+            return PerformSearch(new DBOperativeCollection(), false);
+        }
+
+        /// <summary>Searches by the search fields and the given operatives.</summary>
+        public Result PerformSearch(DBOperativeCollection operatives, bool append)
         {
             foreach (Grid grid in ViewControls.Values.OfType<Grid>())
             {
                 Type type = Components.FindClass(grid.ID.Substring(1));
                 if (type == null)
                     continue;
-                DBOperativeCollection operatives = new DBOperativeCollection();
+                DBOperativeCollection all = new DBOperativeCollection();
+                all.AddRange(operatives);
                 foreach (ValueControl field in ViewControls.Values.OfType<ValueControl>().Where(f => !(f is Button)))
                 {
                     string value = Convert.ToString(field.Value);
-                    string name = Prefix.Replace(field.ID, string.Empty);
-                    System.Reflection.PropertyInfo property = type.GetProperty(name == type.Name ? "Name" : name);
-                    if (property == null || string.IsNullOrEmpty(value) || (field is DropDownBox && value == "1"))
+                    bool chosen = field is DropDownBox;
+                    string path = FieldPath(type, Prefix.Replace(field.ID, string.Empty), chosen);
+                    if (path == null || string.IsNullOrEmpty(value) || (chosen && value == "1"))
                         continue;
-                    // A child is found by its ID (its name): EBPoFType searches PoFType.Name.
-                    Component child = property.GetValue(Activator.CreateInstance(type), null) as Component;
-                    string path = child == null ? property.Name : property.Name + "." + child.ID;
-                    operatives.Add(new IDOperativeByCommonID(null, path,
-                        child != null || property.PropertyType == typeof(string) ? ComparisonOperator.Contains : ComparisonOperator.Equal, value));
+                    bool text = !chosen && LeafType(type, path) == typeof(string);
+                    all.Add(new IDOperativeByCommonID(null, path, text ? ComparisonOperator.Contains : ComparisonOperator.Equal, value));
                 }
-                ComponentCollectionBase results = (ComponentCollectionBase)Activator.CreateInstance(typeof(ComponentCollection<>).MakeGenericType(type));
-                results.Load(operatives);
-                grid.State.Collection = results;
+                Show(grid, type, all);
             }
+            return Result.Success;
+        }
+
+        /// <summary>Searches the grid's records by the given operatives only.</summary>
+        public Result PerformSearchUsingWhereOps(DBOperativeCollection operatives)
+        {
+            foreach (Grid grid in ViewControls.Values.OfType<Grid>().Where(g => Components.FindClass(g.ID.Substring(1)) != null))
+                Show(grid, Components.FindClass(grid.ID.Substring(1)), operatives);
+            return Result.Success;
+        }
+
+        private static void Show(Grid grid, Type type, DBOperativeCollection operatives)
+        {
+            ComponentCollectionBase results = (ComponentCollectionBase)Activator.CreateInstance(typeof(ComponentCollection<>).MakeGenericType(type));
+            results.Load(operatives);
+            grid.State.Collection = results;
+        }
+
+        /// <summary>
+        /// The path a search field searches, ending at a child's key (a dropdown holds keys or
+        /// values, not text) or ID; none when it maps to nothing.
+        /// </summary>
+        private static string FieldPath(Type type, string name, bool byKey)
+        {
+            Component record = (Component)Activator.CreateInstance(type);
+            string path = name == type.Name ? "Name" : type.GetProperty(name) != null ? name : null;
+            foreach (KeyValuePair<string, Component> child in record.Children.Where(c => path == null))
+            {
+                Type childType = child.Value.GetType();
+                if (childType.GetProperty(name) != null)
+                    path = child.Key + "." + name;
+                else if (name.StartsWith(child.Key) && name.Length > child.Key.Length && childType.GetProperty(name.Substring(child.Key.Length)) != null)
+                    path = child.Key + "." + name.Substring(child.Key.Length);
+            }
+            Component found = path == null ? null : IDOperativeByCommonID.Values(record, path).FirstOrDefault() as Component;
+            if (found == null)
+                return path == null || byKey && LeafType(type, path) == typeof(string) ? null : path;
+            return path + "." + (byKey ? found.KeyField : found.ID);
+        }
+
+        private static Type LeafType(Type type, string path)
+        {
+            return path.Split('.').Aggregate(type, (t, n) => t == null || t.GetProperty(n) == null ? null : t.GetProperty(n).PropertyType);
+        }
+
+        /// <summary>Opens the platform's viewer of a record.</summary>
+        protected Result OpenInfoViewer(string moniker, int key, string page)
+        {
+            Host.Open(typeof(RecordViewerApplet).FullName, moniker, key);
             return Result.Success;
         }
 
@@ -170,7 +222,7 @@ namespace Welririx.Search
         public virtual Result ClearForm()
         {
             foreach (ValueControl field in ViewControls.Values.OfType<ValueControl>())
-                field.Value = null;
+                field.Value = field is DropDownBox ? ((DropDownBox)field).DefaultValue : null;
             foreach (Grid grid in ViewControls.Values.OfType<Grid>())
                 grid.State.Collection = null;
             return Result.Success;
@@ -222,5 +274,25 @@ namespace Welririx.UI.Web
     public class PopupSearch : System.Web.UI.UserControl
     {
         protected Grid gResults;
+    }
+}
+
+namespace Welririx.UI.Web
+{
+    /// <summary>The platform's plain viewer of one stored record of any component.</summary>
+    public class RecordViewerApplet : InfoViewerApplet
+    {
+        public Result InitView(string moniker, int key)
+        {
+            Component record = (Component)Components.Create(moniker);
+            record.ComponentKey = key;
+            CompList.Add(record, Components.Find(moniker).Name);
+            InitInfoViewer(key, Components.Find(moniker).Name);
+            return record.LoadByKey() + SetViewPage("/InfoViewer/RecordViewer.aspx");
+        }
+    }
+
+    public class RecordViewer : InfoViewerPage
+    {
     }
 }

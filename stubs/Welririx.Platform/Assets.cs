@@ -158,6 +158,8 @@ namespace Welririx.AssetManagement
     {
         /// <summary>The asset types the site has bought.</summary>
         IComponent GetPurchasedAssetTypesCollection();
+
+        System.Collections.IEnumerable PurchasedAssetTypes { get; }
     }
 
     public class AssetTypeCollection : ComponentCollection<AssetTypeDefinition>, IAssetTypeCollection
@@ -169,6 +171,11 @@ namespace Welririx.AssetManagement
             AssetTypeCollection types = new AssetTypeCollection();
             types.Load(purchased);
             return types;
+        }
+
+        public System.Collections.IEnumerable PurchasedAssetTypes
+        {
+            get { return (System.Collections.IEnumerable)GetPurchasedAssetTypesCollection(); }
         }
     }
 
@@ -227,6 +234,35 @@ namespace Welririx.AssetManagement
         public int AssetSegmentDefinitionKey { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
+    }
+
+    public interface IFailureCollection : IComponent, System.Collections.IEnumerable
+    {
+    }
+
+    public class FailureCollection : ComponentCollection<FailureDefinition>, IFailureCollection
+    {
+    }
+
+    /// <summary>The risk events of one asset, from the store; a plain screen the asset-risk zoom opens.</summary>
+    public class LHAssetRiskEventDetailsApplet : VisualApplet
+    {
+        public Result InitView(int assetKey)
+        {
+            Result result = SetViewPage("/Asset/LHAssetRiskEventDetails.aspx");
+            ComponentCollectionBase events = (ComponentCollectionBase)System.Activator.CreateInstance(
+                typeof(ComponentCollection<>).MakeGenericType(Components.FindClass("RiskEvent")));
+            DBOperativeCollection ofAsset = new DBOperativeCollection();
+            ofAsset.Add(new IDOperativeByCommonID(null, "Asset.AssetKey", ComparisonOperator.Equal, assetKey));
+            result += events.Load(ofAsset);
+            FindControl<Grid>("gRiskEvent").State.Collection = events;
+            return result;
+        }
+    }
+
+    public class LHAssetRiskEventDetails : Page
+    {
+        protected Grid gRiskEvent;
     }
 
     /// <summary>The platform's segment-definition lookup: it returns the picked definition's key.</summary>

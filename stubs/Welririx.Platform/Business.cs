@@ -246,6 +246,11 @@ namespace Welririx.Core.Business
             get { return IDName; }
         }
 
+        internal string KeyField
+        {
+            get { return KeyName; }
+        }
+
         public int ComponentKey
         {
             get { return (int)GetType().GetProperty(KeyName).GetValue(this, null); }

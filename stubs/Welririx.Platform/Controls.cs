@@ -63,15 +63,19 @@ namespace Welririx.UI.Web.Controls
 
         public DropDownItemCollection Items { get; private set; }
 
-        /// <summary>The value chosen until the user chooses one.</summary>
+        /// <summary>The value chosen until the user chooses one, and again when the form is cleared.</summary>
         public string DefaultValue
         {
+            get { return _default; }
             set
             {
+                _default = value;
                 if (Value == null)
                     Value = value;
             }
         }
+
+        private string _default;
     }
 
     public class DropDownItem
@@ -94,6 +98,28 @@ namespace Welririx.UI.Web.Controls
     public abstract class Command
     {
         internal abstract void Run(IDictionary<string, System.Web.UI.Control> controls);
+    }
+
+    /// <summary>Shows or hides a control ("Visible"); the client has no other attribute.</summary>
+    public class CmdSetControlAttribute : Command
+    {
+        private readonly string _id;
+        private readonly string _attribute;
+        private readonly object _value;
+
+        public CmdSetControlAttribute(string id, string attribute, object value)
+        {
+            _id = id;
+            _attribute = attribute;
+            _value = value;
+        }
+
+        internal override void Run(IDictionary<string, System.Web.UI.Control> controls)
+        {
+            System.Web.UI.Control control;
+            if (_attribute.Equals("Visible", StringComparison.OrdinalIgnoreCase) && controls.TryGetValue(_id, out control))
+                control.Visible = Convert.ToBoolean(_value);
+        }
     }
 
     public class CmdClearDropDownBox : Command

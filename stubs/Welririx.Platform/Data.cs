@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Welririx.Core.Business;
 
 namespace Welririx.Core.Data
 {
@@ -38,9 +39,24 @@ namespace Welririx.Core.Data
             foreach (string name in path.Split('.').SkipWhile((n, i) => i == 0 && component.GetType().GetProperty(n) == null))
                 values = values.Where(v => v != null)
                     .SelectMany(v => v is System.Collections.IEnumerable && !(v is string) ? ((System.Collections.IEnumerable)v).Cast<object>() : new[] { v })
+                    .Select(v => Resolved(v))
                     .Select(v => v.GetType().GetProperty(name) == null ? null : v.GetType().GetProperty(name).GetValue(v, null))
                     .ToList();
             return values;
+        }
+
+        /// <summary>A child that holds only its key is read from the store, as a query joins it.</summary>
+        private static object Resolved(object value)
+        {
+            Component child = value as Component;
+            if (child == null || child.IsLoaded || child.ComponentKey <= 0)
+                return value;
+            Dictionary<string, object> record = Store.Get(child.GetType(), child.ComponentKey);
+            if (record == null)
+                return value;
+            Component copy = (Component)Activator.CreateInstance(child.GetType());
+            copy.Read(record, 1);
+            return copy;
         }
 
         internal override bool Matches(object component)

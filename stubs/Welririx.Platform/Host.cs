@@ -121,7 +121,8 @@ namespace Welririx.UI.Web
             }
             catch (TargetInvocationException e)
             {
-                throw e.InnerException;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
             }
         }
 

@@ -207,7 +207,9 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
-        private readonly Stack<string> _underModal = new Stack<string>();
+        /// <summary>The pages under this applet's modal windows, as they were left.</summary>
+        private readonly Stack<KeyValuePair<string, KeyValuePair<System.Web.UI.Control, Dictionary<string, System.Web.UI.Control>>>> _underModal =
+            new Stack<KeyValuePair<string, KeyValuePair<System.Web.UI.Control, Dictionary<string, System.Web.UI.Control>>>>();
 
         /// <summary>The page shown: its file name, and the commands it runs on its controls.</summary>
         protected Page Page
@@ -220,7 +222,9 @@ namespace Welririx.UI.Web
         {
             if (ViewPagePath == null)
                 return SetViewPage(page);
-            _underModal.Push(ViewPagePath);
+            _underModal.Push(new KeyValuePair<string, KeyValuePair<System.Web.UI.Control, Dictionary<string, System.Web.UI.Control>>>(
+                ViewPagePath, new KeyValuePair<System.Web.UI.Control, Dictionary<string, System.Web.UI.Control>>(
+                    View, new Dictionary<string, System.Web.UI.Control>(ViewControls, StringComparer.OrdinalIgnoreCase))));
             return SetViewPage(page) + InitialLoad();
         }
 
@@ -295,10 +299,25 @@ namespace Welririx.UI.Web
             return input == null ? null : input.Value;
         }
 
+        /// <summary>The control of that id; a search panel's controls also answer to "SearchCombo_" and their id.</summary>
         protected object FindControl(string id)
         {
             System.Web.UI.Control control;
+            if (id != null && id.StartsWith(SearchPrefix))
+                id = id.Substring(SearchPrefix.Length);
             return id != null && ViewControls.TryGetValue(id, out control) ? control : null;
+        }
+
+        private const string SearchPrefix = "SearchCombo_";
+
+        /// <summary>Sets the value of the control whose (decorated) id contains the name.</summary>
+        protected Result SetControlValueContaining(string name, object value)
+        {
+            ValueControl input = ViewControls.Values.OfType<ValueControl>()
+                .FirstOrDefault(c => c.ID.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (input != null)
+                input.Value = value;
+            return Result.Success;
         }
 
         protected T FindControl<T>(string id) where T : class
@@ -350,17 +369,23 @@ namespace Welririx.UI.Web
         }
 
         /// <summary>
-        /// Closes this applet's modal window, back to the page under it, which then runs the
-        /// method the value names; or closes this child applet and hands the values to its parent.
+        /// Closes this applet's modal window, back to the page under it as it was left, which then
+        /// runs the method the value names; or closes this child applet and hands the values to
+        /// its parent.
         /// </summary>
         protected Result CloseModalView(params object[] values)
         {
             if (_underModal.Count > 0)
             {
-                Result result = SetViewPage(_underModal.Pop());
+                var under = _underModal.Pop();
+                ViewPagePath = under.Key;
+                View = under.Value.Key;
+                ViewControls.Clear();
+                foreach (KeyValuePair<string, System.Web.UI.Control> control in under.Value.Value)
+                    ViewControls[control.Key] = control.Value;
                 System.Reflection.MethodInfo method = values.Length == 1 && values[0] is string
                     ? GetType().GetMethod((string)values[0], Type.EmptyTypes) : null;
-                return method == null ? result : result + (Result)method.Invoke(this, null);
+                return method == null ? Result.Success : (Result)method.Invoke(this, null);
             }
             Host.Close(this);
             return ParentDelegate == null ? Result.Success : ParentDelegate(values);
@@ -411,6 +436,12 @@ namespace Welririx.UI.Web
         {
             Host.Box = new MessageBox(message, type, callback, confirm);
             return Result.Success;
+        }
+
+        /// <summary>A Yes/No box, answered as the one above.</summary>
+        protected Result OpenMessageBox(string message, EventDelegate callback, CmdShowMessageBox.MessageBoxButton confirm)
+        {
+            return OpenMessageBox(message, CmdShowMessageBox.MessageBoxType.YesNo, callback, confirm);
         }
 
         /// <summary>Shows a result's message.</summary>

@@ -257,16 +257,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             //AssetType
             string assetType = this.GetDecoratedName("ddbAssetType");
             int assetTypevalue = Converter.CastToInt(this.GetControlValue(assetType));
-            if (assetTypevalue != 1) // Check if user selected All Asset Type
-            {
-                result += base.PerformSearch();
-                return result;
-            }
-            else
             {
                 DBOperativeCollection oCollSearchFilter = new DBOperativeCollection();
-
-                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.EqualTo, assetTypevalue));
+                if (assetTypevalue != 1) // Check if user selected All Asset Type
+                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.EqualTo, assetTypevalue));
 
                 //Failure Definition
                 string failure = this.GetDecoratedName("EBFailureDefinition");

@@ -32,6 +32,19 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected GridColumn gcCoFRatingKey;
 		protected GridColumn gcCoFRating;
 		protected GridColumn gcCoFRatingValue;
+		protected DropDownBox ddbMethod;
+		protected Grid gMitigations;
+		protected EditBox EBPoFValue;
+		protected EditBox ebTotalPoF;
+		protected EditBox ebPoFDescription;
+		protected EditBox EBCofValue;
+		protected EditBox ebTotalCoF;
+		protected EditBox ebCriticality;
+		protected EditBox ebMaximumRiskScore;
+		protected EditBox ebMitScore;
+		protected EditBox ebRiskScore;
+		protected EditBox ebRiskCost;
+		protected EditBox ebRiskRating;
 
 		#endregion
 

@@ -14,6 +14,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		protected Welririx.UI.Web.Controls.DropDownBox ddbAssetType;
 		protected Welririx.UI.Web.Controls.EditBox EBRiskBook;
 		protected Welririx.UI.Web.Controls.EditBox EBAssetID;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbFailure;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbRating;
 		protected Welririx.UI.Web.Controls.Grid gAssetRisk;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssetRiskKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssetKey;

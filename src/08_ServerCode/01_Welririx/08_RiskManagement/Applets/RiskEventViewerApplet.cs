@@ -501,7 +501,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     oResult += OpenMessageBox(
                         LoadLocalString("RiskEventUnselectOverride"),
                         new EventDelegate(OnUnselectOverrideButton),
-                        CmdShowMessageBox.MessageBoxButton.Cancel); ;
+                        CmdShowMessageBox.MessageBoxButton.Yes); ;
                 }
             }
             catch (Exception e)
@@ -1066,8 +1066,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     oRiskEvent.PoFRatingItem.PoFRatingItemKey = Converter.CastToInt(GetControlValue(_CONTROL_DROPDOWN_RATING));
 
                 // get override values
-                oRiskEvent.PoFMultiplierValue = (double)GetControlValue(GetControlName(_CONTROL_EDITBOX_POFMULT));
-                oRiskEvent.CoFMultiplierValue = (double)GetControlValue(GetControlName(_CONTROL_EDITBOX_COFMULT));
+                oRiskEvent.PoFMultiplierValue = Converter.CastToDouble(GetControlValue(GetControlName(_CONTROL_EDITBOX_POFMULT)));
+                oRiskEvent.CoFMultiplierValue = Converter.CastToDouble(GetControlValue(GetControlName(_CONTROL_EDITBOX_COFMULT)));
             }
 
             return oResult;
