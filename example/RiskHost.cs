@@ -58,7 +58,8 @@ namespace RiskHost
                     foreach (string name in path.Take(path.Length - 1))
                         target = target.GetType().GetProperty(name).GetValue(target, null);
                     PropertyInfo property = target.GetType().GetProperty(path.Last());
-                    property.SetValue(target, Convert.ChangeType(pair[1], property.PropertyType), null);
+                    Type type = property.PropertyType;
+                    property.SetValue(target, type.IsEnum ? Enum.Parse(type, pair[1]) : Convert.ChangeType(pair[1], type), null);
                 }
                 // A record that names its key keeps it (risk book 1); the others get the next key.
                 if (((Component)record).ComponentKey > 0)
@@ -70,7 +71,7 @@ namespace RiskHost
 
         private static object[] Arguments(IEnumerable<string> words)
         {
-            return words.Select(w => { int number; return int.TryParse(w, out number) ? (object)number : w; }).ToArray();
+            return words.Select(w => { int number; bool flag; return int.TryParse(w, out number) ? number : bool.TryParse(w, out flag) ? flag : (object)w; }).ToArray();
         }
 
         /// <summary>An argument the user gives by clicking a grid row: grid[column=value].cell.</summary>

@@ -73,7 +73,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             new Criticality { Name = "Major" }.Add();
         }
 
-        private static Asset NewAsset(string id, int type, double length, AssetGroup group)
+        public static Asset NewAsset(string id, int type, double length, AssetGroup group)
         {
             Asset asset = new Asset { ID = id, Length = length };
             asset.AssetType.AssetType = type;

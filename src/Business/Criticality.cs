@@ -1,3 +1,4 @@
+using Welririx.Core;
 using Welririx.Core.Business;
 
 namespace Welririx.AssetManagement.Risk.Mgmt
@@ -14,6 +15,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public interface ICriticalityCollection : IComponentCollection
     {
+        Result LoadSorted(bool ascending);
     }
 
     public class Criticality : Component, ICriticality
@@ -25,5 +27,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public class CriticalityCollection : ComponentCollection<Criticality>, ICriticalityCollection
     {
+        /// <summary>Loads them in the order of their keys, ascending or descending.</summary>
+        public Result LoadSorted(bool ascending)
+        {
+            OrderBy(c => c.CriticalityKey, ascending);
+            return Load();
+        }
     }
 }

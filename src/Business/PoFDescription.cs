@@ -1,3 +1,4 @@
+using Welririx.Core;
 using Welririx.Core.Business;
 
 namespace Welririx.AssetManagement.Risk.Mgmt
@@ -14,6 +15,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public interface IPoFDescriptionCollection : IComponentCollection
     {
+        Result LoadSorted(bool ascending);
     }
 
     public class PoFDescription : Component, IPoFDescription
@@ -25,5 +27,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public class PoFDescriptionCollection : ComponentCollection<PoFDescription>, IPoFDescriptionCollection
     {
+        /// <summary>Loads them in the order of their keys, ascending or descending.</summary>
+        public Result LoadSorted(bool ascending)
+        {
+            OrderBy(c => c.PoFDescriptionKey, ascending);
+            return Load();
+        }
     }
 }

@@ -1,7 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.AssetManagement.Risk.Mgmt
 {
+    /// <summary>
+    /// What a summary group counts. Names of one role share a value; no switch lists two of them.
+    /// </summary>
+    public enum RiskSummaryGroupMethod
+    {
+        /// <summary>The current risk events.</summary>
+        EventQuery,
+
+        /// <summary>The snapshot of its risk history.</summary>
+        History,
+        UseRiskHistory = History,
+
+        /// <summary>Each asset's current event of the highest total PoF.</summary>
+        PercentAssetsHighestLikelihood,
+
+        /// <summary>Each asset's current event of the highest risk score.</summary>
+        PercentAssetsHighestRisk
+    }
+
     /// <summary>
     /// A risk summary group: the assets of its asset groups, summed up in a matrix of PoF
     /// descriptions by criticalities.
@@ -11,8 +35,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         int SummaryGroupKey { get; set; }
         string Name { get; set; }
         string Description { get; set; }
+        RiskSummaryGroupMethod SelectionType { get; set; }
+        bool UseAssetLength { get; set; }
         IRiskHistory RiskHistory { get; }
         ISummaryGroupAssetGroupCollection AssetGroups { get; }
+        ISummaryGroupMatrixCollection MatrixItems { get; }
+        Result CreateMatrix();
     }
 
     public interface ISummaryGroupAssetGroup : IComponent
@@ -26,18 +54,86 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     {
     }
 
+    /// <summary>A cell of the matrix: the asset events of a PoF description and a criticality.</summary>
+    public interface ISummaryGroupMatrix : IComponent
+    {
+        int SummaryGroupMatrixKey { get; set; }
+        IPoFDescription PoFDescription { get; }
+        ICriticality Criticality { get; }
+        double AssetLength { get; set; }
+        int AssetCount { get; set; }
+    }
+
+    public interface ISummaryGroupMatrixCollection : IComponentCollection
+    {
+    }
+
     public class SummaryGroup : Component, ISummaryGroup
     {
         public SummaryGroup()
         {
             AssetGroups = new SummaryGroupAssetGroupCollection(this);
+            MatrixItems = new SummaryGroupMatrixCollection(this);
+            // Its asset groups and its matrix are part of it: they are saved with it.
+            ProcessCollectionsRecursively = true;
         }
 
         public int SummaryGroupKey { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
+        public RiskSummaryGroupMethod SelectionType { get; set; }
+        public bool UseAssetLength { get; set; }
+
         public IRiskHistory RiskHistory { get; private set; } = new RiskHistory { RiskHistoryKey = 1 };
         public ISummaryGroupAssetGroupCollection AssetGroups { get; private set; }
+        public ISummaryGroupMatrixCollection MatrixItems { get; private set; }
+
+        /// <summary>The current result of each risk event of the assets of the asset groups.</summary>
+        internal static List<RiskHistoryResult> CurrentResults(IEnumerable<int> groupKeys)
+        {
+            HashSet<int> assets = new HashSet<int>(groupKeys.SelectMany(AssetGroupMember.AssetsOf));
+            ComponentCollection<RiskEventResult> results = new ComponentCollection<RiskEventResult>();
+            results.Load();
+            return results.Cast<RiskEventResult>().Where(r => assets.Contains(r.RiskEvent.Asset.AssetKey))
+                .Select(RiskHistoryResult.Of).ToList();
+        }
+
+        /// <summary>
+        /// Replaces the matrix with one cell per PoF description and criticality that has events
+        /// among the assets of the asset groups: their count, or their assets' length added up.
+        /// </summary>
+        public Result CreateMatrix()
+        {
+            List<int> groups = AssetGroups.Cast<ISummaryGroupAssetGroup>().Select(g => g.AssetGroup.GroupKey).ToList();
+            List<RiskHistoryResult> rows;
+            switch (SelectionType)
+            {
+                case RiskSummaryGroupMethod.History:
+                    HashSet<int> assets = new HashSet<int>(groups.SelectMany(AssetGroupMember.AssetsOf));
+                    RiskHistory history = new RiskHistory { RiskHistoryKey = RiskHistory.RiskHistoryKey };
+                    rows = history.Results.Cast<RiskHistoryResult>().Where(r => assets.Contains(r.Asset.AssetKey)).ToList();
+                    break;
+                case RiskSummaryGroupMethod.PercentAssetsHighestLikelihood:
+                    rows = CurrentResults(groups).GroupBy(r => r.Asset.AssetKey).Select(a => a.OrderByDescending(r => r.TotalPoF).First()).ToList();
+                    break;
+                case RiskSummaryGroupMethod.PercentAssetsHighestRisk:
+                    rows = CurrentResults(groups).GroupBy(r => r.Asset.AssetKey).Select(a => a.OrderByDescending(r => r.RiskScore).First()).ToList();
+                    break;
+                default:
+                    rows = CurrentResults(groups);
+                    break;
+            }
+            MatrixItems.Clear();
+            foreach (IGrouping<Tuple<int, int>, RiskHistoryResult> cell in rows.GroupBy(r => Tuple.Create(r.PoFDescription.PoFDescriptionKey, r.Criticality.CriticalityKey)))
+            {
+                ISummaryGroupMatrix item = (ISummaryGroupMatrix)MatrixItems.NewChild();
+                item.PoFDescription.PoFDescriptionKey = cell.Key.Item1;
+                item.Criticality.CriticalityKey = cell.Key.Item2;
+                item.AssetCount = cell.Count();
+                item.AssetLength = cell.Sum(r => r.AssetLength);
+            }
+            return MatrixItems.Update();
+        }
     }
 
     public class SummaryGroupAssetGroup : Component, ISummaryGroupAssetGroup
@@ -50,6 +146,24 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     public class SummaryGroupAssetGroupCollection : ComponentCollection<SummaryGroupAssetGroup>, ISummaryGroupAssetGroupCollection
     {
         public SummaryGroupAssetGroupCollection(SummaryGroup owner)
+            : base(owner, "SummaryGroup")
+        {
+        }
+    }
+
+    public class SummaryGroupMatrix : Component, ISummaryGroupMatrix
+    {
+        public int SummaryGroupMatrixKey { get; set; }
+        public ISummaryGroup SummaryGroup { get; private set; } = new SummaryGroup();
+        public IPoFDescription PoFDescription { get; private set; } = new PoFDescription();
+        public ICriticality Criticality { get; private set; } = new Criticality();
+        public double AssetLength { get; set; }
+        public int AssetCount { get; set; }
+    }
+
+    public class SummaryGroupMatrixCollection : ComponentCollection<SummaryGroupMatrix>, ISummaryGroupMatrixCollection
+    {
+        public SummaryGroupMatrixCollection(SummaryGroup owner)
             : base(owner, "SummaryGroup")
         {
         }

@@ -25,6 +25,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     protected GridColumn gcGroupKey;
     protected GridColumn gcName;
     protected GridColumn gcDesc;
+    protected GridColumn gcPoFDescriptionKey;
+    protected GridColumn gcPoFDescriptionName;
+    protected EditBox EBMatrixUOM;
     #endregion
 
     #region Events

@@ -13,7 +13,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
   /// </summary>
   public class RiskSummaryGroupLookupApplet : Welririx.Search.SearchApplet
   {
-    protected const string m_COMPONENT = "Welririx.AssetManagement.Risk.Mgmt.RiskSummaryGroup";
+    protected const string m_COMPONENT = "Welririx.AssetManagement.Risk.Mgmt.SummaryGroup";
     protected const string m_PAGE_LOOKUP = "/RiskSummaryGroup/RiskSummaryGroup_Lookup.ascx";
 
     #region InitView

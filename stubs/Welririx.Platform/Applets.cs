@@ -16,6 +16,7 @@ namespace Welririx.Core
     public interface IUser
     {
         object UserInfo { get; }
+        Prefs.UserPreferences Preferences { get; }
     }
 
     /// <summary>The user this client signs in as; a component, as the platform's users are.</summary>
@@ -24,6 +25,35 @@ namespace Welririx.Core
         public override object UserInfo
         {
             get { return "risk.manager"; }
+        }
+
+        public Prefs.UserPreferences Preferences { get; } = new Prefs.UserPreferences();
+    }
+}
+
+namespace Welririx.Core.Prefs
+{
+    /// <summary>A setting of the user's, by product, section and name.</summary>
+    public class UserPreference : Component
+    {
+        public int UserPreferenceKey { get; set; }
+        public string Product { get; set; }
+        public string Section { get; set; }
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+
+    /// <summary>The user's stored settings.</summary>
+    public class UserPreferences
+    {
+        /// <summary>The value of the setting; none when it is not set.</summary>
+        public object Get(string product, string section, string name)
+        {
+            ComponentCollection<UserPreference> all = new ComponentCollection<UserPreference>();
+            all.Load();
+            UserPreference found = all.Cast<UserPreference>()
+                .FirstOrDefault(p => p.Product == product && p.Section == section && p.Name == name);
+            return found == null ? null : found.Value;
         }
     }
 }

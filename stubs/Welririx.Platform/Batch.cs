@@ -121,7 +121,9 @@ namespace Welririx.Core.BatchProcessing
             System.Data.DataTable rows = new System.Data.DataTable();
             foreach (string column in new[] { "TaskKey", "TaskName", "Moniker", "Condition", "Status", "Server" })
                 rows.Columns.Add(column);
-            foreach (Schedule schedule in BatchManagerProxy.Queue.Where(byKey.ContainsKey).Select(k => byKey[k]))
+            // The queue: the schedules enqueued, and those stored as queued (the platform's own tasks).
+            foreach (Schedule schedule in BatchManagerProxy.Queue.Where(byKey.ContainsKey).Select(k => byKey[k])
+                         .Union(byKey.Values.Where(s => s.ScheduleStatus == BatchScheduleStatus.Queued)))
                 rows.Rows.Add(schedule.Task.TaskKey, schedule.Task.TaskName, schedule.Task.Moniker, schedule.Task.Condition,
                     schedule.ScheduleStatus, schedule.Server.ServerKey);
             return result + FindControl<Grid>("gQueue").AddData(rows, false);

@@ -41,6 +41,9 @@ namespace Welririx.Core.Business
         int MaxRecords { get; set; }
         IComponent NewChild();
         Result Add(IComponent child);
+
+        /// <summary>Takes the items as they are for saved: none of them is dirty after.</summary>
+        void SetClean();
     }
 
     public interface IComponentList
@@ -342,6 +345,9 @@ namespace Welririx.Core.Business
                         continue;
                     ChildRef reference = value as ChildRef;
                     Dictionary<string, object> childRecord = reference == null ? null : Store.Get(child.GetType(), reference.Key);
+                    // A child read before, now referring to no record, holds nothing but its key.
+                    if (childRecord == null && child.IsLoaded)
+                        child.Clear();
                     if (childRecord == null || depth >= MaxChildDepth)
                         child.ComponentKey = reference.Key;
                     else
@@ -480,6 +486,11 @@ namespace Welririx.Core.Business
         /// Takes the values of another (one that holds only a key gives those of its stored record);
         /// a loaded component stays loaded, its changes to be saved.
         /// </summary>
+        internal void SetClean()
+        {
+            _clean = Write();
+        }
+
         public virtual Result CopyFrom(IComponent source)
         {
             Component other = (Component)source;
@@ -525,6 +536,7 @@ namespace Welririx.Core.Business
         public abstract Result Delete();
         public abstract Result Clear();
         public abstract bool IsDirty();
+        public abstract void SetClean();
         public bool AutoPage { get; set; }
         public int MaxRecords { get; set; }
         public bool IsLoaded { get; protected set; }
@@ -575,6 +587,8 @@ namespace Welririx.Core.Business
         private readonly List<T> _items = new List<T>();
         private readonly List<T> _removed = new List<T>();
         private DBOperativeCollection _operatives;
+        private Func<T, IComparable> _order;
+        private bool _ascending = true;
 
         public ComponentCollection()
         {
@@ -643,6 +657,8 @@ namespace Welririx.Core.Business
                 if (operatives == null || operatives.All(o => o.Matches(item)))
                     _items.Add(item);
             }
+            if (_order != null)
+                _items.Sort((a, b) => (_ascending ? 1 : -1) * _order(a).CompareTo(_order(b)));
             IsLoaded = true;
         }
 
@@ -718,6 +734,20 @@ namespace Welririx.Core.Business
         public override bool IsDirty()
         {
             return _removed.Count > 0 || _items.Any(i => i.IsDirty());
+        }
+
+        /// <summary>The order the items load in, from now on.</summary>
+        protected void OrderBy(Func<T, IComparable> order, bool ascending)
+        {
+            _order = order;
+            _ascending = ascending;
+        }
+
+        public override void SetClean()
+        {
+            EnsureLoaded();
+            _removed.Clear();
+            _items.ForEach(i => i.SetClean());
         }
 
         public override IEnumerator GetEnumerator()

@@ -205,6 +205,16 @@ namespace Welririx.UI.Web.Controls
 
         /// <summary>The viewer a cell of the column opens.</summary>
         public string Zoom { get; set; }
+
+        public DataType DataType { get; set; }
+
+        /// <summary>The column's heading.</summary>
+        public string DisplayName { get; set; }
+    }
+
+    public enum DataType
+    {
+        Text
     }
 
     public class GridColumnCollection : List<GridColumn>
@@ -223,6 +233,12 @@ namespace Welririx.UI.Web.Controls
         public GridState State
         {
             get { return _state ?? (_state = new GridState()); }
+        }
+
+        /// <summary>The state of a grid that was bound or filled; none before.</summary>
+        internal GridState ShownState
+        {
+            get { return _state; }
         }
 
         public GridColumnCollection Columns { get; private set; }
@@ -244,7 +260,7 @@ namespace Welririx.UI.Web.Controls
             set { State.CanEdit = value; }
         }
 
-        public Result AddData(DataTable data, bool append)
+        public Result AddData(DataTable data, bool append = false)
         {
             return State.AddData(data, append);
         }
@@ -285,7 +301,7 @@ namespace Welririx.UI.Web.Controls
         }
 
         /// <summary>Shows the rows of a table: a cell a column (gcName is Name), the first one the key.</summary>
-        public Result AddData(DataTable data, bool append)
+        public Result AddData(DataTable data, bool append = false)
         {
             if (!append)
                 ClearData();

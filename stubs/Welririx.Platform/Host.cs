@@ -167,7 +167,8 @@ namespace Welririx.UI.Web
                     ?? collections.FirstOrDefault(c => c.ItemType.GetProperty(shows) != null && typeof(IComponent).IsAssignableFrom(c.ItemType.GetProperty(shows).PropertyType));
                 if (shown != null && shown.IsTopLevel && shown.IsLoaded)
                     shown.Reload();
-                grid.State.Collection = shown;
+                if (shown != null)
+                    grid.State.Collection = shown;
             }
             // A dropdown ddbX bound to a field X of the applet's loaded components shows its value.
             foreach (DropDownBox box in applet.ViewControls.Values.OfType<DropDownBox>())
@@ -293,6 +294,8 @@ namespace Welririx.UI.Web
                 {
                     List<GridState.GridRow> rows = grid.State.Rows.ToList();
                     lines.Add(string.Format("  grid {0}: {1} row(s)", grid.ID, rows.Count));
+                    foreach (GridColumn column in grid.Columns.Where(c => c.DisplayName != null))
+                        lines.Add(string.Format("  column {0}: {1}", column.ID.Substring(2), column.DisplayName));
                     foreach (GridState.GridRow row in rows)
                         lines.Add((grid.State.SelectedRows.Any(r => Equals(r.Key, row.Key)) ? "  * " : "    ") + string.Join("; ", row.Shown));
                 }

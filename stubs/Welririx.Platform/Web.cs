@@ -29,6 +29,11 @@ namespace Welririx.UI.Web
             get { return _applet.ViewControls.ToDictionary(c => c.Key, c => VisualApplet.ValueOf(c.Value)); }
         }
 
+        public Page Page
+        {
+            get { return _applet.Page; }
+        }
+
         /// <summary>The control that raised the current request: none in this client.</summary>
         public object SourceID
         {
@@ -212,7 +217,7 @@ namespace Welririx.UI.Web
             new Stack<KeyValuePair<string, KeyValuePair<System.Web.UI.Control, Dictionary<string, System.Web.UI.Control>>>>();
 
         /// <summary>The page shown: its file name, and the commands it runs on its controls.</summary>
-        protected Page Page
+        protected internal Page Page
         {
             get { return new Page { ViewPage = System.IO.Path.GetFileName(ViewPagePath), Commanded = ViewControls }; }
         }
@@ -294,7 +299,7 @@ namespace Welririx.UI.Web
         {
             Grid grid = control as Grid;
             if (grid != null)
-                return grid.State;
+                return grid.ShownState;
             ValueControl input = control as ValueControl;
             return input == null ? null : input.Value;
         }
@@ -455,5 +460,17 @@ namespace Welririx.UI.Web
             Host.Messages.Add(message);
             return Result.Success;
         }
+
+        /// <summary>A message with a title, shown over the given page.</summary>
+        public static Result OpenMessageBox(string title, string message, Page page)
+        {
+            Host.Messages.Add(title + ": " + message);
+            return Result.Success;
+        }
+    }
+
+    /// <summary>An applet shown in the place of the page that opened it.</summary>
+    public class ChildVisualApplet : VisualApplet
+    {
     }
 }
