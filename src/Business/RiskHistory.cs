@@ -54,7 +54,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         {
             HistoryDate = date;
             Results.Clear();
-            foreach (RiskHistoryResult row in SummaryGroup.CurrentResults(AssetGroups.Cast<IRiskHistoryAssetGroup>().Select(g => g.AssetGroup.GroupKey)))
+            foreach (RiskHistoryResult row in SummaryGroup.CurrentResults(SummaryGroup.AssetsOf(AssetGroups.Cast<IRiskHistoryAssetGroup>().Select(g => g.AssetGroup.GroupKey))))
             {
                 row.HistoryDate = date;
                 Results.Add(row);

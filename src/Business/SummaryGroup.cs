@@ -88,14 +88,25 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public ISummaryGroupAssetGroupCollection AssetGroups { get; private set; }
         public ISummaryGroupMatrixCollection MatrixItems { get; private set; }
 
-        /// <summary>The current result of each risk event of the assets of the asset groups.</summary>
-        internal static List<RiskHistoryResult> CurrentResults(IEnumerable<int> groupKeys)
+        /// <summary>The keys of the assets of the asset groups.</summary>
+        internal static HashSet<int> AssetsOf(IEnumerable<int> groupKeys)
         {
-            HashSet<int> assets = new HashSet<int>(groupKeys.SelectMany(AssetGroupMember.AssetsOf));
+            return new HashSet<int>(groupKeys.SelectMany(AssetGroupMember.AssetsOf));
+        }
+
+        /// <summary>The current result of each risk event of the assets.</summary>
+        internal static List<RiskHistoryResult> CurrentResults(HashSet<int> assets)
+        {
             ComponentCollection<RiskEventResult> results = new ComponentCollection<RiskEventResult>();
             results.Load();
             return results.Cast<RiskEventResult>().Where(r => assets.Contains(r.RiskEvent.Asset.AssetKey))
                 .Select(RiskHistoryResult.Of).ToList();
+        }
+
+        /// <summary>Each asset's row of the highest value.</summary>
+        private static List<RiskHistoryResult> Highest(List<RiskHistoryResult> rows, Func<RiskHistoryResult, double> value)
+        {
+            return rows.GroupBy(r => r.Asset.AssetKey).Select(a => a.OrderByDescending(value).First()).ToList();
         }
 
         /// <summary>
@@ -104,23 +115,22 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         /// </summary>
         public Result CreateMatrix()
         {
-            List<int> groups = AssetGroups.Cast<ISummaryGroupAssetGroup>().Select(g => g.AssetGroup.GroupKey).ToList();
+            HashSet<int> assets = AssetsOf(AssetGroups.Cast<ISummaryGroupAssetGroup>().Select(g => g.AssetGroup.GroupKey));
             List<RiskHistoryResult> rows;
             switch (SelectionType)
             {
                 case RiskSummaryGroupMethod.History:
-                    HashSet<int> assets = new HashSet<int>(groups.SelectMany(AssetGroupMember.AssetsOf));
                     RiskHistory history = new RiskHistory { RiskHistoryKey = RiskHistory.RiskHistoryKey };
                     rows = history.Results.Cast<RiskHistoryResult>().Where(r => assets.Contains(r.Asset.AssetKey)).ToList();
                     break;
                 case RiskSummaryGroupMethod.PercentAssetsHighestLikelihood:
-                    rows = CurrentResults(groups).GroupBy(r => r.Asset.AssetKey).Select(a => a.OrderByDescending(r => r.TotalPoF).First()).ToList();
+                    rows = Highest(CurrentResults(assets), r => r.TotalPoF);
                     break;
                 case RiskSummaryGroupMethod.PercentAssetsHighestRisk:
-                    rows = CurrentResults(groups).GroupBy(r => r.Asset.AssetKey).Select(a => a.OrderByDescending(r => r.RiskScore).First()).ToList();
+                    rows = Highest(CurrentResults(assets), r => r.RiskScore);
                     break;
                 default:
-                    rows = CurrentResults(groups);
+                    rows = CurrentResults(assets);
                     break;
             }
             MatrixItems.Clear();

@@ -482,15 +482,15 @@ namespace Welririx.Core.Business
             }
         }
 
-        /// <summary>
-        /// Takes the values of another (one that holds only a key gives those of its stored record);
-        /// a loaded component stays loaded, its changes to be saved.
-        /// </summary>
         internal void SetClean()
         {
             _clean = Write();
         }
 
+        /// <summary>
+        /// Takes the values of another (one that holds only a key gives those of its stored record);
+        /// a loaded component stays loaded, its changes to be saved.
+        /// </summary>
         public virtual Result CopyFrom(IComponent source)
         {
             Component other = (Component)source;
@@ -587,8 +587,7 @@ namespace Welririx.Core.Business
         private readonly List<T> _items = new List<T>();
         private readonly List<T> _removed = new List<T>();
         private DBOperativeCollection _operatives;
-        private Func<T, IComparable> _order;
-        private bool _ascending = true;
+        private Comparison<T> _order;
 
         public ComponentCollection()
         {
@@ -658,7 +657,7 @@ namespace Welririx.Core.Business
                     _items.Add(item);
             }
             if (_order != null)
-                _items.Sort((a, b) => (_ascending ? 1 : -1) * _order(a).CompareTo(_order(b)));
+                _items.Sort(_order);
             IsLoaded = true;
         }
 
@@ -737,10 +736,9 @@ namespace Welririx.Core.Business
         }
 
         /// <summary>The order the items load in, from now on.</summary>
-        protected void OrderBy(Func<T, IComparable> order, bool ascending)
+        protected void OrderBy(Func<T, IComparable> key, bool ascending)
         {
-            _order = order;
-            _ascending = ascending;
+            _order = (a, b) => (ascending ? 1 : -1) * key(a).CompareTo(key(b));
         }
 
         public override void SetClean()
