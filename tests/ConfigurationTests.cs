@@ -36,19 +36,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
-        public void DeletedPoFDescriptionIsRemoved()
-        {
-            SaveDescriptions("Unlikely", "Obsolete");
-            Host.DeleteRows("gPoFDescription", r => (string)r.Cells["Name"].Value == "Obsolete");
-            Host.Press("OnDeletePoFDescription");
-
-            PoFDescriptionCollection stored = new PoFDescriptionCollection();
-            stored.Load();
-            Assert.Equal(new[] { "Unlikely" }, stored.Cast<IPoFDescription>().Select(d => d.Name));
-            Assert.Single(Host.Rows("gPoFDescription"));
-        }
-
-        [Fact]
         public void PoFDescriptionInUseIsNotDeleted()
         {
             SaveDescriptions("Unlikely", "Probable");

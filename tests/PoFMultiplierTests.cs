@@ -49,7 +49,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
-        public void ViewerRefusesATakenNameAndNoAssetGroup()
+        public void ViewerRefusesATakenNameAndNoAssetGroupThenSaves()
         {
             Create("Frost factor", true);
             Create("Load factor", false);
@@ -65,6 +65,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Host.Press("OnSavePoFMultiplier");
             Assert.Contains("validation EBPoFMultiplier: PoFMNameExists", Screen());
             Assert.Equal(1.2, Stored("Load factor").Value);
+
+            Host.SetField("PoFMultiplier.Name", "Thaw factor");
+            Host.Press("OnSavePoFMultiplier");
+            IPoFMultiplier saved = Stored("Thaw factor");
+            Assert.Equal(2, saved.Value);
+            Assert.Equal("NORTH", saved.AssetGroups.Cast<IPoFMultiplierAssetGroup>().Single().AssetGroup.AssetGroupID);
+            Assert.Null(Stored("Load factor"));
         }
 
         [Fact]

@@ -35,6 +35,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
 
             Assert.Contains("Total: 2\t    Successful: 2", Screen());
             Assert.Equal(3, RiskWorld.ResultOf(_world.R1).RiskScore);
+
+            Host.Press("OnBeginRecalculateRisk");
+            RecalculateRisk roads = new RecalculateRisk { Name = "Roads" };
+            roads.LoadByID();
+            ComponentCollection<Welririx.Core.BatchProcessing.BatchTask> tasks = new ComponentCollection<Welririx.Core.BatchProcessing.BatchTask>();
+            tasks.Load();
+            Welririx.Core.BatchProcessing.BatchTask task = tasks.Cast<Welririx.Core.BatchProcessing.BatchTask>().Single();
+            Assert.Equal(Module + "RecalculateRiskTaskManagerApplet", task.UccappletName);
+            Assert.Equal(roads.RecalculateRiskKey.ToString(), task.Condition);
         }
 
         [Fact]

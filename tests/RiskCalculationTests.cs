@@ -53,8 +53,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
-        public void RatedEventMultipliesByTheMultiplierOfItsGroupAndIsClassified()
+        public void RatedEventMultipliesByTheMultipliersOfItsGroupAndIsClassified()
         {
+            CoFMultiplier southCoF = new CoFMultiplier { Name = "South", CoFMultiplierType = RiskCoFMultiplierMethod.Value, Value = 2 };
+            southCoF.FailureDefinition.FailureDefinitionKey = _world.Road.FailureDefinition.FailureDefinitionKey;
+            ((ICoFMultiplierAssetGroup)southCoF.AssetGroups.NewChild()).AssetGroup.GroupKey = _world.South.GroupKey;
+            southCoF.Add();
             _world.Run(RiskCalculationType.AssetType, c => c.AssetType.AssetType = 100);
 
             RiskEventResult north = RiskWorld.ResultOf(_world.R1);
@@ -66,8 +70,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Assert.Equal(1, north.Criticality.CriticalityKey);
             Assert.Equal(_world.Low.RiskRatingKey, north.RiskRating.RiskRatingKey);
             RiskEventResult south = RiskWorld.ResultOf(_world.R2);
-            Assert.Equal(3, south.TotalPoF);
-            Assert.Equal(1.5, south.RiskScore);
+            Assert.Equal(new[] { 3.0, 2, 3 }, new[] { south.TotalPoF, south.TotalCoF, south.RiskScore });
         }
 
         [Fact]
@@ -130,6 +133,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             AssetRisk r1 = risks.Cast<AssetRisk>().Single(r => r.Asset.AssetKey == _world.R1.AssetKey);
             Assert.Equal(3, r1.TotalRiskScore);
             Assert.Equal(_world.Low.RiskRatingKey, r1.HighestRiskRating.RiskRatingKey);
+            Assert.Equal(_world.Low.RiskRatingKey, r1.AverageRiskRating.RiskRatingKey);
+            Assert.Equal(_world.High.RiskRatingKey, risks.Cast<AssetRisk>().Single(r => r.Asset.AssetKey == _world.B1.AssetKey).AverageRiskRating.RiskRatingKey);
             Assert.Equal(_world.Road.FailureDefinition.FailureDefinitionKey, r1.HighestFailureDefinition.FailureDefinitionKey);
             Assert.True(r1.Completed);
         }

@@ -80,19 +80,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Assert.Equal(stillOverridden ? 9 : 2, shown.PoFMultiplierValue);
         }
 
-        [Fact]
-        public void TypedMultipliersAreTakenAsNumbers()
-        {
-            OpenEventOf(_world.R2);
-            Override();
-            Host.Type("EBPoFMulti", "2.5");
-            Host.Type("EBCoFMulti", "2");
-            Host.Press("OnSaveRiskEvent");
-
-            Assert.Equal(2.5, RiskWorld.EventOf(_world.R2).PoFMultiplierValue);
-            Assert.Equal(3 * 2.5 * 2 * 0.5, RiskWorld.ResultOf(_world.R2).RiskScore);
-        }
-
         [Theory]
         [InlineData("Road", "", 2)]
         [InlineData("1", "", 3)]

@@ -98,7 +98,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Assert.Equal(new DateTime(2027, 1, 1), stored.HistoryDate);
             Assert.Equal(new[] { "100 3", "100 7", "200 3" },
                 stored.Results.Cast<RiskHistoryResult>().Select(r => r.AssetLength + " " + r.TotalPoF).OrderBy(r => r));
-            Assert.All(stored.Results.Cast<RiskHistoryResult>(), r => Assert.Equal(new DateTime(2027, 1, 1), r.HistoryDate));
         }
 
         [Fact]

@@ -22,7 +22,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// <summary>A CoF type's membership of a CoF group.</summary>
     public interface ICoFTypeCoFGroup : IComponent
     {
-        int CoFTypeCoFGroupKey { get; set; }
         ICoFType CoFType { get; }
         ICoFGroup CoFGroup { get; }
     }

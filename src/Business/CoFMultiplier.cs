@@ -37,7 +37,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public interface ICoFMultiplierAssetGroup : IComponent
     {
-        int CoFMultiplierAssetGroupKey { get; set; }
         IAssetGroup AssetGroup { get; }
         ICoFMultiplier CoFMultiplier { get; }
     }

@@ -7,7 +7,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// </summary>
     public interface ILikelihood : IComponent
     {
-        int LikelihoodKey { get; set; }
         string Name { get; set; }
         string Description { get; set; }
     }

@@ -38,7 +38,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public interface IMitigationAssetGroup : IComponent
     {
-        int MitigationAssetGroupKey { get; set; }
         IAssetGroup AssetGroup { get; }
         IMitigation Mitigation { get; }
     }

@@ -4,7 +4,7 @@ using Welririx.Core.Business;
 namespace Welririx.AssetManagement.Risk.Mgmt
 {
     /// <summary>
-    /// How a CoF multiplier gives its value. Names of one role share a value; no switch lists two of them.
+    /// How a PoF multiplier gives its value. Names of one role share a value; no switch lists two of them.
     /// </summary>
     public enum RiskPoFMultiplierMethod
     {
@@ -17,7 +17,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     }
 
     /// <summary>
-    /// A CoF multiplier: scales the probability of failure of the assets of its asset groups,
+    /// A PoF multiplier: scales the probability of failure of the assets of its asset groups,
     /// for one failure definition.
     /// </summary>
     public interface IPoFMultiplier : IComponent

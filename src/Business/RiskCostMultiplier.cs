@@ -7,7 +7,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// </summary>
     public interface IRiskCostMultiplier : IComponent
     {
-        int RiskCostMultiplierKey { get; set; }
         double UnitRate { get; set; }
         IRiskBook RiskBook { get; }
     }

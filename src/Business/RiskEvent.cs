@@ -32,7 +32,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// <summary>A CoF type of a risk event, at the item it is rated.</summary>
     public interface IRiskEventCoF : IComponent
     {
-        int RiskEventCoFKey { get; set; }
         ICoFType CoFType { get; }
         ICoFTypeItem CoFItem { get; }
         IRiskEvent RiskEvent { get; }
@@ -40,7 +39,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public interface IRiskEventMitigation : IComponent
     {
-        int RiskEventMitigationKey { get; set; }
         IMitigation Mitigation { get; }
         IRiskEvent RiskEvent { get; }
     }
@@ -170,9 +168,5 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             ofEvent.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventKey", ComparisonOperator.Equal, riskEventKey));
             return Load(ofEvent);
         }
-    }
-
-    public class RiskEventCollection : ComponentCollection<RiskEvent>
-    {
     }
 }

@@ -22,7 +22,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// <summary>A CoF type of a risk event type's CoF group, at the item it is rated.</summary>
     public interface IRiskEventTypeCoF : IComponent
     {
-        int RiskEventTypeCoFKey { get; set; }
         ICoFType CoFType { get; set; }
         ICoFTypeItem CoFItem { get; }
         IRiskEventType RiskEventType { get; }
@@ -31,7 +30,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     /// <summary>A mitigation of a risk event type.</summary>
     public interface IRiskEventTypeMitigation : IComponent
     {
-        int RiskEventTypeMitigationKey { get; set; }
         IMitigation Mitigation { get; }
         IRiskEventType RiskEventType { get; }
     }

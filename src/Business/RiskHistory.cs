@@ -55,10 +55,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             HistoryDate = date;
             Results.Clear();
             foreach (RiskHistoryResult row in SummaryGroup.CurrentResults(SummaryGroup.AssetsOf(AssetGroups.Cast<IRiskHistoryAssetGroup>().Select(g => g.AssetGroup.GroupKey))))
-            {
-                row.HistoryDate = date;
                 Results.Add(row);
-            }
             return Update();
         }
     }
@@ -89,7 +86,6 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public double TotalPoF { get; set; }
         public double RiskScore { get; set; }
         public double AssetLength { get; set; }
-        public DateTime HistoryDate { get; set; }
 
         /// <summary>The row of a risk event's current result, with the length of its asset.</summary>
         internal static RiskHistoryResult Of(RiskEventResult current)

@@ -127,8 +127,6 @@ namespace Welririx.AssetManagement
 
     public class Asset_Lookup : System.Web.UI.UserControl
     {
-        protected EditBox EBID;
-        protected EditBox EBUnitDesc;
         protected Grid gAsset;
     }
 
@@ -277,11 +275,6 @@ namespace Welririx.AssetManagement
     /// <summary>The platform's asset-group lookup: as a picker it returns the picked groups' keys.</summary>
     public class AssetGroupLookupApplet : SearchApplet
     {
-        public override Result InitView()
-        {
-            return InitView(false, "/Asset/AssetGroup_Lookup.ascx");
-        }
-
         public Result InitView(bool multiSelect, bool lazy)
         {
             return InitView(true, multiSelect, "/Asset/AssetGroup_Lookup.ascx") + PerformSearch();
@@ -296,8 +289,6 @@ namespace Welririx.AssetManagement
 
     public class AssetGroup_Lookup : System.Web.UI.UserControl
     {
-        protected EditBox EBAssetGroupID;
-        protected EditBox EBDescription;
         protected Grid gAssetGroup;
     }
 }

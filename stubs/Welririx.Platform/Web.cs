@@ -150,9 +150,6 @@ namespace Welririx.UI.Web
 
         protected PageValidationMode PageValidationMode { get; set; }
 
-        /// <summary>The title of the screen's tab.</summary>
-        public string ViewTabTitle { get; private set; }
-
         protected internal virtual Result SetDefaultValues()
         {
             return Result.Success;
@@ -201,7 +198,6 @@ namespace Welririx.UI.Web
 
         protected Result SetViewTabTitle(string title)
         {
-            ViewTabTitle = title;
             return Result.Success;
         }
 
