@@ -109,9 +109,30 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Host.Press("OnCoFTypeUpdate", _service.CoFTypeKey);
             Host.Type("ddbRating", "Level 1");
             Host.Press("OnSaveRiskEventTypeCoF");
+            Host.Press("OnSaveRiskEventType");
 
+            Assert.DoesNotContain("in use", Screen());
             Assert.Equal("Good", Stored().PoFRatingItem.Name);
             Assert.Equal("Level 1", Stored().CoFs.Cast<IRiskEventTypeCoF>().First().CoFItem.Name);
+            Assert.Equal(3, new CoFType { CoFTypeKey = _service.CoFTypeKey }.CoFTypeItems.Count);
+        }
+
+        [Fact]
+        public void ViewerKeepsTheRatingPickedAfterASwitchFromAFormulaPoFType()
+        {
+            PoFType deck = new PoFType { Name = "Deck", Method = RiskPoFTypeMethod.Formula };
+            deck.Add();
+            RiskEventType type = new RiskEventType();
+            type.PoFType.PoFTypeKey = deck.PoFTypeKey;
+            type.Add();
+            Host.Open(Module + "RiskEventTypeViewerApplet", type.RiskEventTypeKey);
+            Host.Type("EBPoFType", "Pavement condition");
+            Host.Press("OnPoFTypeChange");
+            Host.Type("ddPoFRating", "Poor");
+            Host.Press("OnSaveRiskEventType");
+
+            Assert.Equal("Pavement condition", Stored().PoFType.Name);
+            Assert.Equal("Poor", Stored().PoFRatingItem.Name);
         }
 
         [Fact]

@@ -74,6 +74,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     public class RiskEvent : Component, IRiskEvent
     {
         private IRiskEventResult _result;
+        private readonly IPoFType _pofType = new PoFType();
 
         public RiskEvent()
         {
@@ -89,7 +90,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public IRiskBook RiskBook { get; private set; } = new RiskBook();
         public IFailure FailureDefinition { get; private set; } = (IFailure)Components.Create("Welririx.AssetManagement.Failure");
         public bool OverrideRiskValues { get; set; }
-        public IPoFType PoFType { get; private set; } = new PoFType();
+
+        // The screens set the PoF type by key, then read its method: it loads when its key is set.
+        public IPoFType PoFType
+        {
+            get { return Loaded(_pofType); }
+        }
+
         public IPoFRatingItem PoFRatingItem { get; private set; } = new PoFRatingItem();
         public double PoFMultiplierValue { get; set; }
         public double CoFMultiplierValue { get; set; }

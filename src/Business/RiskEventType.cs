@@ -48,6 +48,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
     public class RiskEventType : Component, IRiskEventType
     {
+        private readonly IPoFType _pofType = new PoFType();
+
         public RiskEventType()
         {
             CoFs = new RiskEventTypeCoFCollection(this);
@@ -59,7 +61,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public int RiskEventTypeKey { get; set; }
         public IFailure FailureDefinition { get; private set; } = (IFailure)Components.Create("Welririx.AssetManagement.Failure");
         public IAssetSegmentDefinition AssetSegmentDefinition { get; private set; } = new AssetSegmentDefinition();
-        public IPoFType PoFType { get; private set; } = new PoFType();
+
+        // The screens set the PoF type by key, then read its method: it loads when its key is set.
+        public IPoFType PoFType
+        {
+            get { return Loaded(_pofType); }
+        }
+
         public IPoFRatingItem PoFRatingItem { get; private set; } = new PoFRatingItem();
         public ICoFGroup CoFGroup { get; private set; } = new CoFGroup();
         public IRiskEventTypeCoFCollection CoFs { get; private set; }

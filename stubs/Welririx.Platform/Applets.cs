@@ -124,13 +124,11 @@ namespace Welririx.UI.Web
             return result;
         }
 
-        /// <summary>Saves the loaded components of the CompList that changed.</summary>
+        /// <summary>Saves the viewer's component, the one InitInfoViewer names, with its children, when it changed.</summary>
         protected Result DefaultUpdateRule()
         {
-            Result result = Result.Success;
-            foreach (Component component in ((ComponentList)CompList).All.OfType<Component>().Where(c => c.IsLoaded && c.IsDirty()))
-                result += component.Update();
-            return result;
+            Component shown = (Component)CompList.GetByID(_componentId);
+            return shown.IsLoaded && shown.IsDirty() ? shown.Update() : Result.Success;
         }
     }
 }
