@@ -84,6 +84,21 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
+        public void ADeletedCriteriaRowIsGoneOnceSavedAndNotCalculated()
+        {
+            RecalculateRisk stored = _world.Run(RiskCalculationType.AssetType, c => c.AssetType.AssetType = 100, c => c.AssetType.AssetType = 200);
+            Host.Open(Module + "RecalculateRiskViewerApplet", stored.RecalculateRiskKey);
+            Host.DeleteRows("gCriteria", r => (int)r.Cells["Key"].Value == 200);
+            Host.Press("DeleteItemOnGrid");
+            Assert.Single(Host.Rows("gCriteria"));
+            Host.Press("OnSaveRecalculateRisk");
+            Host.Press("OnRecalculateRiskNow");
+
+            Assert.Contains("Total: 2\t    Successful: 2", Screen());
+            Assert.Single(new RecalculateRisk { RecalculateRiskKey = stored.RecalculateRiskKey }.RecalculateRiskCriterias.Cast<object>());
+        }
+
+        [Fact]
         public void LookupDeletesTheConfirmedRecalculation()
         {
             _world.Run(RiskCalculationType.AssetType, c => c.AssetType.AssetType = 100);

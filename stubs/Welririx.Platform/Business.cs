@@ -506,6 +506,13 @@ namespace Welririx.Core.Business
             IsLoaded = false;
             return Result.Success;
         }
+
+        /// <summary>Shown as text, a component shows its ID (its name), as the platform's do.</summary>
+        public override string ToString()
+        {
+            PropertyInfo id = GetType().GetProperty(IDName);
+            return id == null ? base.ToString() : Convert.ToString(id.GetValue(this, null));
+        }
     }
 
     /// <summary>What the host needs of any collection, whatever its item class.</summary>
@@ -526,6 +533,9 @@ namespace Welririx.Core.Business
         /// <summary>Queries the store again as it was last loaded.</summary>
         internal abstract void Reload();
         internal abstract void LoadItems(int depth, DBOperativeCollection operatives = null);
+
+        /// <summary>Takes out the items of those keys; stored ones are deleted when it is saved.</summary>
+        internal abstract void Remove(ICollection keys);
         public abstract int Count { get; }
         public abstract IComponent NewChild();
         public abstract Result Add(IComponent child);
@@ -692,6 +702,17 @@ namespace Welririx.Core.Business
             EnsureLoaded();
             _items.Add((T)child);
             return Result.Success;
+        }
+
+        internal override void Remove(ICollection keys)
+        {
+            EnsureLoaded();
+            foreach (T item in _items.Where(i => keys.Cast<object>().Contains(i.ComponentKey)).ToList())
+            {
+                _items.Remove(item);
+                if (item.IsLoaded)
+                    _removed.Add(item);
+            }
         }
 
         /// <summary>Saves the items: new ones are added, the others updated, removed ones deleted.</summary>

@@ -243,6 +243,9 @@ namespace Welririx.UI.Web.Controls
 
         public GridColumnCollection Columns { get; private set; }
 
+        /// <summary>The collection the page binds the grid to (objectDataSource), whatever rows it shows.</summary>
+        internal ComponentCollectionBase Bound { get; set; }
+
         public bool MultiSelect { get; set; }
 
         public bool CanAdd

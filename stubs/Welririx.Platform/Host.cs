@@ -81,6 +81,12 @@ namespace Welririx.UI.Web
         {
             VisualApplet applet = Current;
             Show(applet.RetrieveStateSettings());
+            // The client posts the rows deleted in a grid bound to a child collection to that collection.
+            foreach (Grid grid in applet.ViewControls.Values.OfType<Grid>().Where(g => g.Bound != null && !g.Bound.IsTopLevel))
+            {
+                grid.Bound.Remove(grid.State.DeletedKeys);
+                ((List<object>)grid.State.DeletedKeys).Clear();
+            }
             Result result = Show(Call(applet, method, args));
             applet.SaveStateSettings(false);
             return result;
@@ -168,7 +174,7 @@ namespace Welririx.UI.Web
                 if (shown != null && shown.IsTopLevel && shown.IsLoaded)
                     shown.Reload();
                 if (shown != null)
-                    grid.State.Collection = shown;
+                    grid.State.Collection = grid.Bound = shown;
             }
             // A dropdown ddbX bound to a field X of the applet's loaded components shows its value.
             foreach (DropDownBox box in applet.ViewControls.Values.OfType<DropDownBox>())
