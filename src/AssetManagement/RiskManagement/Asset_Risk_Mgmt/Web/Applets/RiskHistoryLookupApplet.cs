@@ -87,6 +87,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                             string title = LoadLocalString("ConstraintViolationTitle");
                             _oResult = Welririx.UI.Web.VisualApplet.OpenMessageBox(title, msg, VContext.Page);
                         }
+                        _oResult += PerformSearch();
                     }
                 }
             }
