@@ -46,6 +46,21 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Assert.Contains("CoFTypeSaved", Screen());
         }
 
+        [Fact]
+        public void AnEmptyOrTakenNameIsRefused()
+        {
+            StartRatedType("Service disruption");
+            Host.Press("OnSaveCoFType");
+            StartRatedType("");
+            Host.Press("OnSaveCoFType");
+            Assert.Contains("message: Name is required", Screen());
+            Host.SetField("CoFType.Name", "Service disruption");
+            Host.Press("OnSaveCoFType");
+
+            Assert.Contains("message: Name Service disruption is already used", Screen());
+            Assert.Single(Host.Records(Module + "CoFType"));
+        }
+
         [Theory]
         [InlineData("Minor", "9", "gCoFTypeItem!gcName: DuplicateEntryFound")]
         [InlineData("Major", "1", "gCoFTypeItem!gcValue: DuplicateValueFound")]

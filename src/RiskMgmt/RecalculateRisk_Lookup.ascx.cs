@@ -25,6 +25,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         protected Welririx.UI.Web.Controls.GridColumn gcPercentComplete;
         protected Welririx.UI.Web.Controls.NavigationBar NavBar;
         protected Welririx.UI.Web.Controls.Button btnSelect;
+        protected Welririx.UI.Web.Controls.Button btnDelete;
         protected Welririx.UI.Web.Controls.Button btnSearch;
         protected Welririx.UI.Web.Controls.Button btnPrint;
         protected Welririx.UI.Web.Controls.Button btnSpace;

@@ -4,6 +4,8 @@
 <asp:Content ID="MainBody" ContentPlaceHolderID="MasterPageBody" runat="server">
 <Welririx:NavigationBar id="NavBar" runat="server"></Welririx:NavigationBar>
 <Welririx:Button id="btnSave" actionName="OnSaveRecalculateRisk" componentName="RecalculateRisk" commandName="Save" runat="server" css="ActionButton" textkey="Save" commandType="ServerSideInvariant" enabled="False" tagName="Button"></Welririx:Button>
+<Welririx:Button id="btnRecalculateNow" actionName="OnRecalculateRiskNow" componentName="RecalculateRisk" runat="server" css="ActionButton" textkey="RecalculateNow" commandType="ServerSide" enabled="False" tagName="Button"></Welririx:Button>
+<Welririx:Button id="btnSchedule" actionName="OnRecalculateRisk" componentName="RecalculateRisk" runat="server" css="ActionButton" textkey="Schedule" commandType="ServerSide" enabled="False" tagName="Button"></Welririx:Button>
 <Welririx:Button id="btnSpace" runat="server" width="16px" visible="False" enabled="False" css="Space" tagName="Button"></Welririx:Button>
 <Welririx:Button id="btnClose" onClientClick="return false;" actionName="Close" commandName="Close" runat="server" css="ActionButton" textkey="Close" commandType="ClientSide" enabled="False" tagName="Button"></Welririx:Button>
 <Welririx:GroupArea id="GARecalculateRisk" objectDataSource="RecalculateRisk" title="Recalculate Risk" runat="server" visible="True">
@@ -17,7 +19,7 @@
 <Welririx:ZoomArg Name="ParentDelegate" Value="<%#CreateDataDelegate(__info,&quot;AssetType&quot;)%>"></Welririx:ZoomArg>
 <Welririx:ZoomArg Name="Selectable" Value="true"></Welririx:ZoomArg>
 </ZoomArgs>
-</Welririx:DropDownBox> <Welririx:Button id="butAddAssetType" runat="server" css="MiniButton" textkey="+" issubaction="False" commandType="ServerSide" renderWithUpdatePanel="True"></Welririx:Button></Welririx:InfoPanel> <Br />
+</Welririx:DropDownBox> <Welririx:Button id="butAddAssetType" actionName="NewItemOnGrid" runat="server" css="MiniButton" textkey="+" issubaction="False" commandType="ServerSide" renderWithUpdatePanel="True"></Welririx:Button> <Welririx:Button id="butDeleteCriteria" actionName="DeleteItemOnGrid" runat="server" css="MiniButton" textkey="-" issubaction="False" commandType="ServerSide" renderWithUpdatePanel="True"></Welririx:Button></Welririx:InfoPanel> <Br />
 <Welririx:Grid id="gCriteria" objectDataSource="RecalculateRiskCriteria" runat="server">
 <Columns>
 <Welririx:GridColumn id="gcRecalRiskCritKey" keyMember="ID" primaryKey="True" hidden="true" dataMember="RecalculateRiskCriteriaKey" value="<%#DataSource.RecalculateRiskCriteriaKey%>" format="0"></Welririx:GridColumn>

@@ -18,12 +18,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 	{
 		protected Welririx.UI.Web.Controls.NavigationBar NavBar;
 		protected Welririx.UI.Web.Controls.Button btnSave;
+		protected Welririx.UI.Web.Controls.Button btnRecalculateNow;
+		protected Welririx.UI.Web.Controls.Button btnSchedule;
 		protected Welririx.UI.Web.Controls.Button btnSpace;
 		protected Welririx.UI.Web.Controls.Button btnClose;
 		protected Welririx.UI.Web.Controls.GroupArea GARecalculateRisk;
 		protected Welririx.UI.Web.Controls.DropDownBox ddbMethod;
 		protected Welririx.UI.Web.Controls.DropDownBox ddbAssetType;
 		protected Welririx.UI.Web.Controls.Button butAddAssetType;
+		protected Welririx.UI.Web.Controls.Button butDeleteCriteria;
 		protected Welririx.UI.Web.Controls.Grid gCriteria;
 		protected Welririx.UI.Web.Controls.GridColumn gcRecalRiskCritKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcKey;

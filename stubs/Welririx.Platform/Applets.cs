@@ -208,6 +208,8 @@ namespace Welririx.Search
         /// </summary>
         private static string FieldPath(Type type, string name, bool byKey)
         {
+            // The lookups' expiry-date field searches the records' expiry date.
+            name = name == "ExpiryDate" ? "ExpireDate" : name;
             Component record = (Component)Activator.CreateInstance(type);
             string path = name == type.Name ? "Name" : type.GetProperty(name) != null ? name : null;
             foreach (KeyValuePair<string, Component> child in record.Children.Where(c => path == null))

@@ -460,8 +460,15 @@ namespace Welririx.Core.Business
             return result;
         }
 
+        /// <summary>Checks it against its data definition: its ID field, where it has one, is required and no other stored record's.</summary>
         public virtual Result ValidateData()
         {
+            PropertyInfo id = GetType().GetProperty(IDName);
+            object value = id == null ? null : id.GetValue(this, null);
+            if (id != null && string.IsNullOrWhiteSpace(Convert.ToString(value)))
+                return Result.Failure(0, IDName + " is required");
+            if (id != null && Store.Table(GetType()).Any(r => r.Key != ComponentKey && Equals(r.Value[IDName], value)))
+                return Result.Failure(0, IDName + " " + value + " is already used");
             return Result.Success;
         }
 

@@ -291,13 +291,17 @@ namespace Welririx.UI.Web
             _state.Remove(name);
         }
 
+        /// <summary>What the client posts: an empty box posts "", a dropdown its selected (else first) item's value, "" with none.</summary>
         internal static object ValueOf(System.Web.UI.Control control)
         {
             Grid grid = control as Grid;
             if (grid != null)
                 return grid.ShownState;
+            DropDownBox box = control as DropDownBox;
+            if (box != null && box.Value == null)
+                return box.Items.Count > 0 ? box.Items[0].Value : string.Empty;
             ValueControl input = control as ValueControl;
-            return input == null ? null : input.Value;
+            return input == null ? null : input.Value ?? (input is EditBox ? string.Empty : null);
         }
 
         /// <summary>The control of that id; a search panel's controls also answer to "SearchCombo_" and their id.</summary>
