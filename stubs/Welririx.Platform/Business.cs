@@ -464,10 +464,12 @@ namespace Welririx.Core.Business
         public virtual Result ValidateData()
         {
             PropertyInfo id = GetType().GetProperty(IDName);
-            object value = id == null ? null : id.GetValue(this, null);
-            if (id != null && string.IsNullOrWhiteSpace(Convert.ToString(value)))
+            if (id == null)
+                return Result.Success;
+            object value = id.GetValue(this, null);
+            if (string.IsNullOrWhiteSpace(Convert.ToString(value)))
                 return Result.Failure(0, IDName + " is required");
-            if (id != null && Store.Table(GetType()).Any(r => r.Key != ComponentKey && Equals(r.Value[IDName], value)))
+            if (Store.Table(GetType()).Any(r => r.Key != ComponentKey && Equals(r.Value[IDName], value)))
                 return Result.Failure(0, IDName + " " + value + " is already used");
             return Result.Success;
         }
