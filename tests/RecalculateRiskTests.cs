@@ -99,6 +99,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
+        public void ViewerShowsAStoredEventTypeRowByItsFailure()
+        {
+            RecalculateRisk stored = _world.Run(RiskCalculationType.EventType, c => c.RiskEventType.RiskEventTypeKey = _world.Bridge.RiskEventTypeKey);
+            Host.Open(Module + "RecalculateRiskViewerApplet", stored.RecalculateRiskKey);
+
+            Assert.Equal("Failure of 200", Host.Rows("gCriteria").Single().Cells["Name"].Value);
+        }
+
+        [Fact]
         public void LookupDeletesTheConfirmedRecalculation()
         {
             _world.Run(RiskCalculationType.AssetType, c => c.AssetType.AssetType = 100);

@@ -228,7 +228,7 @@ namespace Welririx.Core.Business
     /// </summary>
     public abstract class Component : IComponent
     {
-        private const int MaxChildDepth = 2;
+        private const int MaxChildDepth = 3;
         private Dictionary<string, object> _clean;
         private int _readKey;
 
