@@ -50,6 +50,19 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
             Assert.Equal(new object[] { "Probable" }, Host.Rows("gPoFDescription").Select(r => r.Cells["Name"].Value));
         }
 
+        [Fact]
+        public void PoFDescriptionsAreDeletedPastOneAlreadyDeleted()
+        {
+            SaveDescriptions("Unlikely", "Probable", "Rare");
+            PoFDescription gone = new PoFDescription { PoFDescriptionKey = (int)Host.Rows("gPoFDescription").First().Key };
+            gone.Delete();
+
+            Host.DeleteRows("gPoFDescription", r => true);
+            Host.Press("OnDeletePoFDescription");
+
+            Assert.Empty(Host.Rows("gPoFDescription"));
+        }
+
         private static double StoredUnitRate()
         {
             ComponentCollection<RiskCostMultiplier> stored = new ComponentCollection<RiskCostMultiplier>();

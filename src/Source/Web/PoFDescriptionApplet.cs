@@ -152,19 +152,20 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 				{
 					int iPoFDescrKey = (int) confPoFDescrKey;
 					oDesc.PoFDescriptionKey = iPoFDescrKey;
-					oResult = oResult + oDesc.LoadByKey();
+					Result oRowResult = oDesc.LoadByKey();
 
 					//Load returns noDataFound which is ok
-					if ( oResult.IsSuccess && !oResult.IsNoDataFound )
+					if ( oRowResult.IsSuccess && !oRowResult.IsNoDataFound )
 					{
-						oResult = oDesc.Delete();
+						oRowResult = oDesc.Delete();
 						//Key 6012L is for In Use check failure
-						if ( ! oResult.IsSuccess && oResult.Code == 6012L)
+						if ( ! oRowResult.IsSuccess && oRowResult.Code == 6012L)
 						{
 							string sMsgId = "PoFDescriptionInUse";
-							oResult = SetValidationMessage("", LoadLocalString(sMsgId, oDesc.Name));
+							oRowResult = SetValidationMessage("", LoadLocalString(sMsgId, oDesc.Name));
 						}
 					}
+					oResult = oResult + oRowResult;
 				}
 
 				IPoFDescriptionCollection oCol = (IPoFDescriptionCollection) CompList.GetByID( _PoFDescriptionS );
