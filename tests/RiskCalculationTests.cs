@@ -74,6 +74,23 @@ namespace Welririx.AssetManagement.Risk.Mgmt.Tests
         }
 
         [Fact]
+        public void RiskCostTakesTheUnitRateOfTheRunsBook()
+        {
+            RiskBook planning = new RiskBook { Name = "Planning" };
+            planning.Add();
+            RiskCostMultiplier cost = new RiskCostMultiplier { UnitRate = 20 };
+            cost.RiskBook.RiskBookKey = planning.RiskBookKey;
+            cost.Add();
+            RecalculateRisk recalc = new RecalculateRisk { Name = "Planning", SelectionType = RiskCalculationType.Asset };
+            recalc.RiskBook.RiskBookKey = planning.RiskBookKey;
+            ((IRecalculateRiskCriteria)recalc.RecalculateRiskCriterias.NewChild()).Asset.AssetKey = _world.R1.AssetKey;
+            recalc.Add();
+            recalc.CalculateRisk();
+
+            Assert.Equal(60, RiskWorld.ResultOf(_world.R1).RiskCost);
+        }
+
+        [Fact]
         public void FormulaPoFIsComputedForTheAssetAndAFormulaThatFailsFailsItsEvent()
         {
             RecalculateRisk run = _world.Run(RiskCalculationType.AssetType, c => c.AssetType.AssetType = 200);

@@ -274,7 +274,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     result.MitigationScore *= mitigation.Method == RiskMitigationMethod.FORMULA ? Compute(mitigation.Formula, asset) : mitigation.Value;
             }
             result.RiskScore = result.MaximumRiskScore * result.MitigationScore;
-            RiskCostMultiplier cost = All<RiskCostMultiplier>(Where("RiskBook.RiskBookKey", 1)).FirstOrDefault();
+            RiskCostMultiplier cost = All<RiskCostMultiplier>(Where("RiskBook.RiskBookKey", riskEvent.RiskBook.RiskBookKey)).FirstOrDefault();
             result.RiskCost = cost == null ? 0 : result.RiskScore * cost.UnitRate;
 
             // Classification: the PoF description named as the PoF rating item; the criticality
