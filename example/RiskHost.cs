@@ -127,7 +127,7 @@ namespace RiskHost
                     break;
                 case "zoom":
                     string grid = words[2];
-                    Host.Open(words[1], Host.Rows(grid).First(Match(rest.Substring(rest.IndexOf(grid, StringComparison.Ordinal) + grid.Length).Trim())).Key);
+                    Host.Open(words[1], Host.Rows(grid).First(Match(after.Substring(grid.Length).Trim())).Key);
                     break;
                 case "answer":
                     Host.Answer(words[1]);

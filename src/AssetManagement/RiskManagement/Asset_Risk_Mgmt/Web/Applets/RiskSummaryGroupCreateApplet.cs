@@ -125,7 +125,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                             }
                         }
                     }
-                    int NewRiskID = _oSummaryGroup.RiskHistory.RiskHistoryKey;
+                    int NewRiskID = _oSummaryGroup.RiskHistory != null ? _oSummaryGroup.RiskHistory.RiskHistoryKey : 1;
                     _oResult += _oSummaryGroup.ValidateData();
                     if (!_oResult.IsSuccess)
                     {
