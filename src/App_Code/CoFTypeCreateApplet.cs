@@ -119,7 +119,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				if(layCof != null)
 				{
 					string sMethod = GetControlValue(GetControlName("ddbMethod")) as string;
-					if(sMethod != "")
+					if(!string.IsNullOrEmpty(sMethod))
 						layCof.Method = (RiskCoFTypeMethod) Enum.Parse( typeof(RiskCoFTypeMethod), sMethod );
 
 					lcRes = layCof.ValidateData();

@@ -255,7 +255,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
           //---RFS 41601: Do not save if the combo box is not filled in
           string strMethod = GetControlValue(GetControlName("ddbMethod")) as string;
 
-          if (strMethod != "")
+          if (!string.IsNullOrEmpty(strMethod))
           {
             xCoFType.Method = (RiskCoFTypeMethod) Enum.Parse(typeof(RiskCoFTypeMethod),strMethod);
           }

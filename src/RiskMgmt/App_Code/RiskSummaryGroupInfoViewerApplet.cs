@@ -115,7 +115,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
           }
 
           // Open the infoviewer page in its own window with the given width and height
-          res = OpenWindow(PagePath + _PAGE_INFOVIEWER, 800, 816);
+          res += OpenWindow(PagePath + _PAGE_INFOVIEWER, 800, 816);
         }
       }
       return res;

@@ -105,7 +105,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					// get the method
                     string sMethod = GetControlValue(GetControlName("ddbMethod")) as string;
 
-                    if (sMethod != "")
+                    if (!string.IsNullOrEmpty(sMethod))
                     {
                         oCoFMulti.CoFMultiplierType = (RiskCoFMultiplierMethod)Enum.Parse(typeof(RiskCoFMultiplierMethod), sMethod);
                     }

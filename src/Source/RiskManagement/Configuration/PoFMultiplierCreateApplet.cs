@@ -158,7 +158,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				{
 					//the method set needs to be converted to a selection
 					string sMethod = GetControlValue(GetControlName("ddbMethod")) as string;
-					if (sMethod != "")
+					if (!string.IsNullOrEmpty(sMethod))
 					{
 						oPoFMulti.PoFMultiplierType = (RiskPoFMultiplierMethod)Enum.Parse(typeof(RiskPoFMultiplierMethod), sMethod);
 					}

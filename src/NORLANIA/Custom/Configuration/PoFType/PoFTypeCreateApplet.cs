@@ -249,7 +249,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 {
                     //get the value of method
                     string value = GetControlValue(GetControlName("ddbMethod")) as string;
-                    if (value != "")
+                    if (!string.IsNullOrEmpty(value))
                     {
                         // set value
                         component.Method = (RiskPoFTypeMethod)Enum.Parse(typeof(RiskPoFTypeMethod), value);

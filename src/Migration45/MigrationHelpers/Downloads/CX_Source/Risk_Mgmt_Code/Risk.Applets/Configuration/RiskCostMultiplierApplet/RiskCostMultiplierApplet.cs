@@ -217,7 +217,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                         "Unable to find Configuration component.");
                 }
 
-                this.IsClean = true;
+                this.IsClean = m_Result.IsSuccess;
             }
             catch (Exception ex)
             {
