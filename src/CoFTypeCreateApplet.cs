@@ -34,10 +34,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			Result lcRes = base.SetDefaultValues();
 			if(CompList != null)
 			{
-				ICoFType layCOF = (ICoFType)base.NewComponent(_COMPONENT,CurrentUser);
+				ICoFType lcCoFType = (ICoFType)base.NewComponent(_COMPONENT,CurrentUser);
 
-				if(layCOF != null)
-					CompList.Add(layCOF,_COFTYPE);
+				if(lcCoFType != null)
+					CompList.Add(lcCoFType,_COFTYPE);
 			}
 
 			return lcRes;
@@ -84,15 +84,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lcRes = Result.Success;
 
-			ICoFType layCOF = (ICoFType) CompList.GetByID(_COFTYPE);
-			if(layCOF != null)
+			ICoFType lcCoFType = (ICoFType) CompList.GetByID(_COFTYPE);
+			if(lcCoFType != null)
 			{
-				layCOF.CoFTypeKey = CoFTypeKey;
-				lcRes += layCOF.LoadByKey();
+				lcCoFType.CoFTypeKey = CoFTypeKey;
+				lcRes += lcCoFType.LoadByKey();
 
 				if (lcRes.IsSuccess)
 				{
-					ICoFTypeItemCollection lcItems = layCOF.CoFTypeItems;
+					ICoFTypeItemCollection lcItems = lcCoFType.CoFTypeItems;
 					if (lcItems != null)
 					{
 						foreach (ICoFTypeItem lcItem in lcItems)
@@ -101,7 +101,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						}
 					}
 
-					string lcStartPage = ((this.PagePath + _PAGE_CREATE));
+					string lcStartPage = this.PagePath + _PAGE_CREATE;
 					
 					lcRes = this.SetViewPage(lcStartPage);
 				}
@@ -115,20 +115,20 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 			try
 			{
-				ICoFType layCof = (ICoFType) CompList.GetByID(_COFTYPE);
-				if(layCof != null)
+				ICoFType lcCoFType = (ICoFType) CompList.GetByID(_COFTYPE);
+				if(lcCoFType != null)
 				{
 					string sMethod = GetControlValue(GetControlName("ddbMethod")) as string;
 					if(!string.IsNullOrEmpty(sMethod))
-						layCof.Method = (RiskCoFTypeMethod) Enum.Parse( typeof(RiskCoFTypeMethod), sMethod );
+						lcCoFType.Method = (RiskCoFTypeMethod) Enum.Parse( typeof(RiskCoFTypeMethod), sMethod );
 
-					lcRes = layCof.ValidateData();
+					lcRes = lcCoFType.ValidateData();
 					if(!lcRes.IsSuccess)
 						return lcRes;
 
-					if(!layCof.IsLoaded)
+					if(!lcCoFType.IsLoaded)
 					{
-						lcRes = layCof.Add();
+						lcRes = lcCoFType.Add();
 						if(!lcRes.IsSuccess)
 							return lcRes;
 						
@@ -138,7 +138,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					}
 					else
 					{
-						lcRes += layCof.Update();
+						lcRes += lcCoFType.Update();
 						if(!lcRes.IsSuccess)
 							return lcRes;
 					}
@@ -161,17 +161,17 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             {
                 if (val.Length == 2)
                 {
-                    ICoFType lacCof = (ICoFType)CompList.GetByID(_COFTYPE);
+                    ICoFType lcCoFType = (ICoFType)CompList.GetByID(_COFTYPE);
 
                     int iControlEventKey = (int)val[0];
-                    if (lacCof != null)
+                    if (lcCoFType != null)
                     {
                         if (iControlEventKey != 0)
-                            lacCof.Formula.HandlerKey = iControlEventKey;
+                            lcCoFType.Formula.HandlerKey = iControlEventKey;
                     }
-                    string sCotrolDisplayName = (string)val[1];
+                    string sControlDisplayName = (string)val[1];
 
-                    lcRes += SetControlValue(GetDecoratedName(_CONTROL_EDITBOX_FORMULA), sCotrolDisplayName);
+                    lcRes += SetControlValue(GetDecoratedName(_CONTROL_EDITBOX_FORMULA), sControlDisplayName);
                 }
             }
             catch (Exception earg)
@@ -190,30 +190,30 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 bool bFound = true;
                 int iKey = 0;
 
-                ICoFType layCOF = (ICoFType)CompList.GetByID(_COFTYPE);
-                if(layCOF != null)
+                ICoFType lcCoFType = (ICoFType)CompList.GetByID(_COFTYPE);
+                if(lcCoFType != null)
                 {
                     GridState gsResults = GetControlValue("gCoFTypeItem") as GridState;
                     if(gsResults != null)
                     {
-                        ICoFTypeItem laItem = (ICoFTypeItem)base.NewComponent(_COMPONENT_ITEM);
-                        if(laItem != null)
+                        ICoFTypeItem lcItem = (ICoFTypeItem)base.NewComponent(_COMPONENT_ITEM);
+                        if(lcItem != null)
                         {
                             foreach(Welririx.UI.Web.Controls.GridState.GridCell gc in gsResults.AddedRows[0].Cells)
                             {
                                 if(gc.Column.Bind.ToString().EndsWith("Name"))
                                 {
-                                    laItem.Name = (string)gc.Value;
+                                    lcItem.Name = (string)gc.Value;
                                 }
                                 else if(gc.Column.Bind.ToString().EndsWith("Value"))
                                 {
-                                    laItem.Value = Converter.CastToDouble(gc.Value.ToString());
+                                    lcItem.Value = Converter.CastToDouble(gc.Value.ToString());
                                 }
                             }
                                 
-                            foreach (ICoFTypeItem l in layCOF.CoFTypeItems)
+                            foreach (ICoFTypeItem l in lcCoFType.CoFTypeItems)
                             {
-                                if (l.Name == laItem.Name)
+                                if (l.Name == lcItem.Name)
                                 {
                                     bFound = false;
 
@@ -226,7 +226,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                     break;
                                 }
 
-                                if (l.Value == laItem.Value)
+                                if (l.Value == lcItem.Value)
                                 {
                                     bFound = false;
 
@@ -247,9 +247,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                             if(bFound)
                             {
                                 iKey++;
-                                laItem.CoFTypeItemKey = iKey;
+                                lcItem.CoFTypeItemKey = iKey;
 
-                                lcRes = layCOF.CoFTypeItems.Add(laItem);
+                                lcRes = lcCoFType.CoFTypeItems.Add(lcItem);
                                 lcRes += gsResults.AcceptEdits();
                                 lcRes += gsResults.Refresh(true);
                             }
@@ -285,14 +285,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public void OnFormulaChanged()
         {
             Result lcRes = Result.Success;
-            ICoFType layCof = (ICoFType)CompList.GetByID(_COFTYPE);
+            ICoFType lcCoFType = (ICoFType)CompList.GetByID(_COFTYPE);
             string sEvent = (string)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA);
            int iEventKey  = GetEventHandlerKeyByName(sEvent);
            
            if (iEventKey == 0)
                lcRes += this.SetValidationMessage(_CONTROL_EDITBOX_FORMULA,
            Welririx.Core.ServerApplication.Strings.LoadLocalString("FormulaNameNotFound", this));
-            layCof.Formula.HandlerKey = iEventKey;
+            lcCoFType.Formula.HandlerKey = iEventKey;
         
         }
 
@@ -326,8 +326,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lcRes = Result.Success;
 
-			ICoFType layCOF = (ICoFType)CompList.GetByID(_COFTYPE);
-			if(layCOF != null && sMethod != null && sMethod.Length > 0 && sMethod != "1")
+			ICoFType lcCoFType = (ICoFType)CompList.GetByID(_COFTYPE);
+			if(lcCoFType != null && sMethod != null && sMethod.Length > 0 && sMethod != "1")
 			{
                 lcRes += base.SetControlAttribute(_CONTROL_EDITBOX_FORMULA, "Required", false);
 
@@ -364,34 +364,34 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			{
 				bool bFound = true;
 
-				ICoFType layCOF = (ICoFType)CompList.GetByID(_COFTYPE);
-				if(layCOF != null)
+				ICoFType lcCoFType = (ICoFType)CompList.GetByID(_COFTYPE);
+				if(lcCoFType != null)
 				{
 					GridState gsResults = GetControlValue("gCoFTypeItem") as GridState;
 					if(gsResults != null)
 					{
-						ICoFTypeItem laItem = (ICoFTypeItem)base.NewComponent(_COMPONENT_ITEM);
-						if(laItem != null)
+						ICoFTypeItem lcItem = (ICoFTypeItem)base.NewComponent(_COMPONENT_ITEM);
+						if(lcItem != null)
 						{
 							foreach(Welririx.UI.Web.Controls.GridState.GridCell gc in gsResults.UpdatedRows[0].Cells)
 							{
 								if(gc.Column.Bind.ToString().EndsWith("Name"))
 								{
-									laItem.Name = (string)gc.Value;
+									lcItem.Name = (string)gc.Value;
 								}
 								else if(gc.Column.Bind.ToString().EndsWith("Value"))
 								{
-									laItem.Value = Converter.CastToDouble(gc.Value.ToString());
+									lcItem.Value = Converter.CastToDouble(gc.Value.ToString());
 								}
 								else if(gc.Column.Bind.ToString().EndsWith("Key"))
 								{
-									laItem.CoFTypeItemKey = Converter.CastToInt(gc.Value.ToString());
+									lcItem.CoFTypeItemKey = Converter.CastToInt(gc.Value.ToString());
 								}
 							}
 
-							foreach (ICoFTypeItem l in layCOF.CoFTypeItems)
+							foreach (ICoFTypeItem l in lcCoFType.CoFTypeItems)
 							{
-								if (l.Name == laItem.Name && l.CoFTypeItemKey != laItem.CoFTypeItemKey)
+								if (l.Name == lcItem.Name && l.CoFTypeItemKey != lcItem.CoFTypeItemKey)
 								{
 									bFound = false;
 
@@ -405,7 +405,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 									break;
 								}
 
-								if(l.Value == laItem.Value && l.CoFTypeItemKey != laItem.CoFTypeItemKey)
+								if(l.Value == lcItem.Value && l.CoFTypeItemKey != lcItem.CoFTypeItemKey)
 								{
 									bFound = false;
 
@@ -421,12 +421,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 							
 							if(bFound)
 							{
-								foreach (ICoFTypeItem l in layCOF.CoFTypeItems)
+								foreach (ICoFTypeItem l in lcCoFType.CoFTypeItems)
 								{
-									if(l.CoFTypeItemKey == laItem.CoFTypeItemKey)
+									if(l.CoFTypeItemKey == lcItem.CoFTypeItemKey)
 									{
-										l.Name = laItem.Name;
-										l.Value = laItem.Value;
+										l.Name = lcItem.Name;
+										l.Value = lcItem.Value;
 
 										lcRes += gsResults.Refresh(true);
 										break;

@@ -304,32 +304,32 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
           if (grdDataHolder != null)
           {
-            ICoFTypeItem xCF = (ICoFTypeItem)NewComponent(_COMPONENT_ITEM);
+            ICoFTypeItem xCoFTypeItem = (ICoFTypeItem)NewComponent(_COMPONENT_ITEM);
 
-            if (xCF != null)
+            if (xCoFTypeItem != null)
             {
               foreach (GridState.GridCell xCell in grdDataHolder.UpdatedRows[0].Cells)
               {
                 if (xCell.Column.Bind.ToString().EndsWith("Name"))
                 {
                   //---gcName
-                  xCF.Name = (string)xCell.Value;
+                  xCoFTypeItem.Name = (string)xCell.Value;
                 }
                 else if (xCell.Column.Bind.ToString().EndsWith("Value"))
                 {
                   //---gcValue
-                  xCF.Value = Converter.CastToDouble(xCell.Value.ToString());
+                  xCoFTypeItem.Value = Converter.CastToDouble(xCell.Value.ToString());
                 }
                 else if (xCell.Column.Bind.ToString().EndsWith("Key"))
                 {
                   //---gcKey
-                  xCF.CoFTypeItemKey = Converter.CastToInt(xCell.Value.ToString());
+                  xCoFTypeItem.CoFTypeItemKey = Converter.CastToInt(xCell.Value.ToString());
                 }
               }
 
               foreach (ICoFTypeItem xItem in xCoFType.CoFTypeItems)
               {
-                if (xItem.Name == xCF.Name && xItem.CoFTypeItemKey != xCF.CoFTypeItemKey)
+                if (xItem.Name == xCoFTypeItem.Name && xItem.CoFTypeItemKey != xCoFTypeItem.CoFTypeItemKey)
                 {
                   //---in use error
                   passed = false;
@@ -337,7 +337,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                   results += SetValidationMessage("gCoFTypeItem!gcName", LoadLocalString(SV_DuplicateName, SV_DuplicateName));
                   break;
                 }
-                else if (xItem.Value == xCF.Value && xItem.CoFTypeItemKey != xCF.CoFTypeItemKey)
+                else if (xItem.Value == xCoFTypeItem.Value && xItem.CoFTypeItemKey != xCoFTypeItem.CoFTypeItemKey)
                 {
                   //---in use error
                   passed = false;
@@ -352,10 +352,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 //---update its counterpart item in the collection 
                 foreach (ICoFTypeItem xItem in xCoFType.CoFTypeItems)
                 {
-                  if (xItem.CoFTypeItemKey == xCF.CoFTypeItemKey)
+                  if (xItem.CoFTypeItemKey == xCoFTypeItem.CoFTypeItemKey)
                   {
-                    xItem.Name = xCF.Name;
-                    xItem.Value = xCF.Value;
+                    xItem.Name = xCoFTypeItem.Name;
+                    xItem.Value = xCoFTypeItem.Value;
 
                     //--- refresh so the grid displayes the changed 
                     results += grdDataHolder.Refresh(true);
@@ -412,7 +412,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     }
     #endregion OnFormulaPopupClosed
 
-    #region OnAddCriticalityItem
+    #region OnAddCoFItem
     /// <summary>
     /// Adds a new item to the CoFTypeItem collection
     /// </summary>
@@ -433,27 +433,27 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
           if (grdDataHolder != null)
           {
-            ICoFTypeItem xCF = (ICoFTypeItem)NewComponent(_COMPONENT_ITEM);
+            ICoFTypeItem xCoFTypeItem = (ICoFTypeItem)NewComponent(_COMPONENT_ITEM);
 
-            if (xCF != null)
+            if (xCoFTypeItem != null)
             {
               foreach (GridState.GridCell xCell in grdDataHolder.AddedRows[0].Cells)
               {
                 if (xCell.Column.Bind.ToString().EndsWith("Name"))
                 {
                   //---gcName
-                  xCF.Name = (string)xCell.Value;
+                  xCoFTypeItem.Name = (string)xCell.Value;
                 }
                 else if (xCell.Column.Bind.ToString().EndsWith("Value"))
                 {
                   //---gcValue
-                  xCF.Value = Converter.CastToDouble(xCell.Value.ToString());
+                  xCoFTypeItem.Value = Converter.CastToDouble(xCell.Value.ToString());
                 }
               }
 
               foreach (ICoFTypeItem xItem in xCoFType.CoFTypeItems)
               {
-                if (xItem.Name == xCF.Name)
+                if (xItem.Name == xCoFTypeItem.Name)
                 {
                   //---duplicate name error
                   passed = false;
@@ -461,7 +461,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                   results += SetValidationMessage("gCoFTypeItem!gcName", LoadLocalString(SV_DuplicateName, SV_DuplicateName));
                   break;
                 }
-                else if (xItem.Value == xCF.Value)
+                else if (xItem.Value == xCoFTypeItem.Value)
                 {
                   //---in use error
                   passed = false;
@@ -477,8 +477,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
               if (passed)
               {
-                xCF.CoFType.CoFTypeKey = xCoFType.CoFTypeKey;
-                results += xCF.Add();
+                xCoFTypeItem.CoFType.CoFTypeKey = xCoFType.CoFTypeKey;
+                results += xCoFTypeItem.Add();
 
                 if (results.IsSuccess)
                 {
@@ -502,7 +502,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
       }
       return results;
     }
-    #endregion OnAddCriticalityItem
+    #endregion OnAddCoFItem
 
     #region OnClosePage
 
@@ -538,7 +538,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
       Result result = Result.Success;
 
       ICoFType xCoFType = (ICoFType)base.CompList.GetByID(_COFTYPE);
-      string strEventHandlerName = (string)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA); ;
+      string strEventHandlerName = (string)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA);
       int iKey = this.GetEventHandlerKeyByName(strEventHandlerName);
 
       if (iKey == 0)
@@ -613,9 +613,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
       if (xCoFType != null && sMethod != null && sMethod != "" && sMethod != "1")
       {
-        RiskCoFTypeMethod ff = (RiskCoFTypeMethod)Enum.Parse(typeof(RiskCoFTypeMethod), sMethod);
+        RiskCoFTypeMethod eMethod = (RiskCoFTypeMethod)Enum.Parse(typeof(RiskCoFTypeMethod), sMethod);
 
-        switch (ff)
+        switch (eMethod)
         {
           case RiskCoFTypeMethod.Calculated:
             //---Show formula controls
@@ -727,12 +727,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     {
       Result result = Result.Success;
 
-      IEventHandler HandlerName = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
-      HandlerName.PrimaryKey = EventKey;
-      result = HandlerName.LoadByKey();
+      IEventHandler xHandler = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+      xHandler.PrimaryKey = EventKey;
+      result = xHandler.LoadByKey();
 
       if (result.IsSuccess)
-        return HandlerName.HandlerDisplayName;
+        return xHandler.HandlerDisplayName;
 
       return "";
     }
@@ -752,12 +752,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     {
       Result result = Result.Success;
 
-      IEventHandler HandlerKey = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
-      HandlerKey.HandlerDisplayName = EventName;
-      result = HandlerKey.LoadByID();
+      IEventHandler xHandler = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+      xHandler.HandlerDisplayName = EventName;
+      result = xHandler.LoadByID();
 
       if (result.IsSuccess)
-        return HandlerKey.HandlerKey;
+        return xHandler.HandlerKey;
 
       return 0;
     }

@@ -162,7 +162,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 {
                     IRiskEventResult iRiskEventResult = (IRiskEventResult)CompList.GetByID(_RISKEVENTRESULT);
                     oResult += iRiskEventResult.Load(iRiskEventKey);
-                    if ((oResult.IsSuccess) && (oResult.IsSuccess))
+                    if (oResult.IsSuccess)
                     {
                         string sPage = PagePath + _PAGE_VIEW;
                         oResult += OpenWindow(sPage, 800, 876);
@@ -185,38 +185,38 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             // recalculate and save those values
             try
             {
-                IRiskEvent riskevent = (IRiskEvent)CompList.GetByID(_RISKEVENT);
-                IRecalculateRisk u = (IRecalculateRisk)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRisk", CurrentUser);
-                IRecalculateRiskCriteria ucriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", CurrentUser);
-                IRiskEventResult result = (IRiskEventResult)CompList.GetByID(_RISKEVENTRESULT);
+                IRiskEvent oRiskEvent = (IRiskEvent)CompList.GetByID(_RISKEVENT);
+                IRecalculateRisk oRecalc = (IRecalculateRisk)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRisk", CurrentUser);
+                IRecalculateRiskCriteria oCriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", CurrentUser);
+                IRiskEventResult oRiskEventResult = (IRiskEventResult)CompList.GetByID(_RISKEVENTRESULT);
 
-                if (u != null)
+                if (oRecalc != null)
                 {
-                    ucriteria.Asset = riskevent.Asset;
+                    oCriteria.Asset = oRiskEvent.Asset;
 
                     // fill the required fields
-                    u.Name = "TempAssetCalc";
-                    u.RecalculateRiskCriterias.Add(ucriteria);
-                    u.SelectionType = RiskCalculationType.CalculationsCriteriaDefinition;
-                    u.EffectiveDate = ServerApplication.GetDateToday();
-                    u.RiskBook = riskevent.RiskBook;
+                    oRecalc.Name = "TempAssetCalc";
+                    oRecalc.RecalculateRiskCriterias.Add(oCriteria);
+                    oRecalc.SelectionType = RiskCalculationType.CalculationsCriteriaDefinition;
+                    oRecalc.EffectiveDate = ServerApplication.GetDateToday();
+                    oRecalc.RiskBook = oRiskEvent.RiskBook;
 
                     // Validate data
-                    oResult += u.ValidateData();
+                    oResult += oRecalc.ValidateData();
                     if (!oResult.IsSuccess)
                         return oResult;
 
                     // Calculate Risk
-                    oResult += u.CalculateRisk();
+                    oResult += oRecalc.CalculateRisk();
                     if (!oResult.IsSuccess)
                         return oResult;
 
                     //Load the RiskEvent into the comp list
-                    oResult += riskevent.Load();
+                    oResult += oRiskEvent.Load();
                     if (!oResult.IsSuccess)
                         return oResult;
 
-                    oResult += result.Load();
+                    oResult += oRiskEventResult.Load();
                     if (!oResult.IsSuccess)
                         return oResult;
 
@@ -501,7 +501,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     oResult += OpenMessageBox(
                         LoadLocalString("RiskEventUnselectOverride"),
                         new EventDelegate(OnUnselectOverrideButton),
-                        CmdShowMessageBox.MessageBoxButton.Yes); ;
+                        CmdShowMessageBox.MessageBoxButton.Yes);
                 }
             }
             catch (Exception e)
@@ -699,14 +699,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         {
             Result oResult = Result.Success;
 
-            IRiskEvent ire = (IRiskEvent)CompList.GetByID(_RISKEVENT);
-            if (ire != null)
+            IRiskEvent oRiskEvent = (IRiskEvent)CompList.GetByID(_RISKEVENT);
+            if (oRiskEvent != null)
             {
                 if ((sMethod != null) && (sMethod != "") && (sMethod != "1"))
                 {
-                    RiskPoFTypeMethod rpftm = (RiskPoFTypeMethod)System.Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
+                    RiskPoFTypeMethod eMethod = (RiskPoFTypeMethod)System.Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
                     
-                    switch (rpftm)
+                    switch (eMethod)
                     {
                         case RiskPoFTypeMethod.Formula:
                             oResult += SetControlAttribute("EBFormula", "Visible", true);
@@ -898,7 +898,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 else
                 {
                     // cannot update cof group criteria
-                    sError = ("RiskEventNotOverridenMit");
+                    sError = "RiskEventNotOverridenMit";
                     oResult += OpenMessageBox(LoadLocalString(sError));
                 }
             }
@@ -997,12 +997,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         private int GetCoFGKeyByName(string sCoFGName)
         {
             Result oResult = Result.Success;
-            ICoFGroup loCoFGroup = (ICoFGroup)NewComponent(_COMPONENT_COFGROUP);
-            loCoFGroup.Name = sCoFGName;
+            ICoFGroup oCoFGroup = (ICoFGroup)NewComponent(_COMPONENT_COFGROUP);
+            oCoFGroup.Name = sCoFGName;
 
-            oResult = loCoFGroup.LoadByID();
+            oResult = oCoFGroup.LoadByID();
             if (oResult.IsSuccess)
-                return loCoFGroup.CoFGroupKey;
+                return oCoFGroup.CoFGroupKey;
 
             return 0;
         }
@@ -1081,12 +1081,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         private int GetPoFTKeyByName(string EventName)
         {
             Result oResult = Result.Success;
-            IPoFType ioPoFType = (IPoFType)NewComponent(_COMPONENT_POFTYPE);
-            ioPoFType.Name = EventName;
+            IPoFType oPoFType = (IPoFType)NewComponent(_COMPONENT_POFTYPE);
+            oPoFType.Name = EventName;
 
-            oResult = ioPoFType.LoadByID();
+            oResult = oPoFType.LoadByID();
             if (oResult.IsSuccess)
-                return ioPoFType.PoFTypeKey;
+                return oPoFType.PoFTypeKey;
 
             return 0;
         }
@@ -1135,22 +1135,22 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         {
             Result oResult = Result.Success;
 
-            IRiskEvent ire = (IRiskEvent)CompList.GetByID(_RISKEVENT);
-            if (ire != null)
+            IRiskEvent oRiskEvent = (IRiskEvent)CompList.GetByID(_RISKEVENT);
+            if (oRiskEvent != null)
             {
-                OnPoFTypeChange(ire.PoFType.PoFTypeKey, true);
+                OnPoFTypeChange(oRiskEvent.PoFType.PoFTypeKey, true);
 
                 SetPoFRating();
                 
-                SaveStateValue(_STATE_VARIABLE_OVERRIDE, ire.OverrideRiskValues);
+                SaveStateValue(_STATE_VARIABLE_OVERRIDE, oRiskEvent.OverrideRiskValues);
 
                 // getting multiplier values
-                oResult += SetControlValue(_CONTROL_EDITBOX_POFMULT, ire.PoFMultiplierValue);
-                oResult += SetControlValue(_CONTROL_EDITBOX_COFMULT, ire.CoFMultiplierValue);
+                oResult += SetControlValue(_CONTROL_EDITBOX_POFMULT, oRiskEvent.PoFMultiplierValue);
+                oResult += SetControlValue(_CONTROL_EDITBOX_COFMULT, oRiskEvent.CoFMultiplierValue);
 
                 // getting results from risk event result
                 IRiskEventResult iRiskEventResult = (IRiskEventResult)CompList.GetByID(_RISKEVENTRESULT);
-                oResult += iRiskEventResult.Load(ire.RiskEventKey);
+                oResult += iRiskEventResult.Load(oRiskEvent.RiskEventKey);
             }
 
             return oResult;
@@ -1224,9 +1224,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         {
             Result oResult = Result.Success;
 
-            IPoFType ioPoFType = (IPoFType)NewComponent(_COMPONENT_POFTYPE);
-            ioPoFType.PoFTypeKey = iPoFTypeKey;
-            oResult = ioPoFType.LoadByKey();
+            IPoFType oPoFType = (IPoFType)NewComponent(_COMPONENT_POFTYPE);
+            oPoFType.PoFTypeKey = iPoFTypeKey;
+            oResult = oPoFType.LoadByKey();
 
             // disable formula
             oResult += EnableControl(_CONTROL_EDITBOX_FORMULA, false);
@@ -1239,12 +1239,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
             if (oResult.IsSuccess)
             {
-                switch (ioPoFType.Method)
+                switch (oPoFType.Method)
                 {
                     // methodology via formula
                     case RiskPoFTypeMethod.Formula:
                         oResult += SetControlValue(_CONTROL_EDITBOX_NA, "");
-                        oResult += SetControlValue(_CONTROL_EDITBOX_FORMULA, ioPoFType.Formula.HandlerDisplayName);
+                        oResult += SetControlValue(_CONTROL_EDITBOX_FORMULA, oPoFType.Formula.HandlerDisplayName);
 
                         oResult += SetControlAttribute(_CONTROL_EDITBOX_NA, "Visible", false);
                         oResult += SetControlAttribute(_CONTROL_EDITBOX_FORMULA, "Visible", true);
@@ -1267,7 +1267,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                         oResult += SetControlAttribute(_CONTROL_EDITBOX_FORMULA, "Visible", false);
                         oResult += SetControlAttribute(_CONTROL_DROPDOWN_RATING, "Visible", true);
 
-                        FillRatingList(ioPoFType);
+                        FillRatingList(oPoFType);
                         break;
 
                     // methodology via N/A
