@@ -63,8 +63,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public override Result InitView()
 		{
 			Result res = Result.Success;
-			string Page = PagePath + _PAGE_CREATE;			
-			res = SetViewPage(Page);
+			string sPage = PagePath + _PAGE_CREATE;			
+			res = SetViewPage(sPage);
 
 			return res;
 		}
@@ -86,8 +86,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				
 				if (res.IsSuccess)
 				{
-					string Page = PagePath + _PAGE_CREATE;
-					res = SetViewPage(Page);
+					string sPage = PagePath + _PAGE_CREATE;
+					res = SetViewPage(sPage);
 				}
 			}
 			return res;

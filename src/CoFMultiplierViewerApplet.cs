@@ -284,7 +284,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             }
             catch (Exception ex)
             {
-                oResult += new Result((int)0, ResultSeverity.Error, ex.Message, ex);
+                oResult += new Result(0, ResultSeverity.Error, ex.Message, ex);
             }
             return oResult;
 
@@ -298,7 +298,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             int iKey = GetEventHandlerKeyByName(oFormulaName);
             if (iKey == 0)
             {
-                oResult += SetValidationMessage(_CONTROL_EDITBOX_FORMULA, Welririx.Core.ServerApplication.Strings.LoadLocalString("FormulaNameNotFound", this)); ;
+                oResult += SetValidationMessage(_CONTROL_EDITBOX_FORMULA, Welririx.Core.ServerApplication.Strings.LoadLocalString("FormulaNameNotFound", this));
             }
             oCoFMulti.Formula.HandlerKey = iKey;
         }
@@ -313,7 +313,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             }
             catch (Exception e)
             {
-                return new Result((int)0, ResultSeverity.Error, e.Message, e);
+                return new Result(0, ResultSeverity.Error, e.Message, e);
             }
             return oResult;
         }
@@ -437,13 +437,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         private string GetEventHandlerNameByKey(int EventKey)
         {
             Result oResult = Result.Success;
-            IEventHandler NewEvent = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+            IEventHandler oHandler = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
 
-            NewEvent.PrimaryKey = EventKey;
-            oResult = NewEvent.LoadByKey();
+            oHandler.PrimaryKey = EventKey;
+            oResult = oHandler.LoadByKey();
             if (oResult.IsSuccess)
             {
-                return NewEvent.HandlerDisplayName;
+                return oHandler.HandlerDisplayName;
             }
             return "";
         }
@@ -451,13 +451,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         private int GetEventHandlerKeyByName(string EventName)
         {
             Result oResult = Result.Success;
-            IEventHandler NewEvent = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+            IEventHandler oHandler = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
 
-            NewEvent.HandlerDisplayName = EventName;
-            oResult = NewEvent.LoadByID();
+            oHandler.HandlerDisplayName = EventName;
+            oResult = oHandler.LoadByID();
             if (oResult.IsSuccess)
             {
-                return NewEvent.HandlerKey; 
+                return oHandler.HandlerKey; 
             }
             return 0;
         }
@@ -485,8 +485,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             if (oGridState != null && oGridState.SelectedKey != null && sPopString != null)
             {
 
-                int RiskObjMgmtKey = int.Parse(oGridState.SelectedKey.ToString());
-                string RiskObjMgmtName = oGridState.SelectedRows[0].Cells["dispName"].Value.ToString();
+                int iKey = int.Parse(oGridState.SelectedKey.ToString());
+                string sDisplayName = oGridState.SelectedRows[0].Cells["dispName"].Value.ToString();
             }
         }
 

@@ -331,7 +331,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					int iSourceKey = (int) val[0];
 					if (iSourceKey != 0)
 					{
-						oPoFMulti.Formula.HandlerKey = (int)iSourceKey;
+						oPoFMulti.Formula.HandlerKey = iSourceKey;
 					}
 					string sName= (string)val[1];
 					oResult += SetControlValue(_CONTROL_EDITBOX_FORMULA, sName);

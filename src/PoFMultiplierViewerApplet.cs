@@ -268,7 +268,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result result = Result.Success;
 
-			int length = ((object[])items).Length;
+			int length = items.Length;
 			if (length > 1)
 			{
 				GridState gs = (GridState)items[0];
@@ -351,19 +351,19 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				{
 					bool bANewItemAdded = false;
 
-					int oRuleCount = opofmultiplier.AssetGroups.Count;
+					int iGroupCount = opofmultiplier.AssetGroups.Count;
 
-					foreach (object oARule in items)
+					foreach (object oGroupKey in items)
 					{
 						// add only new items
-						if (CheckForDuplicate(opofmultiplier, Converter.CastToInt(oARule)))
+						if (CheckForDuplicate(opofmultiplier, Converter.CastToInt(oGroupKey)))
 						{
 							// add selection to new component
-							IPoFMultiplierAssetGroup opofmAssetGroup = (IPoFMultiplierAssetGroup)base.NewComponent<IPoFMultiplierAssetGroup>();
-							if (oARule != null && opofmAssetGroup.AssetGroup != null)
+							IPoFMultiplierAssetGroup opofmAssetGroup = base.NewComponent<IPoFMultiplierAssetGroup>();
+							if (oGroupKey != null && opofmAssetGroup.AssetGroup != null)
 							{
 								opofmAssetGroup.PoFMultiplier.PoFMultiplierKey = opofmultiplier.PoFMultiplierKey;
-								opofmAssetGroup.AssetGroup.GroupKey = Converter.CastToInt(oARule);
+								opofmAssetGroup.AssetGroup.GroupKey = Converter.CastToInt(oGroupKey);
 								result = result + opofmAssetGroup.Add();
 
 								if (!result.IsSuccess)

@@ -62,10 +62,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 			if (Page.ViewPage != "AssetTypePoFType_Definition.aspx" && Page.ViewPage =="PoFType_Viewer.aspx")
 			{
-				IPoFType lPoFTD = (IPoFType)CompList.GetByID(_POFTYPE);
-				if (lPoFTD != null ) 
+				IPoFType lPoFT = (IPoFType)CompList.GetByID(_POFTYPE);
+				if (lPoFT != null ) 
 				{
-					lResult += OnMethodChanged(lPoFTD.Method.ToString());
+					lResult += OnMethodChanged(lPoFT.Method.ToString());
 				}
 
 				lResult += base.InitialLoad();
@@ -145,7 +145,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lResult = Result.Success;
 			
-			string lssAssetTypeKey = (string)GetControlValue("ddbAssetType");
+			string lsAssetTypeKey = (string)GetControlValue("ddbAssetType");
 
 			return lResult;
 		}
@@ -154,8 +154,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lResult = Result.Success;
 
-			string m_AssetTypeNumber = (string)GetControlValue("ddbAssetType");
-			if (m_AssetTypeNumber == 100.ToString())
+			string lsAssetType = (string)GetControlValue("ddbAssetType");
+			if (lsAssetType == 100.ToString())
 			{
 				string str= GetControlValue("ddbRWType") as string;
 				                    
@@ -222,7 +222,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public Result OnUnitTypePopup()
 		{
 			Result lResult = Result.Success;
-			string lAssetType = ((object)GetControlValue("ddbAssetType")).ToString();
+			string lAssetType = GetControlValue("ddbAssetType").ToString();
             
 			if (lAssetType != "")
 			{
@@ -297,7 +297,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public Result OnPoFRatingAdd()
         {
             Result lResult = Result.Success;
-            string result = ""; 
+            string sMessage = ""; 
             try
             { 
                 bool lDuplicate = true;
@@ -318,8 +318,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                     oNewPoFRating.Name = (string)cell.Value;
                                 else if (cell.Column.Bind == "ExpireDate")
                                 {
-                                    if (((object)cell.Value).ToString() != "")
-                                        oNewPoFRating.ExpireDate = DateTime.Parse(((object)cell.Value).ToString());
+                                    if (cell.Value.ToString() != "")
+                                        oNewPoFRating.ExpireDate = DateTime.Parse(cell.Value.ToString());
                                     else
                                         oNewPoFRating.ExpireDate = NullDefault.DateTimeDefault;
                                 }
@@ -329,8 +329,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                             if (oNewPoFRating.Name == "")
                             {
                                 lDuplicate = false;
-                                result = "DuplicateEntryFound";
-                                lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(result, result));
+                                sMessage = "DuplicateEntryFound";
+                                lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(sMessage, sMessage));
                             }
                             else
                             {
@@ -339,15 +339,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                     if (oPoFRating.Name == oNewPoFRating.Name)
                                     {
                                         lDuplicate = false;
-                                        result = "DuplicateEntryFound";
-                                        lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(result, result));
+                                        sMessage = "DuplicateEntryFound";
+                                        lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(sMessage, sMessage));
                                         break;
                                     }
                                     else if (oPoFRating.PoFValue == oNewPoFRating.PoFValue)
                                     {
                                         lDuplicate = false;
-                                        result = "DuplicateValueFound";
-                                        lResult += SetValidationMessage("gRatingItems!gcValue", LoadLocalString(result, result));
+                                        sMessage = "DuplicateValueFound";
+                                        lResult += SetValidationMessage("gRatingItems!gcValue", LoadLocalString(sMessage, sMessage));
                                         break;
                                     }
                                     else if (oPoFRating.PoFRatingItemKey > lDefaultKey)
@@ -382,7 +382,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public Result OnPoFRatingUpdate()
         {
             Result lResult = Result.Success;
-            string result = null; 
+            string sMessage = null; 
             try
             {
                 bool lDuplicate = true;
@@ -402,15 +402,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                     oNewPoFRating.Name = (string)cell.Value;
                                 else if (cell.Column.Bind == "ExpireDate")
                                 {
-                                    if (((object)cell.Value).ToString() != "")
-                                        oNewPoFRating.ExpireDate = DateTime.Parse(((object)cell.Value).ToString());
+                                    if (cell.Value.ToString() != "")
+                                        oNewPoFRating.ExpireDate = DateTime.Parse(cell.Value.ToString());
                                     else
                                         oNewPoFRating.ExpireDate = NullDefault.DateTimeDefault;
                                 }
                                 else if (cell.Column.Bind == "PoFValue")
                                     oNewPoFRating.PoFValue = Converter.CastToDouble(cell.Value);
                                 else if (cell.Column.Bind.ToString().EndsWith("Key"))
-                                    oNewPoFRating.PoFRatingItemKey = Converter.CastToInt(((object)cell.Value).ToString());
+                                    oNewPoFRating.PoFRatingItemKey = Converter.CastToInt(cell.Value.ToString());
                             }
 
                             foreach (IPoFRatingItem oPoFRating in oPoFT.PoFRatingItems)
@@ -418,15 +418,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                 if (oPoFRating.Name == oNewPoFRating.Name && oPoFRating.PoFRatingItemKey != oNewPoFRating.PoFRatingItemKey)
                                 {
                                     lDuplicate = false;
-                                    result = "DuplicateEntryFound";
-                                    lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(result, result));
+                                    sMessage = "DuplicateEntryFound";
+                                    lResult += SetValidationMessage("gRatingItems!gcName", LoadLocalString(sMessage, sMessage));
                                     break;
                                 }
                                 else if (oPoFRating.PoFValue == oNewPoFRating.PoFValue && oPoFRating.PoFRatingItemKey != oNewPoFRating.PoFRatingItemKey)
                                 {
                                     lDuplicate = false;
-                                    result = "DuplicateValueFound";
-                                    lResult += SetValidationMessage("gRatingItems!gcValue", LoadLocalString(result, result));
+                                    sMessage = "DuplicateValueFound";
+                                    lResult += SetValidationMessage("gRatingItems!gcValue", LoadLocalString(sMessage, sMessage));
                                     break;
                                 }
                             }
@@ -492,7 +492,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			}
 			catch(Exception exp)
 			{
-				lResult += new Result (0, ResultSeverity.error, exp.Message, exp);
+				lResult += new Result (0, ResultSeverity.Error, exp.Message, exp);
 			}		
 
 			return lResult;
@@ -545,7 +545,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			}
 			catch(Exception e)
 			{
-				return new Result(0, ResultSeverity.error, e.Message,e);
+				return new Result(0, ResultSeverity.Error, e.Message,e);
 			}
 			return lResult;
 		}
@@ -572,8 +572,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				{
 				        lResult += SetControlAttribute(_CONTROL_EDITBOX_FORMULA, "Required", false);
         
-					RiskPoFTypeMethod lEvalType = (RiskPoFTypeMethod)Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
-					switch(lEvalType)
+					RiskPoFTypeMethod lMethod = (RiskPoFTypeMethod)Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
+					switch(lMethod)
 					{
 						case RiskPoFTypeMethod.Formula:
 							//EditBox change to visible (Page.aspx)
