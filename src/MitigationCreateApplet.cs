@@ -129,8 +129,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			}
 			catch (Exception ex)
 			{
-				String strings = ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
-				OpenMessageBox(strings + " " + ex.ToString());
+				String sMessage = ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
+				OpenMessageBox(sMessage + " " + ex.ToString());
 			}
 		}
 
@@ -173,10 +173,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         if (CheckForDuplicate(oMit, Converter.CastToInt(item)))
                         {
-                            IMitigationAssetGroup oAMit = (IMitigationAssetGroup)oMit.AssetGroups.NewChild();
-                            if (item != null && oAMit.AssetGroup != null)
+                            IMitigationAssetGroup oMitAssetGroup = (IMitigationAssetGroup)oMit.AssetGroups.NewChild();
+                            if (item != null && oMitAssetGroup.AssetGroup != null)
                             {
-                                oAMit.AssetGroup.GroupKey = Converter.CastToInt(item);
+                                oMitAssetGroup.AssetGroup.GroupKey = Converter.CastToInt(item);
                             }
                         }
                     }
@@ -246,8 +246,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             Result result = Result.Success;
 
 			IMitigation oMit = (IMitigation)CompList.GetByID(_MITIGATION);
-            string strTmp = (string)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA);  
-			int nKey = GetEventHandlerKeyByName(strTmp);
+            string strFormula = (string)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA);  
+			int nKey = GetEventHandlerKeyByName(strFormula);
 			if (nKey == 0)
 			{
 				result = result + SetValidationMessage(_CONTROL_EDITBOX_FORMULA, ServerApplication.Strings.LoadLocalString("FormulaNameNotFound", this));
@@ -312,9 +312,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         bool CheckForDuplicate(IMitigation oMit, Int32 AddingAssetGroupKey)
         {
             bool isOK= true;
-            foreach (IMitigationAssetGroup oAssetGroups in oMit.AssetGroups)
+            foreach (IMitigationAssetGroup oAssetGroup in oMit.AssetGroups)
             {
-                if (oAssetGroups.AssetGroup.GroupKey == AddingAssetGroupKey)
+                if (oAssetGroup.AssetGroup.GroupKey == AddingAssetGroupKey)
                 {
                     isOK = false;
                     break;
@@ -345,12 +345,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result result = Result.Success;
 
-			IEventHandler Formula    = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
-			Formula.PrimaryKey       = EventKey;
-			result = Formula.LoadByKey();
+			IEventHandler oHandler    = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+			oHandler.PrimaryKey       = EventKey;
+			result = oHandler.LoadByKey();
 			if (result.IsSuccess)
 			{
-				return Formula.HandlerDisplayName;
+				return oHandler.HandlerDisplayName;
 			}
 			else
 			{
@@ -361,21 +361,21 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		int GetEventHandlerKeyByName(string EventName)
 		{
 			Result result = Result.Success;
-			IEventHandler Formula            = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
+			IEventHandler oHandler            = (IEventHandler)NewComponent("Welririx.Core.EventHandler");
             
-            Formula.HandlerDisplayName                  = EventName;
-            Formula.Event.ProductFamilyName = "AssetManagement.Risk.Mgmt";
-            Formula.Event.BusinessObjectName = _MITIGATION;
-            Formula.Event.Name               = "MitigationFormula";
-            result                           = Formula.Event.LoadByID();
+            oHandler.HandlerDisplayName                  = EventName;
+            oHandler.Event.ProductFamilyName = "AssetManagement.Risk.Mgmt";
+            oHandler.Event.BusinessObjectName = _MITIGATION;
+            oHandler.Event.Name               = "MitigationFormula";
+            result                           = oHandler.Event.LoadByID();
 
 			if (result.IsSuccess && !result.IsNoDataFound)
 			{
-				result = Formula.LoadByID();
+				result = oHandler.LoadByID();
 			}
 			if (result.IsSuccess)
 			{
-				return Formula.HandlerKey;
+				return oHandler.HandlerKey;
 			}
 			else
 			{

@@ -298,12 +298,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			{
 				if(val.Length == 2)
 				{
-					IMitigation Mit = (IMitigation)CompList.GetByID(_MITIGATION);
+					IMitigation oMit = (IMitigation)CompList.GetByID(_MITIGATION);
 				
 					int iEvtHandlerKey = (int)val[0];
 					if(iEvtHandlerKey != 0)
 					{
-						Mit.Formula.HandlerKey = iEvtHandlerKey;
+						oMit.Formula.HandlerKey = iEvtHandlerKey;
 					}
 					String sName = (String)val[1];
 					oResult = oResult + SetControlValue(_CONTROL_EDITBOX_FORMULA, sName);
@@ -321,7 +321,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 		public void OnFormulaChanged()
 		{
 			Result oResult = Result.Success;
-			IMitigation Mit = (IMitigation) CompList.GetByID(_MITIGATION);
+			IMitigation oMit = (IMitigation) CompList.GetByID(_MITIGATION);
 
 			String sFormulaName = (String)GetControlValueContaining(_CONTROL_EDITBOX_FORMULA);
 			//The value in the code ID box needs to be set to the proper value.
@@ -330,7 +330,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			{
 				oResult = oResult + SetValidationMessage(_CONTROL_EDITBOX_FORMULA, ServerApplication.Strings.LoadLocalString("FormulaNameNotFound", this));
 			}
-			Mit.Formula.HandlerKey = iEvtHandlerKey;
+			oMit.Formula.HandlerKey = iEvtHandlerKey;
 		}
 		
 		public Result OnFormulaSelect()

@@ -309,7 +309,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             // to launch the correct popup
             // In this case, we need to launch the Asset of type selected and the
             // collection Unit types so that we can display the proper popup
-            string sAssetType = (GetControlValue("ddbAssetType")).ToString();
+            string sAssetType = GetControlValue("ddbAssetType").ToString();
             if (sAssetType != "")
             {
                 string sMoniker = BaseClassUtil.GetAssetMonikerFromTypeCode(Converter.CastToInt(sAssetType)); 
@@ -335,13 +335,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 if (val.Length == 2)
                 {
                     IPoFType oPoFType = (IPoFType)CompList.GetByID(_POFTYPE);
-                    int HandlerKey = (int)val[0];
-                    if (HandlerKey != 0)
+                    int iHandlerKey = (int)val[0];
+                    if (iHandlerKey != 0)
                     {
-                        oPoFType.Formula.HandlerKey = HandlerKey;
+                        oPoFType.Formula.HandlerKey = iHandlerKey;
                     }
-                    string HandlerName = (string)val[1];
-                    result += SetControlValue(_CONTROL_EDITBOX_FORMULA, HandlerName);
+                    string sHandlerName = (string)val[1];
+                    result += SetControlValue(_CONTROL_EDITBOX_FORMULA, sHandlerName);
                 }
             }
             catch (System.Exception ex)
@@ -404,8 +404,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     if (sMethod != "" && sMethod != "1")
                     {
 
-                        RiskPoFTypeMethod iMethod = (RiskPoFTypeMethod)Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
-                        switch (iMethod)
+                        RiskPoFTypeMethod eMethod = (RiskPoFTypeMethod)Enum.Parse(typeof(RiskPoFTypeMethod), sMethod);
+                        switch (eMethod)
                         {
                             case RiskPoFTypeMethod.F:
                                 result += SetControlAttribute(_CONTROL_EDITBOX_FORMULA, "Visible", true);
@@ -508,7 +508,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         int MyKey = int.Parse(oGridState.SelectedKey.ToString());
 
-                        MyValue = (oGridState.SelectedRows[0].Cells["dispName"].Value).ToString();
+                        MyValue = oGridState.SelectedRows[0].Cells["dispName"].Value.ToString();
                     }
                 }
             }

@@ -328,7 +328,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			{
 				GridState gridState = this.GetControlValue("gCriteria") as GridState;
 				DataTable gridData = new DataTable();
-				RiskCalculationType type = (RiskCalculationType)Enum.Parse(typeof(RiskCalculationType),recalc.SelectionType.ToString());
+				RiskCalculationType type = recalc.SelectionType;
 
 				gridData.Columns.Add("gcRecalRiskCritKey", typeof(int));
 				gridData.Columns.Add("gcKey", typeof(int));
@@ -429,15 +429,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				{
 					int nRecalCriteriaCount = recalc.RecalculateRiskCriterias.Count;
 					IRecalculateRiskCriteria newCriteria;
-					foreach (object asset in items)
+					foreach (object assetGroup in items)
 					{
-						if(this.CheckForAssetGroupDuplicate(recalc, Converter.CastToInt(asset)))
+						if(this.CheckForAssetGroupDuplicate(recalc, Converter.CastToInt(assetGroup)))
 						{
 							newCriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", this.CurrentUser.UserInfo);
-							if(asset != null && newCriteria.AssetGroup != null)
+							if(assetGroup != null && newCriteria.AssetGroup != null)
 							{
-								newCriteria.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
-								newCriteria.AssetGroup.GroupKey = Converter.CastToInt(asset);
+								newCriteria.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
+								newCriteria.AssetGroup.GroupKey = Converter.CastToInt(assetGroup);
 								recalc.RecalculateRiskCriterias.Add(newCriteria);
 							}
 						}
@@ -479,7 +479,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 									if(this.CheckForAssetDuplicate(recalc, Converter.CastToInt(cell.Value)))
 									{
 										newCriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", this.CurrentUser.UserInfo);
-										newCriteria.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+										newCriteria.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
 										newCriteria.Asset.AssetKey = Converter.CastToInt(cell.Value);
 										recalc.RecalculateRiskCriterias.Add(newCriteria);
 									}
@@ -518,7 +518,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 							if(assetType > 0 && newCriteria.AssetType != null)
 							{
-								newCriteria.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+								newCriteria.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
 								newCriteria.AssetType.AssetType = assetType;
 								recalc.RecalculateRiskCriterias.Add(newCriteria);
 							}
@@ -554,7 +554,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 							newCriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", this.CurrentUser.UserInfo);
 							if(eventType != null && newCriteria.AssetGroup != null)
 							{
-								newCriteria.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+								newCriteria.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
 								newCriteria.RiskEventType.RiskEventTypeKey = Converter.CastToInt(eventType);
 								recalc.RecalculateRiskCriterias.Add(newCriteria);								
 							}
@@ -595,7 +595,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 								newCriteria = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", this.CurrentUser.UserInfo);
 								if(summaryGroup != null && newCriteria.AssetGroup != null)
 								{
-									newCriteria.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+									newCriteria.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
 									newCriteria.SummaryGroup.SummaryGroupKey = Converter.CastToInt(summaryGroup);
 									recalc.RecalculateRiskCriterias.Add(newCriteria);
 								}
@@ -805,7 +805,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			if(result.IsSuccess)
 			{
 				BatchManagerProxy.EnqueueWelririxBatchTask(newSchedule);
-				result += this.CallChildApplet("Welririx.Core.BatchProcessing.BatchManagerStatusApplet", (EventDelegate)null, newSchedule.Task.TaskKey, newSchedule.Server.ServerKey, true);
+				result += this.CallChildApplet("Welririx.Core.BatchProcessing.BatchManagerStatusApplet", null, newSchedule.Task.TaskKey, newSchedule.Server.ServerKey, true);
 			}
 			return result;
 		}
@@ -813,7 +813,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		/// <summary>
 		/// Get the next possible CriteriaKey for this recalculate risk
 		/// </summary>
-		private int GetNextCritieriaKey()
+		private int GetNextCriteriaKey()
 		{
 			int nKey = 0;
 			IRecalculateRisk recalc = (IRecalculateRisk)CompList.GetByID(m_RECALCULATERISK);

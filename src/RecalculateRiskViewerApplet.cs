@@ -61,7 +61,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				}
 
                 IAssetTypeCollection iAssetTypeCollection = NewComponent<IAssetTypeCollection>();
-                result += ((IReadOnlyComponent)iAssetTypeCollection).Load();
+                result += iAssetTypeCollection.Load();
                 if(result.IsSuccess)
                 {
                     CompList.Add(iAssetTypeCollection.GetPurchasedAssetTypesCollection(), m_ASSETTYPE);
@@ -342,7 +342,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
                 System.Data.DataTable oDT = new System.Data.DataTable();
 
-                RiskCalculationType enumRiskCalcType = (RiskCalculationType)System.Enum.Parse( typeof( RiskCalculationType ), oRecalc.SelectionType.ToString() );
+                RiskCalculationType enumRiskCalcType = oRecalc.SelectionType;
 
                 oDT.Columns.Add("gcRecalRiskCritKey", typeof(int));
                 oDT.Columns.Add("gcKey", typeof(int));
@@ -469,7 +469,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 							
                     SaveStateValue(_STATE_VARIABLE_EDITMODE, false);
 
-                    result += OnMethodChanged((oRecalc.SelectionType).ToString());
+                    result += OnMethodChanged(oRecalc.SelectionType.ToString());
 
                 }
             }
@@ -520,7 +520,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                      
                             if(item != null && oRecalCrit.AssetGroup != null)
                             {
-                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
                                 oRecalCrit.AssetGroup.GroupKey = Core.Converter.CastToInt(item);
                                 oRecalc.RecalculateRiskCriterias.Add(oRecalCrit);
                             }
@@ -557,7 +557,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                                 {
                                     IRecalculateRiskCriteria oRecalCrit = (IRecalculateRiskCriteria)ServerApplication.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RecalculateRiskCriteria", ((IComponent)this.CurrentUser).UserInfo);
 
-                                    oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+                                    oRecalCrit.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
                                     oRecalCrit.Asset.AssetKey = Core.Converter.CastToInt(cell.Value);
                                     oRecalc.RecalculateRiskCriterias.Add(oRecalCrit);
                                 }
@@ -595,7 +595,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
                             if(iSelectedAssetType > 0 && oRecalCrit.AssetType != null)
                             {
-                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
                                 oRecalCrit.AssetType.AssetType = iSelectedAssetType;
                                 oRecalc.RecalculateRiskCriterias.Add(oRecalCrit);
                             }
@@ -628,7 +628,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                      
                             if(item != null && oRecalCrit.AssetGroup != null)
                             {
-                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+                                oRecalCrit.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
                                 oRecalCrit.RiskEventType.RiskEventTypeKey = Core.Converter.CastToInt(item);
                                 oRecalc.RecalculateRiskCriterias.Add(oRecalCrit);
                             }
@@ -672,7 +672,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                      
                                 if(item != null && oRecalCrit.AssetGroup != null)
                                 {
-                                    oRecalCrit.RecalculateRiskCriteriaKey = GetNextCritieriaKey();
+                                    oRecalCrit.RecalculateRiskCriteriaKey = GetNextCriteriaKey();
                                     oRecalCrit.SummaryGroup.SummaryGroupKey = Core.Converter.CastToInt(item);
                                     oRecalc.RecalculateRiskCriterias.Add(oRecalCrit);
                                 }
@@ -873,24 +873,24 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             return oResult;
         }
 
-        private int GetNextCritieriaKey()
+        private int GetNextCriteriaKey()
         {
-            int int_Temp = 0;
+            int iMaxKey = 0;
 
             IRecalculateRisk oRecalc = (IRecalculateRisk)CompList.GetByID(m_RECALCULATERISK);
             if( oRecalc != null)
             {
                 foreach (IRecalculateRiskCriteria oCrit in oRecalc.RecalculateRiskCriterias)
                 {
-                    if( oCrit.RecalculateRiskCriteriaKey > int_Temp )
+                    if( oCrit.RecalculateRiskCriteriaKey > iMaxKey )
                     {
-                        int_Temp = oCrit.RecalculateRiskCriteriaKey;
+                        iMaxKey = oCrit.RecalculateRiskCriteriaKey;
                     }
                 }
-                int_Temp = int_Temp + 1;
+                iMaxKey = iMaxKey + 1;
             }
 
-            return int_Temp;
+            return iMaxKey;
         }
 
         #endregion
