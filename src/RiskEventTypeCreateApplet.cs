@@ -181,20 +181,20 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			Result lr = Result.Success;
 			try
 			{
-				IRiskEventTypeCoF CoF = (IRiskEventTypeCoF) CompList.GetByID(_RETCOF);
-				if(CoF != null)
+				IRiskEventTypeCoF oCoF = (IRiskEventTypeCoF) CompList.GetByID(_RETCOF);
+				if(oCoF != null)
 				{
-					CoF.CoFItem.CoFTypeItemKey=Converter.CastToInt(GetControlValue("ddbRating"));
-					CoF.CoFItem.LoadByKey();
+					oCoF.CoFItem.CoFTypeItemKey=Converter.CastToInt(GetControlValue("ddbRating"));
+					oCoF.CoFItem.LoadByKey();
 				}
 
 				IRiskEventType oRiskEventType = (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);		
 				//Update existing/dummy CoFs 
-				foreach(IRiskEventTypeCoF CoFExist in oRiskEventType.CoFs) 
+				foreach(IRiskEventTypeCoF oExistingCoF in oRiskEventType.CoFs) 
 				{
-					if(CoFExist.CoFType.CoFTypeKey == CoF.CoFType.CoFTypeKey) 
+					if(oExistingCoF.CoFType.CoFTypeKey == oCoF.CoFType.CoFTypeKey) 
 					{
-						CoFExist.CoFItem.CopyFrom(CoF.CoFItem);
+						oExistingCoF.CoFItem.CopyFrom(oCoF.CoFItem);
 					}					
 				}
 				ValidateChildApplets();
@@ -247,17 +247,17 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public Result CoFGroupPopupClosed(params object[] val)
 		{
 			Result lr = Result.Success;
-			ICoFGroup RiskEventTypeCoFGroup = (ICoFGroup) NewComponent( _COMPONENT_COFGROUP);
+			ICoFGroup oCoFGroup = (ICoFGroup) NewComponent( _COMPONENT_COFGROUP);
 			if (val.Length>0)
 			{
-				RiskEventTypeCoFGroup.CoFGroupKey = (int) val[0];
+				oCoFGroup.CoFGroupKey = (int) val[0];
 			}
 			else
 			{
-				RiskEventTypeCoFGroup.CoFGroupKey = 1;
+				oCoFGroup.CoFGroupKey = 1;
 			}
-			lr = RiskEventTypeCoFGroup.LoadByKey();
-			lr += SetControlValue(_CONTROL_EDITBOX_COFG, RiskEventTypeCoFGroup.Name);
+			lr = oCoFGroup.LoadByKey();
+			lr += SetControlValue(_CONTROL_EDITBOX_COFG, oCoFGroup.Name);
 
 			return lr;
 		}
@@ -363,8 +363,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public Result OnMethodChanged()
 		{
 			Result lr = Result.Success;
-			string _sMethod = (string) GetControlValue("ddbMethod");
-			lr = OnMethodChanged(_sMethod);
+			string sMethod = (string) GetControlValue("ddbMethod");
+			lr = OnMethodChanged(sMethod);
 			return lr;
 		}
 
@@ -377,8 +377,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 			if (oRiskEventType != null && sMethod != null && sMethod != "" && sMethod != "1")
 			{
-				RiskPoFTypeMethod RiskPoFTypeMethod = (((RiskPoFTypeMethod) System.Enum.Parse(typeof(RiskPoFTypeMethod),sMethod)));
-				switch (RiskPoFTypeMethod)
+				RiskPoFTypeMethod eMethod = (RiskPoFTypeMethod) System.Enum.Parse(typeof(RiskPoFTypeMethod),sMethod);
+				switch (eMethod)
 				{
 					case RiskPoFTypeMethod.Formula:
 						lr += SetControlAttribute("EBFormula","Visible",true);
@@ -506,7 +506,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			IRiskEventType oRiskEventType = (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);
 			if (oRiskEventType != null && oRiskEventType.CoFGroup != null)
 			{	
-				GridState _gsTemp = (GridState) GetControlValue(GetDecoratedName("gCoFType"));
+				GridState gsGrid = (GridState) GetControlValue(GetDecoratedName("gCoFType"));
 				DataTable dtCF = new DataTable();
 				dtCF.Columns.Add("gcCoFTypeKey",typeof(int));
 				dtCF.Columns.Add("gcName", typeof(string));
@@ -515,19 +515,19 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				dtCF.Columns.Add("gcCoFRatingKey",typeof(int));
 				dtCF.Columns.Add("gcCoFRating", typeof(string));
 				dtCF.Columns.Add("gcCoFRatingValue", typeof(double));
-				foreach(IRiskEventTypeCoF CoF in oRiskEventType.CoFs)
+				foreach(IRiskEventTypeCoF oCoF in oRiskEventType.CoFs)
 				{
 					dtCF.Rows.Add(
-						CoF.CoFType.CoFTypeKey, 
-						CoF.CoFType.Name, 
-						CoF.CoFType.Method, 
-						CoF.CoFType.Formula.HandlerDisplayName,
-						CoF.CoFItem.CoFTypeItemKey,
-						CoF.CoFItem.Name, 
-						CoF.CoFItem.Value);
+						oCoF.CoFType.CoFTypeKey, 
+						oCoF.CoFType.Name, 
+						oCoF.CoFType.Method, 
+						oCoF.CoFType.Formula.HandlerDisplayName,
+						oCoF.CoFItem.CoFTypeItemKey,
+						oCoF.CoFItem.Name, 
+						oCoF.CoFItem.Value);
 				}
 
-				if (_gsTemp == null)
+				if (gsGrid == null)
 				{
 					Grid oGrid = (Grid) FindControl("gCoFType");
 					if (oGrid != null)
@@ -535,10 +535,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						lr += oGrid.AddData(dtCF, false);
 					}
 				}
-				else if (_gsTemp != null) 
+				else if (gsGrid != null) 
 				{
-					lr += _gsTemp.ClearData();
-					lr += _gsTemp.AddData(dtCF, false);
+					lr += gsGrid.ClearData();
+					lr += gsGrid.AddData(dtCF, false);
 				}
 			}
 			return lr;
@@ -573,18 +573,18 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						
 						if(CheckForDuplicate(Converter.CastToInt(oItem)))
 						{
-							IRiskEventTypeMitigation _rMitigations = (IRiskEventTypeMitigation) oRiskEventType.Mitigations.NewChild();
-							if (oItem != null && _rMitigations.Mitigation != null) 
+							IRiskEventTypeMitigation oMitigation = (IRiskEventTypeMitigation) oRiskEventType.Mitigations.NewChild();
+							if (oItem != null && oMitigation.Mitigation != null) 
 							{
-								_rMitigations.Mitigation.MitigationKey = Converter.CastToInt(oItem);
+								oMitigation.Mitigation.MitigationKey = Converter.CastToInt(oItem);
 							}
 						}
 					}
 					//refresh the grid to show the new records
-					GridState _gsTemp = (GridState) GetControlValue(GetDecoratedName("gMitigations"));
-					if (_gsTemp != null)
+					GridState gsGrid = (GridState) GetControlValue(GetDecoratedName("gMitigations"));
+					if (gsGrid != null)
 					{
-						lr += _gsTemp.Refresh(true);
+						lr += gsGrid.Refresh(true);
 					}
 				}
 			}
@@ -658,7 +658,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 				lr += oRiskEventType.CoFs.Clear();
 
-				GridState _gsTemp = (GridState) GetControlValue(GetDecoratedName("gCoFType"));
+				GridState gsGrid = (GridState) GetControlValue(GetDecoratedName("gCoFType"));
 				DataTable dtCF = new DataTable();
 				dtCF.Columns.Add("gcCoFTypeKey",typeof(int));
 				dtCF.Columns.Add("gcName", typeof(string));
@@ -669,28 +669,28 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 				dtCF.Columns.Add("gcCoFRatingValue", typeof(double));
 				foreach ( ICoFTypeCoFGroup oCoFType in oRiskEventType.CoFGroup.CoFTypes)
 				{
-					ICoFType _rNewType = (ICoFType) NewComponent(_COMPONENT_COFTYPE, this.CurrentUser);
-					_rNewType.CoFTypeKey = oCoFType.CoFType.CoFTypeKey;
-					lr += _rNewType.LoadByKey();
+					ICoFType oNewCoFType = (ICoFType) NewComponent(_COMPONENT_COFTYPE, this.CurrentUser);
+					oNewCoFType.CoFTypeKey = oCoFType.CoFType.CoFTypeKey;
+					lr += oNewCoFType.LoadByKey();
 					
-					IRiskEventTypeCoF _rNew = (IRiskEventTypeCoF)this.NewComponent(_COMPONENT_RETCOF, this.CurrentUser);
-					_rNew.CoFType = _rNewType;
-					_rNew.CoFItem.CoFTypeItemKey = _rNewType.GetDefaultItemKey();
-					lr += _rNew.CoFItem.LoadByKey();
+					IRiskEventTypeCoF oNewCoF = (IRiskEventTypeCoF)this.NewComponent(_COMPONENT_RETCOF, this.CurrentUser);
+					oNewCoF.CoFType = oNewCoFType;
+					oNewCoF.CoFItem.CoFTypeItemKey = oNewCoFType.GetDefaultItemKey();
+					lr += oNewCoF.CoFItem.LoadByKey();
 
-					lr += oRiskEventType.CoFs.Add(_rNew);
+					lr += oRiskEventType.CoFs.Add(oNewCoF);
 
 					dtCF.Rows.Add(
-						_rNew.CoFType.CoFTypeKey, 
-						_rNew.CoFType.Name, 
-						_rNew.CoFType.Method, 
-						_rNew.CoFType.Formula.HandlerDisplayName,
-						_rNew.CoFItem.CoFTypeItemKey,
-						_rNew.CoFItem.Name, 
-						_rNew.CoFType.DefaultValue);
+						oNewCoF.CoFType.CoFTypeKey, 
+						oNewCoF.CoFType.Name, 
+						oNewCoF.CoFType.Method, 
+						oNewCoF.CoFType.Formula.HandlerDisplayName,
+						oNewCoF.CoFItem.CoFTypeItemKey,
+						oNewCoF.CoFItem.Name, 
+						oNewCoF.CoFType.DefaultValue);
 				}
 
-				if (_gsTemp == null)
+				if (gsGrid == null)
 				{
 					Grid oGrid = (Grid) FindControl("gCoFType");
 					if (oGrid != null)
@@ -698,10 +698,10 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						lr += oGrid.AddData(dtCF, false);
 					}
 				}
-				else if (_gsTemp != null) 
+				else if (gsGrid != null) 
 				{
-					lr += _gsTemp.ClearData();
-					lr += _gsTemp.AddData(dtCF, false);
+					lr += gsGrid.ClearData();
+					lr += gsGrid.AddData(dtCF, false);
 				}
 			}
 
@@ -728,14 +728,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lr = Result.Success;
 			
-			ICoFGroup CoFG = (ICoFGroup) NewComponent(_COMPONENT_COFGROUP);
-			CoFG.Name = sCoFGName;
+			ICoFGroup oCoFGroup = (ICoFGroup) NewComponent(_COMPONENT_COFGROUP);
+			oCoFGroup.Name = sCoFGName;
 
-			lr = CoFG.LoadByID();
+			lr = oCoFGroup.LoadByID();
 
 			if (lr.IsSuccess)
 			{
-				return CoFG.CoFGroupKey;
+				return oCoFGroup.CoFGroupKey;
 			}
 			else 
 			{

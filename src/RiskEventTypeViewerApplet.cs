@@ -397,11 +397,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			Result result				= Result.Success;
 			int count					= items.Length;
 			if(count > 1) {
-				GridState keys			= (GridState) items[0];
+				GridState gsGrid			= (GridState) items[0];
 				IRiskEventType component= (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);
 
-				if(keys.SelectedKey != null) {	
-					component.CoFGroup.CoFGroupKey = (int) keys.SelectedKey;
+				if(gsGrid.SelectedKey != null) {	
+					component.CoFGroup.CoFGroupKey = (int) gsGrid.SelectedKey;
 					result += OnCoFGroupChange(component.CoFGroup.CoFGroupKey);
 				}
 			}
@@ -412,11 +412,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			Result result				= Result.Success;
 			int count					= items.Length;
 			if(count > 1) {
-				GridState keys			= (GridState) items[0];
+				GridState gsGrid			= (GridState) items[0];
 				IRiskEventType component= (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);
 
-				if(keys.SelectedKey != null)
-					component.FailureDefinition.FailureDefinitionKey = (int) keys.SelectedKey;
+				if(gsGrid.SelectedKey != null)
+					component.FailureDefinition.FailureDefinitionKey = (int) gsGrid.SelectedKey;
 			}
 			return result;
 		}
@@ -425,11 +425,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			Result result				= Result.Success;
 			int count					= items.Length;
 			if(count > 1) {
-				GridState keys			= (GridState) items[0];
+				GridState gsGrid			= (GridState) items[0];
 				IRiskEventType component= (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);
 
-				if(keys.SelectedKey != null) {	
-					component.PoFType.PoFTypeKey = (int) keys.SelectedKey;
+				if(gsGrid.SelectedKey != null) {	
+					component.PoFType.PoFTypeKey = (int) gsGrid.SelectedKey;
 					OnPoFTypeChange(component.PoFType.PoFTypeKey, false);
 				}
 			}
@@ -440,11 +440,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 			Result result				= Result.Success;
 			int count					= items.Length;
 			if(count > 0) {
-				int sSegmentKey			= (int) items[0];
+				int iSegmentKey			= (int) items[0];
 				IRiskEventType component= (IRiskEventType) CompList.GetByID(_RISKEVENTTYPE);
 				
-				if(sSegmentKey != 0)
-					component.AssetSegmentDefinition.AssetSegmentDefinitionKey = sSegmentKey;
+				if(iSegmentKey != 0)
+					component.AssetSegmentDefinition.AssetSegmentDefinitionKey = iSegmentKey;
 			}	
 			return result;
 		}
@@ -464,15 +464,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 					oDT.Columns.Add("gcCoFRating",				typeof(string));
 					oDT.Columns.Add("gcCoFRatingValue",			typeof(double));
 					
-					foreach(IRiskEventTypeCoF oRISKCOF in oRET.CoFs) {
+					foreach(IRiskEventTypeCoF oCoF in oRET.CoFs) {
 						oDT.Rows.Add(new object[] {
-														oRISKCOF.CoFType.CoFTypeKey,
-														oRISKCOF.CoFType.Name,
-														oRISKCOF.CoFType.Method,
-														oRISKCOF.CoFType.Formula.HandlerDisplayName,
-														oRISKCOF.CoFItem.CoFTypeItemKey,
-														oRISKCOF.CoFItem.Name,
-														oRISKCOF.CoFItem.Value
+														oCoF.CoFType.CoFTypeKey,
+														oCoF.CoFType.Name,
+														oCoF.CoFType.Method,
+														oCoF.CoFType.Formula.HandlerDisplayName,
+														oCoF.CoFItem.CoFTypeItemKey,
+														oCoF.CoFItem.Name,
+														oCoF.CoFItem.Value
 													});
 					}
 
@@ -574,9 +574,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 				risk.CoFGroup.Clear();
 				risk.CoFGroup.CoFGroupKey = CoFGroupKey;
 				result = risk.CoFGroup.LoadByKey();
-				IEnumerator iEmum = risk.CoFs.GetEnumerator();
-				while(iEmum.MoveNext()) {
-					IRiskEventTypeCoF oCOF = (IRiskEventTypeCoF) iEmum.Current;
+				IEnumerator iEnum = risk.CoFs.GetEnumerator();
+				while(iEnum.MoveNext()) {
+					IRiskEventTypeCoF oCOF = (IRiskEventTypeCoF) iEnum.Current;
 					result += risk.CoFs.Delete();
 				}
 				result += risk.CoFs.Clear();
@@ -589,25 +589,25 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 				oDT.Columns.Add("gcCoFRatingKey",		typeof(int));
 				oDT.Columns.Add("gcCoFRating",			typeof(string));
 				oDT.Columns.Add("gcCoFRatingValue",		typeof(double));
-				foreach(ICoFTypeCoFGroup coCOFCOFG in risk.CoFGroup.CoFTypes) {
-					ICoFType coCOFT						= (ICoFType) NewComponent(_COMPONENT_COFTYPE, CurrentUser);
-					coCOFT.CoFTypeKey					= coCOFCOFG.CoFType.CoFTypeKey;
-					result								+= coCOFT.LoadByKey();
+				foreach(ICoFTypeCoFGroup oCoFTypeCoFGroup in risk.CoFGroup.CoFTypes) {
+					ICoFType oCoFType						= (ICoFType) NewComponent(_COMPONENT_COFTYPE, CurrentUser);
+					oCoFType.CoFTypeKey					= oCoFTypeCoFGroup.CoFType.CoFTypeKey;
+					result								+= oCoFType.LoadByKey();
 
-					IRiskEventTypeCoF oRET				= (IRiskEventTypeCoF) NewComponent(_COMPONENT_RETCOF, CurrentUser);
-					oRET.CoFType						= coCOFT;
-					oRET.CoFItem.CoFTypeItemKey			= coCOFT.GetDefaultItemKey();
-					result								+= oRET.CoFItem.LoadByKey();
-					result								+= risk.CoFs.Add(oRET);
+					IRiskEventTypeCoF oNewCoF				= (IRiskEventTypeCoF) NewComponent(_COMPONENT_RETCOF, CurrentUser);
+					oNewCoF.CoFType						= oCoFType;
+					oNewCoF.CoFItem.CoFTypeItemKey			= oCoFType.GetDefaultItemKey();
+					result								+= oNewCoF.CoFItem.LoadByKey();
+					result								+= risk.CoFs.Add(oNewCoF);
 
 					oDT.Rows.Add(new object[] {
-												oRET.CoFType.CoFTypeKey,
-												oRET.CoFType.Name,
-												oRET.CoFType.Method,
-												oRET.CoFType.Formula.HandlerDisplayName,
-												oRET.CoFItem.CoFTypeItemKey,
-												oRET.CoFItem.Name,
-												oRET.CoFType.DefaultValue
+												oNewCoF.CoFType.CoFTypeKey,
+												oNewCoF.CoFType.Name,
+												oNewCoF.CoFType.Method,
+												oNewCoF.CoFType.Formula.HandlerDisplayName,
+												oNewCoF.CoFItem.CoFTypeItemKey,
+												oNewCoF.CoFItem.Name,
+												oNewCoF.CoFType.DefaultValue
 											});
 				}
 
@@ -647,13 +647,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 
 		private int GetCoFGKeyByName(string sCoFGName) {
 			Result result				= Result.Success;
-			ICoFGroup coft				= (ICoFGroup) NewComponent(_COMPONENT_COFGROUP);
+			ICoFGroup oCoFGroup				= (ICoFGroup) NewComponent(_COMPONENT_COFGROUP);
 
-			coft.Name					= sCoFGName;
-			result						= coft.LoadByID();
+			oCoFGroup.Name					= sCoFGName;
+			result						= oCoFGroup.LoadByID();
 
 			if(result.IsSuccess)
-				return coft.CoFGroupKey;
+				return oCoFGroup.CoFGroupKey;
 
 			return 0;
 		}
@@ -724,9 +724,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 		{
 			Result result		= Result.Success;
 
-			IPoFType ctype		= (IPoFType)NewComponent(_COMPONENT_POFTYPE);
-			ctype.PoFTypeKey	= iPoFTypeKey;
-			result				= ctype.LoadByKey();
+			IPoFType oPoFType		= (IPoFType)NewComponent(_COMPONENT_POFTYPE);
+			oPoFType.PoFTypeKey	= iPoFTypeKey;
+			result				= oPoFType.LoadByKey();
 
 			result				+= EnableControl(_CONTROL_EDITBOX_FORMULA, false);
 			result				+= EnableControl(_CONTROL_EDITBOX_NA, false);
@@ -734,12 +734,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 
 			if(result.IsSuccess)
 			{
-				switch(ctype.Method)
+				switch(oPoFType.Method)
 				{
 					case RiskPoFTypeMethod.Formula:
 				{
 						result			+= SetControlValue(_CONTROL_EDITBOX_NA, "");
-						result			+= SetControlValue(_CONTROL_EDITBOX_FORMULA, ctype.Formula.HandlerDisplayName);
+						result			+= SetControlValue(_CONTROL_EDITBOX_FORMULA, oPoFType.Formula.HandlerDisplayName);
 						result			+= ClearRatingList();
 						break;
 				}
@@ -752,7 +752,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt {
 						result			+= SetControlValue(_CONTROL_EDITBOX_NA, "");
 						result			+= SetControlValue(_CONTROL_EDITBOX_FORMULA, "");
 
-						result			+= FillRatingList(ctype);
+						result			+= FillRatingList(oPoFType);
 						break;
 				}
 
