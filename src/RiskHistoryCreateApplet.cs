@@ -241,12 +241,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         }
 
         private bool CheckForDuplicate(
-            IRiskHistory oCoFMulti,
+            IRiskHistory oRiskHistory,
             int AddingAssetGroupKey)
         {
             bool _Result = true;
 
-            foreach (IRiskHistoryAssetGroup _oRiskHistoryAssetGroup in oCoFMulti.AssetGroups)
+            foreach (IRiskHistoryAssetGroup _oRiskHistoryAssetGroup in oRiskHistory.AssetGroups)
             {
                 if (_oRiskHistoryAssetGroup.AssetGroup.GroupKey == AddingAssetGroupKey)
                 {
@@ -265,9 +265,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             }
             catch (Exception _oException)
             {
-                string m_sPageCleanupFail = Welririx.Core.ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
+                string sPageCleanupFail = Welririx.Core.ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
 
-                this.OpenMessageBox(m_sPageCleanupFail + " " + _oException.ToString());
+                this.OpenMessageBox(sPageCleanupFail + " " + _oException.ToString());
             }
         }
 

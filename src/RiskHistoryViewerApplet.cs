@@ -23,7 +23,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 		protected const string m_COMPONENT = "Welririx.AssetManagement.Risk.Mgmt.RiskHistory";
 		protected const string m_RISKHISTORY = "RiskHistory";
-        protected const string m_PAGE_CREATE = "/RiskHistory/RiskHistory_Viewer.aspx";
+        protected const string m_PAGE_VIEWER = "/RiskHistory/RiskHistory_Viewer.aspx";
 
 		#endregion
 
@@ -80,7 +80,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						}
 					}
 					//Open InfoViewerApplet: 
-                    string vPagePath = this.PagePath + m_PAGE_CREATE;
+                    string vPagePath = this.PagePath + m_PAGE_VIEWER;
                     oResult += this.OpenWindow(vPagePath, 810, 486);					
 				}
 			}
@@ -153,14 +153,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             bool IsChildAdded=false;
 			try
 			{
-                IRiskHistory oCoFMulti = (IRiskHistory) CompList.GetByID(m_RISKHISTORY);
-                if (oCoFMulti != null)
+                IRiskHistory oRiskHistory = (IRiskHistory) CompList.GetByID(m_RISKHISTORY);
+                if (oRiskHistory != null)
 				{
                     foreach(Object item in items)
                     {
-                        if (this.CheckForDuplicate(oCoFMulti,Converter.CastToInt(item))==true)
+                        if (this.CheckForDuplicate(oRiskHistory,Converter.CastToInt(item))==true)
                         {
-                            IRiskHistoryAssetGroup oRiskHistoryAssetGroup = (IRiskHistoryAssetGroup) oCoFMulti.AssetGroups.NewChild();
+                            IRiskHistoryAssetGroup oRiskHistoryAssetGroup = (IRiskHistoryAssetGroup) oRiskHistory.AssetGroups.NewChild();
                             IsChildAdded=true;
 
                             if (item!=null && oRiskHistoryAssetGroup.AssetGroup!=null)
@@ -171,7 +171,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     }
                     if (IsChildAdded==true)
 					{
-						oResult +=  oCoFMulti.AssetGroups.Update();
+						oResult +=  oRiskHistory.AssetGroups.Update();
 					}
 					GridState oGridState = (GridState) this.GetControlValue("gAssetGroups");
 					if (oGridState!=null)
@@ -187,11 +187,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			return oResult;
 		}
 
-        private bool CheckForDuplicate(IRiskHistory oCoFMulti, int AddingAssetGroupKey)
+        private bool CheckForDuplicate(IRiskHistory oRiskHistory, int AddingAssetGroupKey)
 		{
 			bool flag=true;
 			
-            foreach (IRiskHistoryAssetGroup oRiskHistoryAssetGroup in oCoFMulti.AssetGroups)
+            foreach (IRiskHistoryAssetGroup oRiskHistoryAssetGroup in oRiskHistory.AssetGroups)
 			{
                 if (oRiskHistoryAssetGroup.AssetGroup.GroupKey == AddingAssetGroupKey)
 				{

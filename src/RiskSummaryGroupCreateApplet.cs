@@ -114,11 +114,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         if (_oSummaryGroup.RiskHistory != null && _oSummaryGroup.RiskHistory.Name != "" && _oSummaryGroup.RiskHistory.RiskHistoryKey == 1)
                         {
-                            Welririx.Core.Data.DBOperativeCollection _ooperativeCollection = null;
-                            _ooperativeCollection = new Welririx.Core.Data.DBOperativeCollection();
-                            _ooperativeCollection.Add(new Welririx.Core.Data.IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskHistory.Name", Welririx.Core.Data.ComparisonOperator.Equals, _oSummaryGroup.RiskHistory.Name));
+                            Welririx.Core.Data.DBOperativeCollection _oOperativeCollection = null;
+                            _oOperativeCollection = new Welririx.Core.Data.DBOperativeCollection();
+                            _oOperativeCollection.Add(new Welririx.Core.Data.IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskHistory.Name", Welririx.Core.Data.ComparisonOperator.Equals, _oSummaryGroup.RiskHistory.Name));
                             Welririx.AssetManagement.Risk.Mgmt.IRiskHistory _oRiskHistory = (Welririx.AssetManagement.Risk.Mgmt.IRiskHistory)this.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RiskHistory", this.CurrentUser);
-                            _oResult += _oRiskHistory.Load(_ooperativeCollection);
+                            _oResult += _oRiskHistory.Load(_oOperativeCollection);
                             if (_oResult.IsSuccess)
                             {
                                 _oSummaryGroup.RiskHistory.RiskHistoryKey = _oRiskHistory.RiskHistoryKey;
@@ -328,9 +328,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             }
             catch (Exception _oException)
             {
-                string m_sPageCleanupFail = Welririx.Core.ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
+                string sPageCleanupFail = Welririx.Core.ServerApplication.Strings.LoadLocalString("PageCleanupFail", this);
 
-                this.OpenMessageBox(m_sPageCleanupFail + " " + _oException.ToString());
+                this.OpenMessageBox(sPageCleanupFail + " " + _oException.ToString());
             }
         }
 

@@ -182,7 +182,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
     #endregion
     #endregion
 
-    #region inde Button Handling
+    #region Info Button Handling
     public override Result InfoNextButtonClicked(object val, bool windowClosed)
     {
       Result res = Result.Success;
@@ -336,7 +336,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         ISummaryGroup oSummaryGroup = (ISummaryGroup)CompList.GetByID(_SUMMARYGROUP);
         if (oSummaryGroup != null)
         {
-          if (!DoesSuumaryGroupNameExist(oSummaryGroup.Name, oSummaryGroup.SummaryGroupKey))
+          if (!DoesSummaryGroupNameExist(oSummaryGroup.Name, oSummaryGroup.SummaryGroupKey))
           {
             res = DefaultUpdateRule();
           }
@@ -454,7 +454,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
       return res;
     }
 
-    protected bool DoesSuumaryGroupNameExist(string Name, int key)
+    protected bool DoesSummaryGroupNameExist(string Name, int key)
     {
       Result oResult = Result.Success;
       bool retval = false;
