@@ -170,14 +170,14 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 					return result;
 				}
 
-				ArrayList	_ListOfParentKeys = new ArrayList();
+				ArrayList	listOfParentKeys = new ArrayList();
 				GridState grid = GetControlValue(GetDecoratedName("gAssetRisk")) as GridState;
 				if ((grid != null) && (grid.SelectedKey != null))
 				{
 					foreach (GridState.GridRow row in grid.SelectedRows)
-						_ListOfParentKeys.Add(row.Cells["AssetRiskKey"].Value);
+						listOfParentKeys.Add(row.Cells["AssetRiskKey"].Value);
 
-					result = CloseModalView(_ListOfParentKeys.ToArray());
+					result = CloseModalView(listOfParentKeys.ToArray());
 				}
 			} 
 			catch (Exception exc) 
@@ -221,11 +221,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public void OnZoomAsset(object oItemKey)
 		{
 			Result result = Result.Success;
-			int oAssetKey = Welririx.Core.Converter.CastToInt(oItemKey);
+			int iAssetKey = Welririx.Core.Converter.CastToInt(oItemKey);
 			IAsset oAsset = NewComponent("Welririx.AssetManagement.Asset") as IAsset;
 			if (oAsset != null)
 			{
-				oAsset.AssetKey = oAssetKey;
+				oAsset.AssetKey = iAssetKey;
 				result += oAsset.LoadByKey();
 				
 				string outputPage = AssetManagement.BaseClassUtil.GetAssetMonikerFromTypeCode(oAsset.AssetType.AssetType);
@@ -240,11 +240,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		public void OnZoomRisk(object oItemKey)
 		{
 			Result result = Result.Success;
-			int oAssetKey = Welririx.Core.Converter.CastToInt(oItemKey);
+			int iAssetKey = Welririx.Core.Converter.CastToInt(oItemKey);
 			IAsset oAsset = NewComponent("Welririx.AssetManagement.Asset") as IAsset;
 			if (oAsset != null)
 			{
-				oAsset.AssetKey = oAssetKey;
+				oAsset.AssetKey = iAssetKey;
 				result += oAsset.LoadByKey();
 
 				if (result.IsSuccess)

@@ -95,7 +95,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                         oCoFGroup.ProcessCollectionsRecursively = true;
 
 						//add CoF Group obj to comp list
-						CompList.Add((IComponent)oCoFGroup, _COFGROUP);
+						CompList.Add(oCoFGroup, _COFGROUP);
 					}
 					// asset types
 					IAssetTypeCollection oAssetTypeCollection = (IAssetTypeCollection)NewComponent("Welririx.AssetManagement.AssetTypeCollection");
@@ -104,7 +104,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						oAssetTypeCollection.Load();
 						
 						//add asset types to comp list
-						CompList.Add((IComponent)oAssetTypeCollection, _ASSETTYPE);
+						CompList.Add(oAssetTypeCollection, _ASSETTYPE);
 					}
 				}
 				return res;
@@ -165,7 +165,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 							if (CheckForDuplicate(oCoFGroup, Converter.CastToInt(val)))
 							{
 								//new CoF Type group member
-								oCoFTypeCoFGroup = (ICoFTypeCoFGroup)NewComponent<ICoFTypeCoFGroup>();
+								oCoFTypeCoFGroup = NewComponent<ICoFTypeCoFGroup>();
 						
 								//set the keys of the CoF Group and the CoF Type
 								if (val != null && oCoFTypeCoFGroup.CoFType != null)

@@ -114,20 +114,20 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 GridState theState = (GridState)this.GetControlValueContaining("gRecalculateRisk");
                 if (theState != null)
                 {
-                    int riscKeyToDelete = Converter.CastToInt(theState.SelectedKey);
+                    int recalcKeyToDelete = Converter.CastToInt(theState.SelectedKey);
 
                     //get the RiscKey to delete
-                    IRecalculateRisk theRiscToDelete = (IRecalculateRisk)NewComponent(_COMPONENT);
-                    if (theRiscToDelete != null)
+                    IRecalculateRisk theRecalcToDelete = (IRecalculateRisk)NewComponent(_COMPONENT);
+                    if (theRecalcToDelete != null)
                     {
-                        theRiscToDelete.RecalculateRiskKey = riscKeyToDelete;
+                        theRecalcToDelete.RecalculateRiskKey = recalcKeyToDelete;
 
                         //check if it exists, then delete it
-                        theResult = theRiscToDelete.LoadByKey();
+                        theResult = theRecalcToDelete.LoadByKey();
 
                         if (theResult.IsSuccess && (!theResult.IsNoDataFound))
                         {
-                            theResult = theRiscToDelete.Delete();
+                            theResult = theRecalcToDelete.Delete();
 
                             if (theResult.IsSuccess)
                             {
@@ -196,7 +196,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                     {
                         theRiskIdList.Add(theRow.Cells["RecalculateRiskKey"].Value);
                     }
-                    theResult = CloseModalView((object[])theRiskIdList.ToArray());
+                    theResult = CloseModalView(theRiskIdList.ToArray());
                 }
             }
             catch (System.Exception e)

@@ -147,11 +147,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             else
             {
                 NavigationBar pnavbar = this.FindControl("NavBar") as NavigationBar;
-                Grid pgReport = this.FindControl("gRiskEvent") as Grid;
-                if (pgReport != null)
+                Grid gridRiskEvent = this.FindControl("gRiskEvent") as Grid;
+                if (gridRiskEvent != null)
                 {
-                    pgReport.MultiSelect = true;
-                    foreach (GridColumn gc in pgReport.Columns)
+                    gridRiskEvent.MultiSelect = true;
+                    foreach (GridColumn gc in gridRiskEvent.Columns)
                     {
                         if (gc.Zoom != null)
                         {
@@ -227,13 +227,13 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
                 ArrayList keys = new ArrayList();
                 string grdID = GetDecoratedName("gRiskEvent");
-                GridState search = GetControlValue(grdID) as GridState;
+                GridState gsSearch = GetControlValue(grdID) as GridState;
 
-                if (search != null && search.SelectedKey != null)
+                if (gsSearch != null && gsSearch.SelectedKey != null)
                 {
-                    foreach (GridState.GridRow w in search.SelectedRows)
+                    foreach (GridState.GridRow row in gsSearch.SelectedRows)
                     {
-                        keys.Add(w.Cells["RiskEventKey"].Value);
+                        keys.Add(row.Cells["RiskEventKey"].Value);
                     }
                     result = this.CloseModalView(keys.ToArray());
                 }
@@ -257,66 +257,64 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             //AssetType
             string assetType = this.GetDecoratedName("ddbAssetType");
             int assetTypevalue = Converter.CastToInt(this.GetControlValue(assetType));
+            DBOperativeCollection oCollSearchFilter = new DBOperativeCollection();
+            if (assetTypevalue != 1) // Check if user selected All Asset Type
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.EqualTo, assetTypevalue));
+
+            //Failure Definition
+            string failure = this.GetDecoratedName("EBFailureDefinition");
+            string failureDef = Converter.CastToString(this.GetControlValue(failure));
+            if (failureDef != "")
             {
-                DBOperativeCollection oCollSearchFilter = new DBOperativeCollection();
-                if (assetTypevalue != 1) // Check if user selected All Asset Type
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.EqualTo, assetTypevalue));
-
-                //Failure Definition
-                string failure = this.GetDecoratedName("EBFailureDefinition");
-                string failureDef = Converter.CastToString(this.GetControlValue(failure));
-                if (failureDef != "")
-                {
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.FailureDefinition.Failure", ComparisonOperator.Contains, failureDef));
-                }
-
-                //PoF Type
-                string pofType = this.GetDecoratedName("EBPoFType");
-                string pofTypeValue = Converter.CastToString(this.GetControlValue(pofType));
-                if (pofTypeValue != "")
-                {
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.PoFType.Name", ComparisonOperator.Contains, pofTypeValue));
-                }
-
-                //PoF Description
-                string pofDescription = this.GetDecoratedName("EBPoFDescription");
-                string pofDescriptionValue = Converter.CastToString(this.GetControlValue(pofDescription));
-                if (pofDescriptionValue != "")
-                {
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.PoFDescription.Name", ComparisonOperator.Contains, pofDescriptionValue));
-                }
-
-                //Criticality
-                string criticality = this.GetDecoratedName("EBCriticality");
-                string criticalityValue = Converter.CastToString(this.GetControlValue(criticality));
-                if (criticalityValue != "")
-                {
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.Criticality.Name", ComparisonOperator.Contains, criticalityValue));
-                }
-
-                //Risk Rating
-                string riskRating = this.GetDecoratedName("EBRiskRating");
-                string riskRatingValue = Converter.CastToString(this.GetControlValue(riskRating));
-                if (riskRatingValue != "")
-                {
-                    oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.RiskRating.Name", ComparisonOperator.Contains, riskRatingValue));
-                }
-
-                result += base.PerformSearchUsingWhereOps(oCollSearchFilter);
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.FailureDefinition.Failure", ComparisonOperator.Contains, failureDef));
             }
+
+            //PoF Type
+            string pofType = this.GetDecoratedName("EBPoFType");
+            string pofTypeValue = Converter.CastToString(this.GetControlValue(pofType));
+            if (pofTypeValue != "")
+            {
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.PoFType.Name", ComparisonOperator.Contains, pofTypeValue));
+            }
+
+            //PoF Description
+            string pofDescription = this.GetDecoratedName("EBPoFDescription");
+            string pofDescriptionValue = Converter.CastToString(this.GetControlValue(pofDescription));
+            if (pofDescriptionValue != "")
+            {
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.PoFDescription.Name", ComparisonOperator.Contains, pofDescriptionValue));
+            }
+
+            //Criticality
+            string criticality = this.GetDecoratedName("EBCriticality");
+            string criticalityValue = Converter.CastToString(this.GetControlValue(criticality));
+            if (criticalityValue != "")
+            {
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.Criticality.Name", ComparisonOperator.Contains, criticalityValue));
+            }
+
+            //Risk Rating
+            string riskRating = this.GetDecoratedName("EBRiskRating");
+            string riskRatingValue = Converter.CastToString(this.GetControlValue(riskRating));
+            if (riskRatingValue != "")
+            {
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.RiskEventResult.RiskRating.Name", ComparisonOperator.Contains, riskRatingValue));
+            }
+
+            result += base.PerformSearchUsingWhereOps(oCollSearchFilter);
             return result;
         }
 
         private Result LoadAssetType(DropDownBox ddb)
         {
             Result result = Result.Success;
-            IAssetTypeCollection AssetTypes = (IAssetTypeCollection)this.CompList.GetByID(_ASSETTYPE);
-            if (AssetTypes != null)
+            IAssetTypeCollection assetTypes = (IAssetTypeCollection)this.CompList.GetByID(_ASSETTYPE);
+            if (assetTypes != null)
             {
                 DropDownItem item;
-                foreach (IAssetType oAsset in AssetTypes.PurchasedAssetTypes)
+                foreach (IAssetType oAssetType in assetTypes.PurchasedAssetTypes)
                 {
-                    item = new DropDownItem(oAsset.Description, oAsset.AssetType.ToString(), "");
+                    item = new DropDownItem(oAssetType.Description, oAssetType.AssetType.ToString(), "");
                     ddb.Items.Add(item);
                 }
             }
