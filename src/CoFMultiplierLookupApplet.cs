@@ -54,15 +54,15 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 				if(vals.Length > 0 && vals[0].ToString() == CmdShowMessageBox.MessageBoxButton.Yes.ToString())
 				{
-					ICoFMultiplier oCoF = (ICoFMultiplier)NewComponent(_COMPONENT_COFMULTI);
+					ICoFMultiplier oCoFMulti = (ICoFMultiplier)NewComponent(_COMPONENT_COFMULTI);
 					GridState gs = GetControlValue(GetDecoratedName("gCoFMultiplier")) as GridState;
 					if (gs != null)
 					{
-						oCoF.CoFMultiplierKey = Converter.CastToInt(gs.SelectedKey);
-						res += oCoF.LoadByKey();
+						oCoFMulti.CoFMultiplierKey = Converter.CastToInt(gs.SelectedKey);
+						res += oCoFMulti.LoadByKey();
 						if (res.IsSuccess)
 						{
-							res += oCoF.Delete();
+							res += oCoFMulti.Delete();
 							if (res.IsSuccess)
 							{
 								//Perform search again to update the list

@@ -96,8 +96,8 @@ namespace Welririx.AssetManagement.Risk.Mgmt
           }
           else
           {
-            string strSummaryGroupName = ServerApplication.Strings.LoadLocalString ("ConfirmSummaryGroupDelete", this);
-            OpenMessageBox(strSummaryGroupName, UIControls.CmdShowMessageBox.MessageBoxType.YesNo,
+            string strMessage = ServerApplication.Strings.LoadLocalString ("ConfirmSummaryGroupDelete", this);
+            OpenMessageBox(strMessage, UIControls.CmdShowMessageBox.MessageBoxType.YesNo,
               new UIEvents.EventDelegate(this.DeleteSummaryGroup),
               UIControls.CmdShowMessageBox.MessageBoxButton.Yes);
           }
