@@ -70,7 +70,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 		{
 			Result lcRes = Result.Success;
 
-			if(vals.Length > 0 && vals[0].ToString() == CmdShowMessageBox.MessageBoxButton.Yes.ToString())
+			if(vals.Length > 0 && vals[0].ToString() == CmdShowMessageBox.MessageBoxButton.YesButton.ToString())
 			{
 				ICoFType COFType = (ICoFType) NewComponent(_COMPONENT_COFTYPE);
 				GridState gsResult = GetControlValue(GetDecoratedName("gCoFType")) as GridState;
@@ -111,9 +111,9 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						string sMsg = LoadLocalString("ConfirmCoFTypeDelete", 
 							"Are you sure you wish to delete this CoF Type?");
 						
-						OpenMessageBox(sMsg, CmdShowMessageBox.MessageBoxType.OKCancel, 
+						OpenMessageBox(sMsg, CmdShowMessageBox.MessageBoxType.OkCancel, 
 							new EventDelegate(DeleteCOFT),
-							CmdShowMessageBox.MessageBoxButton.Yes);
+							CmdShowMessageBox.MessageBoxButton.YesButton);
 					}
 				}
 

@@ -492,7 +492,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			}
 			catch(Exception exp)
 			{
-				lResult += new Result (0, ResultSeverity.Error, exp.Message, exp);
+				lResult += new Result (0, ResultSeverity.error, exp.Message, exp);
 			}		
 
 			return lResult;
@@ -545,7 +545,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			}
 			catch(Exception e)
 			{
-				return new Result(0, ResultSeverity.Error, e.Message,e);
+				return new Result(0, ResultSeverity.error, e.Message,e);
 			}
 			return lResult;
 		}

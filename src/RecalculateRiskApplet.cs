@@ -775,7 +775,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 			if(server == null)
 			{
 				string message = ServerApplication.Strings.LoadLocalString("NoBatchManagerServer",this);
-				result += new Result(this, 100, ResultSeverity.Error, message);
+				result += new Result(this, 100, ResultSeverity.ERROR, message);
 				return result;
 			}
 

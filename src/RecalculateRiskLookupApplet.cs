@@ -163,7 +163,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                 else
                 {
                     this.OpenMessageBox(ServerApplication.Strings.LoadLocalString("ConfirmRecalculateRiskDelete", this),
-                       CmdShowMessageBox.MessageBoxType.OKCancel,
+                       CmdShowMessageBox.MessageBoxType.OkCancel,
                        new EventDelegate(this.DeleteRecalculateRisk),
                        CmdShowMessageBox.MessageBoxButton.OK);
                 }

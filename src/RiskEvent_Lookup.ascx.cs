@@ -259,7 +259,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             int assetTypevalue = Converter.CastToInt(this.GetControlValue(assetType));
             DBOperativeCollection oCollSearchFilter = new DBOperativeCollection();
             if (assetTypevalue != 1) // Check if user selected All Asset Type
-                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.Equal, assetTypevalue));
+                oCollSearchFilter.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskEvent.Asset.AssetType.AssetType", ComparisonOperator.EqualTo, assetTypevalue));
 
             //Failure Definition
             string failure = this.GetDecoratedName("EBFailureDefinition");

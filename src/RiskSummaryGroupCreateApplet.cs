@@ -116,7 +116,7 @@ namespace Welririx.AssetManagement.Risk.Mgmt
                         {
                             Welririx.Core.Data.DBOperativeCollection _oOperativeCollection = null;
                             _oOperativeCollection = new Welririx.Core.Data.DBOperativeCollection();
-                            _oOperativeCollection.Add(new Welririx.Core.Data.IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskHistory.Name", Welririx.Core.Data.ComparisonOperator.Equal, _oSummaryGroup.RiskHistory.Name));
+                            _oOperativeCollection.Add(new Welririx.Core.Data.IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskHistory.Name", Welririx.Core.Data.ComparisonOperator.Equals, _oSummaryGroup.RiskHistory.Name));
                             Welririx.AssetManagement.Risk.Mgmt.IRiskHistory _oRiskHistory = (Welririx.AssetManagement.Risk.Mgmt.IRiskHistory)this.NewComponent("Welririx.AssetManagement.Risk.Mgmt.RiskHistory", this.CurrentUser);
                             _oResult += _oRiskHistory.Load(_oOperativeCollection);
                             if (_oResult.IsSuccess)

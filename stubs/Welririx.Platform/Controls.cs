@@ -170,9 +170,9 @@ namespace Welririx.UI.Web.Controls
 
     public class CmdShowMessageBox
     {
-        public enum MessageBoxType { OKCancel, YesNo }
+        public enum MessageBoxType { OKCancel, OkCancel, YesNo }
 
-        public enum MessageBoxButton { OK, Cancel, Yes }
+        public enum MessageBoxButton { OK, Cancel, Yes, YesButton }
     }
 
     public class GroupArea : System.Web.UI.Control

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Welririx.Core
 {
-    public enum ResultSeverity { Success, Information, Error, Terminating }
+    public enum ResultSeverity { Success, Information, Error, error, ERROR, Terminating }
 
     /// <summary>The outcome of a platform or business call; results add up to the first failure.</summary>
     public class Result

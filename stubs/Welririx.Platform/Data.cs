@@ -7,7 +7,7 @@ using Welririx.Core.Business;
 
 namespace Welririx.Core.Data
 {
-    public enum ComparisonOperator { Equal, Contains }
+    public enum ComparisonOperator { Equal, EqualTo, Equals, Contains }
 
     /// <summary>A condition on a stored record.</summary>
     public abstract class DBOperative
