@@ -45,11 +45,11 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 						btnHide.Visible = false;
 				}
 
-				Welririx.UI.Web.Controls.Grid layGrid = FindControl("gCoFType") as Welririx.UI.Web.Controls.Grid;
-				layGrid.MultiSelect = true;
-				layGrid.CanAdd = false;
+				Welririx.UI.Web.Controls.Grid lcGrid = FindControl("gCoFType") as Welririx.UI.Web.Controls.Grid;
+				lcGrid.MultiSelect = true;
+				lcGrid.CanAdd = false;
 				
-				foreach(Welririx.UI.Web.Controls.GridColumn col in layGrid.Columns)
+				foreach(Welririx.UI.Web.Controls.GridColumn col in lcGrid.Columns)
 				{
 					if (col.Zoom != null)
 					{
@@ -72,16 +72,16 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
 			if(vals.Length > 0 && vals[0].ToString() == CmdShowMessageBox.MessageBoxButton.YesButton.ToString())
 			{
-				ICoFType COFType = (ICoFType) NewComponent(_COMPONENT_COFTYPE);
+				ICoFType lcCoFType = (ICoFType) NewComponent(_COMPONENT_COFTYPE);
 				GridState gsResult = GetControlValue(GetDecoratedName("gCoFType")) as GridState;
 				
 				if(gsResult != null)
 				{
-					COFType.CoFTypeKey  = Converter.CastToInt(gsResult.SelectedKey);
+					lcCoFType.CoFTypeKey  = Converter.CastToInt(gsResult.SelectedKey);
 
-                    lcRes += COFType.LoadByKey();
+                    lcRes += lcCoFType.LoadByKey();
                     if (lcRes.IsSuccess)
-						lcRes += COFType.Delete();
+						lcRes += lcCoFType.Delete();
 				
 					if(lcRes.IsSuccess)
 						lcRes += gsResult.Refresh(true);

@@ -90,12 +90,12 @@ namespace Welririx.AssetManagement.Risk.Mgmt
             //Initial Load before actually setting the data.
             if (result.IsSuccess)
             {
-                IRiskCostMultiplier m_Component = this.CompList.GetByID(_RISKCOSTMULTI) as IRiskCostMultiplier;
-                if (m_Component != null)
+                IRiskCostMultiplier oComponent = this.CompList.GetByID(_RISKCOSTMULTI) as IRiskCostMultiplier;
+                if (oComponent != null)
                 {
-                    DBOperativeCollection m_OperativeCollection = new DBOperativeCollection();
-                    m_OperativeCollection.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskCostMultiplier.RiskBook.RiskBookKey", ComparisonOperator.Equal, m_BookKey));
-                    result = m_Component.Load(m_OperativeCollection );
+                    DBOperativeCollection oOperativeCollection = new DBOperativeCollection();
+                    oOperativeCollection.Add(new IDOperativeByCommonID("AssetManagement.Risk.Mgmt", "RiskCostMultiplier.RiskBook.RiskBookKey", ComparisonOperator.Equal, m_BookKey));
+                    result = oComponent.Load(oOperativeCollection );
                     if (result.IsSuccess)
                     {
                         if (!result.IsNoDataFound)
@@ -168,56 +168,56 @@ namespace Welririx.AssetManagement.Risk.Mgmt
         public Result OnSaveRiskCostMultiplier()
         {
             //Default a successful result.
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
             try
             {
-                IRiskCostMultiplier m_Component = this.CompList.GetByID(_RISKCOSTMULTI) as IRiskCostMultiplier;
-                if (m_Component != null)
+                IRiskCostMultiplier oComponent = this.CompList.GetByID(_RISKCOSTMULTI) as IRiskCostMultiplier;
+                if (oComponent != null)
                 {
-                    m_Result = m_Component.ValidateData();
-                    if (!m_Result.IsSuccess)
+                    oResult = oComponent.ValidateData();
+                    if (!oResult.IsSuccess)
                     {
-                        return m_Result;
+                        return oResult;
                     }
 
                     string strModify = this.GetStateValue(_ISMODIFY).ToString().Trim().ToLower();
                     if (strModify.Equals("true"))
                     {
-                        m_Result += m_Component.Update();
+                        oResult += oComponent.Update();
                     }
                     else
                     {
-                        m_Component.RiskBook.RiskBookKey = m_BookKey;
-                        m_Result += m_Component.Add();
+                        oComponent.RiskBook.RiskBookKey = m_BookKey;
+                        oResult += oComponent.Add();
                     }
 
-                    if (m_Result.IsSuccess)
+                    if (oResult.IsSuccess)
                     {
                         this.SaveStateValue(_ISMODIFY, "true");
                     }
-                    else if (m_Result.Code == 6011L ||
-                             m_Result.Code == 2018L)
+                    else if (oResult.Code == 6011L ||
+                             oResult.Code == 2018L)
                     {
                         this.SaveStateValue(_ISMODIFY, "true");
                         String msgId = "RecordChanged";
-                        m_Result = DisplayMessage(msgId);
+                        oResult = DisplayMessage(msgId);
 
-                        m_Result += m_Component.LoadByKey();
+                        oResult += oComponent.LoadByKey();
                     }
                     else
                     {
-                        m_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                        oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                             ServerApplication.Strings.LoadLocalString("AgingBlocksSetupApplet_DefaultSaveRuleUnabletoCreateUpdateConfig"));
                     }
                 }
                 else
                 {
-                    m_Result += new Result(this, ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
+                    oResult += new Result(this, ResultCodesApplet.NULLComponentInCompList, ResultSeverity.Error,
                         "Unable to find Configuration component.");
                 }
 
-                this.IsClean = m_Result.IsSuccess;
+                this.IsClean = oResult.IsSuccess;
             }
             catch (Exception ex)
             {
@@ -225,25 +225,25 @@ namespace Welririx.AssetManagement.Risk.Mgmt
 
             }
 
-            return m_Result;
+            return oResult;
         }
         private Result DisplayMessage(String p_MsgId)
         {
-            Result m_Result = Result.Success;
+            Result oResult = Result.Success;
 
             String sMsgRes = null;
             if (ServerApplication.Strings != null)
             {
                 //First Load the Resource from the Database.
-                m_Result += ServerApplication.Strings.LoadLocalString(ref sMsgRes, this, p_MsgId);
+                oResult += ServerApplication.Strings.LoadLocalString(ref sMsgRes, this, p_MsgId);
             }
 
-            if (m_Result.IsSuccess && sMsgRes != null && sMsgRes.Length > 0)
+            if (oResult.IsSuccess && sMsgRes != null && sMsgRes.Length > 0)
             {
-                m_Result += OpenMessageBox(sMsgRes);
+                oResult += OpenMessageBox(sMsgRes);
             }
 
-            return m_Result;
+            return oResult;
         }
 
     }
